@@ -15,7 +15,8 @@ public enum StageState
     Work,
     Pause,
     Popup,
-    Special
+    Special,
+    SelectName
 }
 
 public enum PlayType
@@ -25,5 +26,3 @@ public enum PlayType
     Repeat,
     Random
 }
-
-public delegate void OnListLoad(ref int index, ref float height);

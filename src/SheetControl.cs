@@ -1,7 +1,6 @@
 using HeadMaster.Base;
 using HeadMaster.Conf;
 using HeadMaster.Data;
-using HeadMaster.Unit;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;

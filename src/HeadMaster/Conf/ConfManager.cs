@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 
-using MiniJson = MiniJSON.Json;
 #region Help Class
 namespace HeadMaster.Conf
 {

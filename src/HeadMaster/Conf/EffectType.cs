@@ -5,6 +5,7 @@ namespace HeadMaster.Conf
         //静态
         StudentPress = 1,
         StudentQualt = 2,
+        TeachTime_Global = 100,
         TeachTime1 = 101,
         TeachTime2 = 102,
         TeachTime3 = 103,
@@ -20,6 +21,7 @@ namespace HeadMaster.Conf
         TeachTime13 = 113,
         TeachTime14 = 114,
         TeachTime15 = 115,
+        TeachTime_Project = 115,
         StudyTime0 = 200,
         StudyTime1 = 201,
         StudyTime2 = 202,

@@ -228,7 +228,7 @@ namespace HeadMaster.Event
             info = _school_info.StudentInfo.GetGradeInfo(gClass, false);
             // Grades that are missing or whose HTestData state is not None are skipped, and the
             // next grade in the shuffled list is tried.
-            if (info==null || info.HTestData.State != HarmonyState.None)
+            if (info==null || info.HTestData.State != HTestState.None)
             {
               continue;
             }
