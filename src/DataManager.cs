@@ -118,6 +118,8 @@ public class DataManager
 {
     // 保留存储格式
     public static string AutoSaveKey = "AutoSave";
+    // 存档加密密钥（读写共用）
+    private const string CryptKey = "xxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxx";
     // 当前情景 ident
     private int _save_ident;
     // 数据存储位置
@@ -231,7 +233,7 @@ public class DataManager
         StreamReader reader = File.OpenText(path);
         String data = reader.ReadToEnd();
         reader.Close();
-        data = RijndaelDecrypt(data, "");
+        data = RijndaelDecrypt(data, CryptKey);
         return data;
     }
 
@@ -247,7 +249,7 @@ public class DataManager
         _save_ident = int.Parse(temps[0]);
         data = temps[1];
         reader.Close();
-        data = RijndaelDecrypt(data, "");
+        data = RijndaelDecrypt(data, CryptKey);
         return data;
     }
 
@@ -271,7 +273,7 @@ public class DataManager
         item.Name = StageManager.Instance.SchoolInfo.Name;
 
         PlayerPrefs.SetString("Save" + _save_ident, item.ToString());
-        data = RijndaelEncrypt(data, "xxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxx");
+        data = RijndaelEncrypt(data, CryptKey);
         string path = _data_path + "Save" + _save_ident + ".txt";
         StreamWriter writer = File.CreateText(path);
         writer.Write(data);
@@ -298,7 +300,7 @@ public class DataManager
         _auto_item.Name = StageManager.Instance.SchoolInfo.Name;
 
         PlayerPrefs.SetString(AutoSaveKey, _auto_item.ToString());
-        data = RijndaelEncrypt(data, "xxxxxxxxxxxxxxxxxxxxxxxxxxxxxxxx");
+        data = RijndaelEncrypt(data, CryptKey);
         string path = _data_path + AutoSaveKey + ".txt";
         StreamWriter writer = File.CreateText(path);
         writer.Write(string.Format("{0} {1}", _save_ident, data));

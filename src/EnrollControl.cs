@@ -212,9 +212,9 @@ public class EnrollControl : MonoBehaviour
             return;
         }
         Hide();
-        // The last argument is the planned intake over the expected count, e.g. 30 / 60 = 0.5; an
-        // expected count of 0 gives a float infinity or NaN, not an exception.
-        school_info.EnrollInfo.StartEnroll(spend, charge, actual, (float)actual/(float)count);
+        // The last argument is the planned intake as a percent of the expected count, e.g.
+        // 30 * 100 / 60 = 50; an expected count of 0 gives a float infinity or NaN, not an exception.
+        school_info.EnrollInfo.StartEnroll(spend, charge, actual, actual * 100f / count);
         //显示结束界面
         if(null != _close_event)
         {

@@ -3,7 +3,7 @@ using UnityEngine;
 public class GameConfig : MonoBehaviour
 {
     /// <summary>
-    /// Sent as query parameters in the login request.
+    /// Sent as query parameters in the login, save and rank requests.
     /// </summary>
     public const int GameID = 201;
     public const int PlatID = 1;

@@ -349,9 +349,11 @@ public class HandleControl : MonoBehaviour {
         HeadMaster.Data.SchoolInfo info = StageManager.Instance.SchoolInfo;
 
         StringBuilder str = new StringBuilder();
-        str.Append("http://rank.example:8080/rank/game.php");
-        str.Append("?plat_id=1");
-        str.Append("&game_id=201");
+        str.Append(GameConfig.SaveUrl);
+        str.Append("?plat_id=");
+        str.Append(GameConfig.PlatID);
+        str.Append("&game_id=");
+        str.Append(GameConfig.GameID);
         str.Append("&user_name=");
         str.Append(WWW.EscapeURL(info.Name));
         str.Append("&record1=");

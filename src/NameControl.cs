@@ -46,8 +46,8 @@ public class NameControl : MonoBehaviour
             return;
         }
 
-        // This compares the stored full name with the raw input before the suffix is added.
-        if (OldText.text == NewInput.text)
+        // The stored name carries the suffix, so compare it with the input plus the suffix.
+        if (OldText.text == NewInput.text + "高中")
         {
             PromptText.text = "名字没有变化！";
             PromptText.gameObject.SetActive(true);

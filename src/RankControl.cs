@@ -48,11 +48,11 @@ public class RankControl : MonoBehaviour
     private void ServerRank()
     {
         StringBuilder builder = new StringBuilder();
-        builder.Append("http://rank.example:8080/game/rank.php");
+        builder.Append(GameConfig.RankUrl);
         builder.Append("?plat_id=");
-        builder.Append(1);
+        builder.Append(GameConfig.PlatID);
         builder.Append("&game_id=");
-        builder.Append(201);
+        builder.Append(GameConfig.GameID);
         builder.Append("&user_key=");
         // The user key joins the device identifier and the saved-data identity with a dash.
         builder.Append(SystemInfo.deviceUniqueIdentifier);

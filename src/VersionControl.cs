@@ -25,7 +25,7 @@ public class VersionControl : MonoBehaviour
         _version_now = Application.version;
         PromptText.gameObject.SetActive(false);
 
-        HttpService.Instance.AsyncGet("http://update.example:8080/game/version.txt", Callback);
+        HttpService.Instance.AsyncGet(GameConfig.VersionUrl, Callback);
     }
 
     public void Show(UnityAction close_event)

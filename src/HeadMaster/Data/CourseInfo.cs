@@ -82,10 +82,10 @@ namespace HeadMaster.Data
             if (!_course_dict.ContainsKey(grade))
                 return 0.0f;
             TeachSubject ts;
-            // Effect ids 201 to 208 cap each subject's count at its study_max before weighting.
+            // Effect ids 201 to 209 cap each subject's count at its study_max before weighting.
             // For example, with study_max 4, a count of 6 contributes effect*4. Other ids use the
             // raw count.
-            if ((id >= 201) && (id < 209))
+            if ((id >= 201) && (id <= 209))
             {
                 foreach(KeyValuePair<int, int> kv in _course_dict[grade])
                 {

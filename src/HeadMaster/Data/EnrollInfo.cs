@@ -448,8 +448,8 @@ namespace HeadMaster.Data
             int min = ConfManager.Instance.SchoolParams["EnrollMin"];
             foreach(KeyValuePair<int, EnrollData> kv in _enroll_datas)
             {
-                // RatioF multiplies the base directly here, with no /100, unlike GradePlan.
-                count = (int)(base_count * kv.Value.RatioF);
+                // RatioF is a percent, so it is divided by 100 as in GradePlan.
+                count = (int)(base_count * kv.Value.RatioF / 100f);
                 if (count < min)
                 {
                     count = min;

@@ -99,9 +99,13 @@ namespace HeadMaster.Data {
 				// Levels being ordered.
 				for (int i = hard_hard_kind.Levels.Count - 1; i >= 0; i--) {//每种建筑的所有等级
 					hardware_level = hard_hard_kind.HardwareLevels[hard_hard_kind.Levels[i]];
+					// Levels with no finished building give no effect.
+					if (GetHardHareCount(hardware_level.kind, hardware_level.level) == 0) {
+						continue;
+					}
 					// A kind with no capacity, or nobody to serve, yields the full effect of the
-					// level reached; with count 0 the division below is never reached, so
-					// student_count of 0 never divides.
+					// highest level that has a building; with count 0 the division below is never
+					// reached, so student_count of 0 never divides.
 					if (hard_hard_kind.capacity <= 0 || count == 0) {
 						effect += hardware_level.GetEffect(id);
 						break;

@@ -320,8 +320,6 @@ namespace HeadMaster.Data
 			// Repute may go negative, since there is no floor check.
 			_repute -= value;
 			DoChangeEvent(OnReputeChange, _repute);
-			// Only a decrease recalculates prestige and level. IncreaseRepute leaves them for a
-			// later CalcPrestige.
 			CalcPrestige();//检查名望是否达成新等级
 			return true;
 		}
@@ -331,6 +329,7 @@ namespace HeadMaster.Data
 			if(value < 0) { return false; }
 			_repute += value;
 			DoChangeEvent(OnReputeChange, _repute);
+			CalcPrestige();//检查名望是否达成新等级
 			return true;
 		}
 

@@ -54,11 +54,9 @@ namespace HeadMaster.Event
                     // total and dict are reused across contests, so they are reset for each one.
                     total = 0;
                     dict.Clear();
-                    //检查所有年级有资格的人数
-                    foreach(int id in ConfManager.Instance.StudentGrades.Keys)
+                    //检查竞赛所列年级有资格的人数
+                    foreach(int id in conf.grades)
                     {
-                        // GenerateCtest runs for every configured grade at the end date, whatever
-                        // grades the contest lists.
                         count = _school_info.StudentInfo.GenerateCtest(id, conf);
                         if(count > 0)
                         {

@@ -33,7 +33,7 @@ namespace HeadMaster.Event
     }
 
     /// <summary>
-    /// Announces a level drop; the message is formatted only from the old level's values.
+    /// Announces a level drop, using the old level's organ and name and the new level's name.
     /// </summary>
     public class LevelDownHandler : CommonHandler
     {
@@ -52,7 +52,7 @@ namespace HeadMaster.Event
             SchoolLevel oldInfo = ConfManager.Instance.SchoolLevels[oldLevel];
             SchoolLevel anInfo = ConfManager.Instance.SchoolLevels[newLevel];
             _popup_control.SetContent( string.Format( _popup_msg.content
-                , oldInfo.organ, _school_info.Name, oldInfo.name, oldInfo.name ) );
+                , oldInfo.organ, _school_info.Name, oldInfo.name, anInfo.name ) );
             _popup_control.SetButton( PopupButton.Middle, _popup_msg.middle, new UnityAction( OnClick ) );
         }
     }

@@ -77,9 +77,9 @@ namespace HeadMaster.Event
                         // Number of students the unused points can promote. For example, 25 points
                         // with an up_limit of 10 gives 2.
                         cout = (int) (unuse / level.up_limit);
-                        // Walks skills from None up to 13, filling the batch from lower skill ids
-                        // first. This relies on the enum having no values above 13.
-                        for (s_index = StudentSkill.None; (int) s_index <= 13; s_index++)
+                        // Walks skills from None up to Act, filling the batch from lower skill ids
+                        // first.
+                        for (s_index = StudentSkill.None; (int) s_index <= (int) StudentSkill.Act; s_index++)
                         {
                             count = g_info.GetLevelSkill(level.level, s_index);
                             if (count > 0)
@@ -117,7 +117,7 @@ namespace HeadMaster.Event
                         // example, 0 points give a cout of 0, which still adds an entry with count
                         // 0 at the first non-empty skill.
                         cout = (int) (unuse / level.down_limit);
-                        for (s_index = StudentSkill.None; (int) s_index <= 13; s_index++)
+                        for (s_index = StudentSkill.None; (int) s_index <= (int) StudentSkill.Act; s_index++)
                         {
                             count = g_info.GetLevelSkill(level.level, s_index);
                             if (count > 0)
