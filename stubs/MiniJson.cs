@@ -10,12 +10,6 @@ using System.Text.Json;
 
 public static class MiniJson
 {
-    private static readonly JsonDocumentOptions ReadOptions = new JsonDocumentOptions
-    {
-        AllowTrailingCommas = true,
-        CommentHandling = JsonCommentHandling.Skip
-    };
-
     private static readonly JsonWriterOptions WriteOptions = new JsonWriterOptions
     {
         // Chinese text is written as it is instead of \uXXXX escapes.
@@ -34,7 +28,7 @@ public static class MiniJson
         }
         try
         {
-            using (JsonDocument doc = JsonDocument.Parse(json.TrimStart('\uFEFF'), ReadOptions))
+            using (JsonDocument doc = JsonDocument.Parse(json))
             {
                 return ToObject(doc.RootElement);
             }
@@ -115,13 +109,7 @@ public static class MiniJson
             case double d:
                 writer.WriteNumberValue(double.IsFinite(d) ? d : 0d);
                 break;
-            case decimal m:
-                writer.WriteNumberValue(m);
-                break;
-            case ulong u:
-                writer.WriteNumberValue(u);
-                break;
-            case sbyte or byte or short or ushort or int or uint or long:
+            case int or long:
                 writer.WriteNumberValue(Convert.ToInt64(value, CultureInfo.InvariantCulture));
                 break;
             case IDictionary dict:
