@@ -1,6 +1,7 @@
 // Starts the game headless on the engine stand-in: lays out the scene's root scripts where a scene would,
 // runs frames for the seconds given on the command line, and prints the text screen.
 using System;
+using System.Reflection;
 using UnityEngine;
 
 public static class Program
@@ -26,6 +27,17 @@ public static class Program
 
         var stage = game.StagePanel.AddComponent<StageManager>();
         var handle = game.StagePanel.AddComponent<HandleControl>();
+        // The screens a scene starts hidden: each shows itself when it is opened.
+        foreach (FieldInfo field in typeof(StageManager).GetFields())
+        {
+            (field.GetValue(stage) as GameObject)?.SetActive(false);
+        }
+        stage.GuideControl.gameObject.SetActive(false);
+        foreach (FieldInfo field in typeof(HandleControl).GetFields())
+        {
+            if (field.FieldType.Name.EndsWith("Control"))
+                ((MonoBehaviour)field.GetValue(handle)).gameObject.SetActive(false);
+        }
         stage.ScorePanel.GetComponent<ScoreControl>().UpPanel.transform.GetChild(0).GetChild(2);
         stage.SstatePanel.GetComponent<SstateControl>().UpPanel.transform.GetChild(0).GetChild(2);
         handle.SstateControl.UpPanel.transform.GetChild(0).GetChild(2);

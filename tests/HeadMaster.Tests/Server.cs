@@ -1,0 +1,44 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+
+// Runs the game server stand-in on a free loopback port; the game reaches it through the proxy setting.
+public static class Server
+{
+    private static Process _process;
+    private static int _port;
+
+    public static void Up()
+    {
+        if (_process != null)
+        {
+            return;
+        }
+        if (_port == 0)
+        {
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            _port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            // Read once, by the game's first HttpClient.
+            Environment.SetEnvironmentVariable("http_proxy", "http://127.0.0.1:" + _port);
+            AppDomain.CurrentDomain.ProcessExit += (sender, args) => Down();
+        }
+        var start = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "GameServer.dll") + " " + _port);
+        start.RedirectStandardOutput = true;
+        _process = Process.Start(start);
+        _process.StandardOutput.ReadLine();
+    }
+
+    public static void Down()
+    {
+        if (_process != null)
+        {
+            _process.Kill();
+            _process.WaitForExit();
+            _process = null;
+        }
+    }
+}
