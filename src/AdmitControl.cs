@@ -30,12 +30,9 @@ public class AdmitControl : MonoBehaviour {
     //------关闭事件
     public void OnCloseClick() {
         Hide();
-        // HighTestResultHandler finishes its event from this callback, so it is made once and
-        // then dropped: a second click cannot finish the event twice.
-        var close_event = _close_event;
-        _close_event = null;
-        if (null != close_event) {
-            close_event();
+        // HighTestResultHandler finishes its event from this callback.
+        if (null != _close_event) {
+            _close_event();
         }
     }
     #endregion
