@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using System.Reflection;
 using HeadMaster.Base;
 using HeadMaster.Conf;
 using HeadMaster.Data;
@@ -8,20 +7,8 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-public class MoneyTests : IDisposable
+public class MoneyTests
 {
-    // Every scene loads the config tables into the same ConfManager, and its list tables grow by a copy each
-    // time (doubled triggers, hardware, ...): each test here starts and leaves with empty tables.
-    public MoneyTests()
-    {
-        Dispose();
-    }
-
-    public void Dispose()
-    {
-        typeof(ConfManager).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-    }
-
     // Plays on, answering every other popup, until one with this title is open.
     private static PopupControl PlayTo(string title, int days)
     {

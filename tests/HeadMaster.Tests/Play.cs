@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Reflection;
+using HeadMaster.Conf;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -18,6 +20,8 @@ public static class Play
     public static void Start()
     {
         Server.Up();
+        // The game loads its tables once a run: each scene here starts with none, as a new run does.
+        typeof(ConfManager).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         Environment.SetEnvironmentVariable("HOME", Directory.CreateTempSubdirectory("headmaster").FullName);
         Game = Program.SetUp();
         Stage = Game.StagePanel.GetComponent<StageManager>();

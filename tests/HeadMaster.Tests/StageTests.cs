@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using System.Reflection;
 using HeadMaster.Base;
 using HeadMaster.Conf;
 using HeadMaster.Data;
@@ -8,21 +7,9 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-public class StageTests : IDisposable
+public class StageTests
 {
     private const string Salute = "校长大人:\n\u3000\u3000";
-
-    // Every scene loads the config tables into the same ConfManager, and its list tables grow by a copy each
-    // time (doubled triggers, hardware, ...): each test here starts and leaves with empty tables.
-    public StageTests()
-    {
-        Dispose();
-    }
-
-    public void Dispose()
-    {
-        typeof(ConfManager).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-    }
 
     // Plays on, answering every other popup, until an open popup is the one wanted.
     private static PopupControl PlayUntil(Func<PopupControl, bool> wanted, int days)
