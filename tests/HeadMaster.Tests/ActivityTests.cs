@@ -1,0 +1,139 @@
+using System.Linq;
+using System.Reflection;
+using HeadMaster.Conf;
+using HeadMaster.Data;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+public class ActivityTests
+{
+    // A new school, its guide clicked through, on the given date. The config tables live in a static
+    // that a scene before this one has filled (its list tables would be loaded twice), so it is dropped first.
+    private static SchoolInfo School(int month, int day)
+    {
+        typeof(ConfManager).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+        Play.Start();
+        Play.NewSchool("一中");
+        Play.Stage.TimeManager.Init(1, month, day);
+        return Play.Stage.SchoolInfo;
+    }
+
+    // Plays on, answering every other popup, until the popup titled title is open.
+    private static PopupControl Popup(string title)
+    {
+        var popup = Play.Stage.PopupPanel.GetComponent<PopupControl>();
+        for (int frame = 0; !(Play.Stage.PopupPanel.activeSelf && popup.TitleText.text == title); frame++)
+        {
+            Assert.True(frame < 60 * 40, "no " + title + " by " + Play.Stage.TimeManager.EncodeTime());
+            Play.Answer();
+            Play.Frames(1);
+        }
+        return popup;
+    }
+
+    // The texts of one column of a list's shown rows.
+    private static string[] Column(ListControl list, int column)
+    {
+        return list.transform.Cast<Transform>().Where(row => row.gameObject.activeSelf)
+            .Select(row => row.GetChild(column).GetComponent<Text>().text).ToArray();
+    }
+
+    // The activity screen, opened from the menu: the state column of its rows.
+    private static string[] Actives()
+    {
+        Play.Handle.OnActiveClick();
+        string[] states = Column(Play.Handle.ActiveControl.ListControl, 2);
+        Play.Handle.ActiveControl.OnCloseClick();
+        return states;
+    }
+
+    // Activities are asked on their ask day and held (or missed) on their hold day.
+    [Fact]
+    public void ActivityAskedThenHeld()
+    {
+        SchoolInfo info = School(9, 4);
+        Popup("教师节慰问").LeftButton.onClick.Invoke();
+        PopupControl hold = Popup("教师节慰问");
+        int feel = info.TeacherFeel;
+        Assert.EndsWith("教师节没有慰问，老师们有些失落。", hold.ContentText.text);
+        hold.MiddleButton.onClick.Invoke();
+        Assert.Equal(feel - 5, info.TeacherFeel);
+
+        PopupControl ask = Popup("校庆");
+        Assert.EndsWith("1年校庆将至，举办需要5万，是否举办？", ask.ContentText.text);
+        info.DecreaseMoney(info.Money - 1000);
+        ask.RightButton.onClick.Invoke();
+        Assert.Equal("资金不足！", ask.PromptText.text);
+        info.IncreaseMoney(100000);
+        ask.RightButton.onClick.Invoke();
+        Assert.Equal(51000, info.Money);
+        Assert.Equal(new[] { "未参加", "已报名", "未参加", "未参加" }, Actives());
+
+        Popup("校庆").MiddleButton.onClick.Invoke();
+        Assert.Equal(new[] { "未参加", "剩余1天", "未参加", "未参加" }, Actives());
+    }
+
+    // Cohorts of 20 students of the skill each, enrolled and moved up the given number of years.
+    private static void Cohorts(SchoolInfo info, int cohorts, int years, params StudentSkill[] skills)
+    {
+        for (int year = 0; year < years; year++)
+        {
+            if (year < cohorts)
+            {
+                info.StudentInfo.EnterEnroll();
+                info.StudentInfo.GetGradeInfo(0).SetQualtPoint(100);
+                foreach (StudentSkill skill in skills)
+                {
+                    info.StudentInfo.AppendStudent(0, 1, skill, 20);
+                }
+            }
+            info.StudentInfo.EnterNewYear();
+        }
+    }
+
+    // A contest is announced to the grades it lists and credits those grades when it ends.
+    [Fact]
+    public void ContestBeginsThenEndsForItsGrades()
+    {
+        SchoolInfo info = School(3, 14);
+        Cohorts(info, 3, 3, StudentSkill.Math);
+        for (int i = 0; i < 4; i++)
+        {
+            info.TeacherInfo.AppendTeacher(3, (int)StudentSkill.Math, -44);
+        }
+        PopupControl begin = Popup("竞赛报名");
+        Assert.EndsWith("0-1学年全国数学联赛开始了，我校共有40名学生参赛，其中高一20名、高二20名。", begin.ContentText.text);
+        begin.MiddleButton.onClick.Invoke();
+
+        PopupControl end = Popup("竞赛结果");
+        end.MiddleButton.onClick.Invoke();
+        int first = info.StudentInfo.GetGradeInfo(1).CTestData.GetCount(1);
+        int second = info.StudentInfo.GetGradeInfo(2).CTestData.GetCount(1);
+        Assert.InRange(first, 2, 5);
+        Assert.InRange(second, 2, 5);
+        Assert.Equal(0, info.StudentInfo.GetGradeInfo(3).CTestData.GetCount(1));
+        Assert.EndsWith("0-1学年全国数学联赛结束，我校" + (first + second) + "名学生获得一等奖！", end.ContentText.text);
+    }
+
+    // Graduates with a skill bring medals (listed on the achievement screen) and stories.
+    [Fact]
+    public void GraduatesBringMedalsAndStories()
+    {
+        SchoolInfo info = School(8, 7);
+        Cohorts(info, 1, 4, StudentSkill.Sport, StudentSkill.Math);
+        PopupControl medal = Popup("校友荣誉");
+        Assert.EndsWith("我校校友获得奥运冠军，为母校争了光！", medal.ContentText.text);
+        medal.MiddleButton.onClick.Invoke();
+        PopupControl story = Popup("校友故事");
+        Assert.EndsWith("喜讯：校友成为著名数学家。", story.ContentText.text);
+        story.MiddleButton.onClick.Invoke();
+        Assert.True(info.StudentInfo.StoryData.IsExist(1));
+
+        Play.Stage.TimeManager.Init(2, 8, 7);
+        Popup("校友荣誉").MiddleButton.onClick.Invoke();
+        Play.Handle.OnAchieveClick();
+        Assert.Equal(new[] { "奥运冠军" }, Column(Play.Handle.AchieveControl.ListControl, 0));
+        Assert.Equal(new[] { "2" }, Column(Play.Handle.AchieveControl.ListControl, 1));
+    }
+}
