@@ -1,0 +1,181 @@
+using System.Linq;
+using System.Reflection;
+using HeadMaster.Base;
+using HeadMaster.Conf;
+using HeadMaster.Data;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+public class ScreenTests
+{
+    // A new school on its first day, the guide clicked through and the day's popups answered. The config
+    // tables live in a static that a scene before this one has filled (its list tables would be loaded
+    // twice), so it is dropped first.
+    private static SchoolInfo School()
+    {
+        typeof(ConfManager).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+        Play.Start();
+        Play.NewSchool("一中");
+        while (Play.Stage.State != StageState.Work)
+        {
+            Play.Answer();
+            Play.Frames(1);
+        }
+        return Play.Stage.SchoolInfo;
+    }
+
+    // The texts of one column of a list's shown rows.
+    private static string[] Column(ListControl list, int column)
+    {
+        return list.transform.Cast<Transform>().Where(row => row.gameObject.activeSelf)
+            .Select(row => row.GetChild(column).GetComponent<Text>().text).ToArray();
+    }
+
+    // The texts of one shown row.
+    private static string[] Row(ListControl list, int index, int columns)
+    {
+        Transform row = list.transform.GetChild(index);
+        return Enumerable.Range(0, columns).Select(column => row.GetChild(column).GetComponent<Text>().text).ToArray();
+    }
+
+    // The label of a row's button.
+    private static string Label(ListControl list, int index, int child)
+    {
+        return list.transform.GetChild(index).GetChild(child).GetChild(0).GetComponent<Text>().text;
+    }
+
+    // The status screen shows the school; its name card refuses an empty or unchanged name and takes a new
+    // one for NameRepute.
+    [Fact]
+    public void StatusScreenRenamesTheSchool()
+    {
+        SchoolInfo info = School();
+        int repute = info.Repute;
+        Play.Handle.OnDetailClick();
+        StatusControl status = Play.Handle.StatusControl;
+        Assert.Equal("一中高中", status.NameText.text);
+        Assert.Equal(info.Prestige.ToString(), status.PrestigeText.text);
+        Assert.Equal(info.CalcScore().ToString(), status.ScoreText.text);
+
+        status.OnNameClick();
+        NameControl name = status.NameControl;
+        Assert.Equal("名声下降10", name.EffectPrompt.text);
+        name.OnConfirmClick();
+        Assert.Equal("请先输入名称！", name.PromptText.text);
+        name.NewInput.text = "一中";
+        name.OnConfirmClick();
+        Assert.Equal("名字没有变化！", name.PromptText.text);
+        Assert.Equal(repute, info.Repute);
+        name.NewInput.text = "二中";
+        name.OnConfirmClick();
+        Assert.False(name.gameObject.activeSelf);
+        Assert.Equal("二中高中", status.NameText.text);
+        Assert.Equal((repute - 10).ToString(), status.ReputeText.text);
+    }
+
+    // Publicity buys repute up to the level's limit with money there is; prestige and score lists show it.
+    [Fact]
+    public void StatusScreenSpreadsRepute()
+    {
+        SchoolInfo info = School();
+        Play.Handle.OnDetailClick();
+        StatusControl status = Play.Handle.StatusControl;
+        status.OnSpreadClick();
+        SpreadControl spread = status.SpreadControl;
+        Assert.Equal(new[] { "0", "默默无闻", "200", "最大20万", "每1000增加1点" },
+            new[] { spread.NowText.text, spread.NowExtra.text, spread.UpText.text, spread.UseExtra.text, spread.UpExtra.text });
+        spread.UseInput.text = "300000";
+        spread.OnConfirmClick();
+        Assert.Equal("金额超过最大限制！", spread.PromptText.text);
+        info.DecreaseMoney(info.Money - 100000);
+        spread.UseInput.text = "200000";
+        spread.OnConfirmClick();
+        Assert.Equal("宣传费用不足！", spread.PromptText.text);
+        info.IncreaseMoney(100000);
+        spread.OnConfirmClick();
+        Assert.Equal(0, info.Money);
+        Assert.Equal("200", status.ReputeText.text);
+
+        status.OnPrestigeClick();
+        ListControl prestige = status.PrestigeControl.ListControl;
+        Assert.Equal(new[] { "师资", "高考", "设施", "竞赛", "名人", "名声" }, Column(prestige, 0));
+        Assert.Equal(new[] { "名声", "20", "100", "300" }, Row(prestige, 5, 4));
+        status.OnScoreClick();
+        Assert.Equal(new[] { "名声", "100" }, Row(status.PointControl.ListControl, 5, 2));
+    }
+
+    // Each kind lists its policies to enact (refused with too little money) until one is in force, which
+    // can be cancelled.
+    [Fact]
+    public void PolicyScreenEnactsAndCancels()
+    {
+        SchoolInfo info = School();
+        Play.Handle.OnPolicyClick();
+        PolicyControl policy = Play.Handle.PolicyControl;
+        Assert.Equal(new[] { "晚自习", "猎头招聘" }, Column(policy.ListControl, 1));
+        Assert.Equal("实行", Label(policy.ListControl, 0, 2));
+        Assert.Equal("委托", Label(policy.ListControl, 1, 2));
+
+        Play.Click(policy.ListControl.transform.GetChild(0).GetChild(2));
+        Assert.Equal("晚自习", policy.PromptControl.TitleText.text);
+        long money = info.Money;
+        info.DecreaseMoney(money - 1000);
+        Play.Click(policy.PromptControl.RightButton.transform);
+        Assert.Equal("资金不足！", policy.PromptControl.PromptText.text);
+        info.IncreaseMoney(money - 1000);
+        Play.Click(policy.PromptControl.RightButton.transform);
+        Assert.Equal(money - 50000, info.Money);
+        Assert.True(info.PolicyInfo.HasExist(2));
+        Assert.Equal("取消", Label(policy.ListControl, 0, 2));
+        Assert.Equal("委托", Label(policy.ListControl, 1, 2));
+
+        Play.Click(policy.ListControl.transform.GetChild(0).GetChild(2));
+        Assert.False(info.PolicyInfo.HasExist(2));
+        Assert.Equal("实行", Label(policy.ListControl, 0, 2));
+    }
+
+    // Clubs are founded and dismissed only while teaching runs.
+    [Fact]
+    public void CorporScreenFoundsClubsInTerm()
+    {
+        SchoolInfo info = School();
+        Play.Handle.OnCorporClick();
+        CorporControl corpor = Play.Handle.CorporControl;
+        Assert.Equal(new[] { "1", "篮球社", "培养体育特长", "2" }, Row(corpor.ListControl, 0, 4));
+        Assert.Equal("成立", Label(corpor.ListControl, 0, 4));
+        Play.Click(corpor.ListControl.transform.GetChild(0).GetChild(4));
+        Assert.Equal("只有在上课期间才能调整社团！", corpor.PromptControl.ContentText.text);
+        Play.Click(corpor.PromptControl.MiddleButton.transform);
+
+        info.TeachStart(false);
+        Play.Click(corpor.ListControl.transform.GetChild(0).GetChild(4));
+        Assert.Equal("成立篮球社每周占用2课时（现已占用0课时），是否成立？", corpor.PromptControl.ContentText.text);
+        Play.Click(corpor.PromptControl.RightButton.transform);
+        Assert.True(info.CorporInfo.HasExist(1));
+        Assert.Equal("解散", Label(corpor.ListControl, 0, 4));
+        Assert.Equal("2.0", corpor.TotalText.text);
+        Play.Click(corpor.ListControl.transform.GetChild(0).GetChild(4));
+        Assert.False(info.CorporInfo.HasExist(1));
+        Assert.Equal("成立", Label(corpor.ListControl, 0, 4));
+    }
+
+    // The budget forecasts each month's costs up to BudgetMonth of next year and names the month money runs out.
+    [Fact]
+    public void BudgetScreenForecastsMonths()
+    {
+        SchoolInfo info = School();
+        int month = info.TeacherInfo.TotalWage() + info.HardwareInfo.GetKeepFee();
+        Play.Handle.OnBudgetClick();
+        BudgetControl budget = Play.Handle.BudgetControl;
+        Assert.Equal(new[] { "1-7", "1-8", "1-9", "1-10", "1-11", "1-12", "2-1", "2-2", "2-3", "2-4", "2-5", "2-6" },
+            Column(budget.ListControl, 0));
+        Assert.Equal(new[] { "1-9", "4.6万", "9000", "0", "0" }, Row(budget.ListControl, 2, 5));
+        Assert.Equal("按当前开支，资金可维持到明年6月，届时剩余" + CommonTool.ValueToCStr(info.Money - 12 * month) + "。", budget.PromptText.text);
+        budget.OnCloseClick();
+
+        info.DecreaseMoney(info.Money - 3 * month - 1);
+        Play.Handle.OnBudgetClick();
+        Assert.Equal("按当前开支，今年10月资金将不足！", budget.PromptText.text);
+    }
+}
