@@ -178,4 +178,109 @@ public class ScreenTests
         Play.Handle.OnBudgetClick();
         Assert.Equal("按当前开支，今年10月资金将不足！", budget.PromptText.text);
     }
+
+    // The staff screens: teaching capacity per subject, wages per level, this year's retirements, and the
+    // levels' capacity and promotion cost per subject.
+    [Fact]
+    public void TeacherScreensListTheStaff()
+    {
+        SchoolInfo info = School();
+        info.TeacherInfo.AppendTeacher(1, 4, 1 - 60);
+        Play.Handle.OnTstateClick();
+        ListControl state = Play.Handle.TstateControl.ListControl;
+        Assert.Equal(new[] { "物理", "3", "300" }, Row(state, 3, 3));
+        Assert.Equal(new[] { "音乐", "0", "0", "未知", "未知" }, Row(state, 10, 5));
+
+        Play.Handle.OnTwageClick();
+        ListControl wage = Play.Handle.TwageControl.ListControl;
+        Assert.Equal(new[] { "总计", "一级教师", "特级教师" }, Column(wage, 0));
+        Assert.Equal(new[] { "22", "21", "1" }, Column(wage, 1));
+        Assert.Equal(new[] { "4.8万", "4.2万", "6000" }, Column(wage, 2));
+
+        Play.Handle.OnRetireClick();
+        TretireControl retire = Play.Handle.TretireControl;
+        Assert.Equal("今年8月底教师退休情况如下", retire.PromptText.text);
+        Assert.Equal(new[] { "语文", "2", "0" }, Row(retire.ListControl, 0, 3));
+        Assert.Equal(new[] { "物理", "3", "1" }, Row(retire.ListControl, 3, 3));
+
+        Play.Handle.OnThelpClick();
+        ThelpControl help = Play.Handle.ThelpControl;
+        Assert.Equal(15, Column(help.LeftList, 0).Length);
+        Assert.Equal(new[] { "一级教师", "高级教师", "特级教师" }, Column(help.RightList, 0));
+        Assert.Equal(new[] { "50", "50", "50" }, Column(help.RightList, 1));
+        Assert.Equal(new[] { "20", "40", "不能提升" }, Column(help.RightList, 2));
+        Play.Click(help.LeftList.transform.GetChild(3));
+        Assert.Equal(new[] { "100", "100", "100" }, Column(help.RightList, 1));
+    }
+
+    // Teachers per subject and level: one is fired for its fee (not the last of a compulsory subject) and
+    // one promoted once its subject has the growth points.
+    [Fact]
+    public void TdetailFiresAndPromotesTeachers()
+    {
+        SchoolInfo info = School();
+        Play.Handle.OnTdetailClick();
+        TdetailControl detail = Play.Handle.TdetailControl;
+        Assert.Equal(new[] { "总和", "一级教师", "高级教师", "特级教师" }, Column(detail.RightList, 0));
+        Assert.Equal(new[] { "21", "20", "0", "1" }, Column(detail.RightList, 1));
+        Play.Click(detail.LeftList.transform.GetChild(0));
+        Assert.Equal(new[] { "2", "2", "0", "0" }, Column(detail.RightList, 1));
+
+        long money = info.Money;
+        Play.Click(detail.RightList.transform.GetChild(1).GetChild(3));
+        Assert.EndsWith("一级教师（语文）需支付补偿金5000，是否解聘？", detail.PromptControl.ContentText.text);
+        Play.Click(detail.PromptControl.RightButton.transform);
+        Assert.Equal(money - 5000, info.Money);
+        Assert.Equal(new[] { "1", "1", "0", "0" }, Column(detail.RightList, 1));
+        Play.Click(detail.RightList.transform.GetChild(1).GetChild(3));
+        Assert.Equal("语文是必修课，不能解聘唯一的语文教师！", detail.PromptControl.ContentText.text);
+        Play.Click(detail.PromptControl.MiddleButton.transform);
+
+        Play.Click(detail.RightList.transform.GetChild(1).GetChild(2));
+        Play.Click(detail.PromptControl.RightButton.transform);
+        Assert.Equal("语文教学成长点不足！", detail.PromptControl.PromptText.text);
+        info.TeacherInfo.UpdTeachGrow(1, 20);
+        Play.Click(detail.PromptControl.RightButton.transform);
+        Assert.Equal(new[] { "1", "0", "1", "0" }, Column(detail.RightList, 1));
+    }
+
+    // The student screens: counts per grade and level, a grade's growth, and its courses (none shown before
+    // any grade studies).
+    [Fact]
+    public void StudentScreensShowGradesAndCourses()
+    {
+        SchoolInfo info = School();
+        Play.Handle.OnScourseClick();
+        ScourseControl course = Play.Handle.ScourseControl;
+        Assert.True(course.MsgPanel.activeSelf);
+        course.OnCloseClick();
+
+        info.StudentInfo.EnterEnroll();
+        info.StudentInfo.AppendStudent(0, 1, StudentSkill.None, 30);
+        info.StudentInfo.AppendStudent(0, 2, StudentSkill.Math, 10);
+        info.StudentInfo.EnterNewYear();
+        info.StudentInfo.EnterEnroll();
+        info.StudentInfo.AppendStudent(0, 3, StudentSkill.None, 5);
+        info.StudentInfo.GetGradeInfo(1).SetQualtPoint(12.5f);
+        info.CourseInfo.SetCourse(1, 2, 6);
+        info.CourseInfo.SetCourse(1, 10, 3);
+
+        Play.Handle.OnSdetailClick();
+        SdetailControl detail = Play.Handle.SdetailControl;
+        Assert.Equal(new[] { "高一", "新生" }, Column(detail.LeftList, 0));
+        Assert.Equal(new[] { "45", "30", "10", "5" }, Column(detail.RightList, 1));
+        Play.Click(detail.LeftList.transform.GetChild(0));
+        Assert.Equal(new[] { "40", "30", "10", "0" }, Column(detail.RightList, 1));
+
+        Play.Handle.OnSstateClick();
+        SstateControl state = Play.Handle.SstateControl;
+        Assert.Equal(new[] { "学习成长", "素质成长", "素质总值", "情绪成长", "情绪总值" }, Column(state.ListControl, 0));
+        Assert.Equal(new[] { "素质总值", "12.50" }, Row(state.ListControl, 2, 2));
+
+        Play.Handle.OnScourseClick();
+        Assert.False(course.MsgPanel.activeSelf);
+        Assert.Equal(new[] { "数学", "体育" }, Column(course.ListControl, 0));
+        Assert.Equal(new[] { "6", "3" }, Column(course.ListControl, 1));
+        Assert.Equal(new[] { "6", "-3" }, Column(course.ListControl, 2));
+    }
 }
