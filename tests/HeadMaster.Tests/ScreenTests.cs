@@ -283,4 +283,99 @@ public class ScreenTests
         Assert.Equal(new[] { "6", "3" }, Column(course.ListControl, 1));
         Assert.Equal(new[] { "6", "-3" }, Column(course.ListControl, 2));
     }
+
+    // The build screen builds a kind at the chosen level on free area with money there is, and expands the
+    // campus; a building still under construction gives no effect.
+    [Fact]
+    public void HbuildBuildsAndExpands()
+    {
+        SchoolInfo info = School();
+        Play.Handle.OnHbuildClick();
+        HbuildControl build = Play.Handle.HbuildControl;
+        Assert.Equal("2000", build.RestAreaText.text);
+        Assert.Equal(new[] { "教学楼", "办公楼", "操场" }, Column(build.ListControl, 0));
+        Assert.Equal(new[] { "2", "1", "1" }, Column(build.ListControl, 1));
+        Assert.Equal(new[] { "200", "30", "不限" }, Column(build.ListControl, 2));
+        Play.Click(build.ListControl.transform.GetChild(2).GetChild(3));
+        Play.Click(build.ConfirmButton.transform);
+        Assert.Equal("学校面积不够！", build.PromptText.text);
+
+        build.OnExpandClick();
+        build.LevelDrop.value = 1;
+        Assert.Equal("450000", build.CostText.text);
+        info.DecreaseMoney(info.Money - 400000);
+        Play.Click(build.ConfirmButton.transform);
+        Assert.Equal("扩建费用不足！", build.PromptText.text);
+        info.IncreaseMoney(600000);
+        Play.Click(build.ConfirmButton.transform);
+        Assert.Equal("7000", build.RestAreaText.text);
+
+        Play.Click(build.ListControl.transform.GetChild(0).GetChild(3));
+        build.LevelDrop.value = 1;
+        Assert.Equal("500000", build.CostText.text);
+        Play.Click(build.ConfirmButton.transform);
+        Assert.Equal(50000, info.Money);
+        Assert.Equal("5000", build.RestAreaText.text);
+        Assert.Equal(new[] { "教学楼", "3", "300" }, Row(build.ListControl, 0, 3));
+        Assert.Equal(1f, info.HardwareInfo.GetEffect(10200));
+        Play.Click(build.ListControl.transform.GetChild(1).GetChild(3));
+        Play.Click(build.ConfirmButton.transform);
+        Assert.Equal("建造费用不足！", build.PromptText.text);
+    }
+
+    // The hardware screens: buildings per kind (one upgraded for its cost; the last of a required kind is
+    // not pulled down), each kind against its needs, upkeep per level, and every level's capacity and effect.
+    [Fact]
+    public void HardwareScreensListBuildings()
+    {
+        SchoolInfo info = School();
+        Play.Handle.OnHdetailClick();
+        HdetailControl detail = Play.Handle.HdetailControl;
+        Assert.Equal(new[] { "教学楼", "办公楼", "操场" }, Column(detail.LeftList, 0));
+        Assert.Equal(new[] { "普通教学楼", "普通教学楼" }, Column(detail.RightList, 0));
+        long money = info.Money;
+        Play.Click(detail.RightList.transform.GetChild(0).GetChild(3));
+        Assert.Equal("普通教学楼升级需要200000，升级后每月维护费5000，是否升级？", detail.PromptControl.ContentText.text);
+        Play.Click(detail.PromptControl.RightButton.transform);
+        Assert.Equal(money - 200000, info.Money);
+        Assert.Equal(new[] { "普通教学楼", "升级中，剩余30天" }, Row(detail.RightList, 1, 2));
+        Play.Click(detail.LeftList.transform.GetChild(1));
+        Play.Click(detail.RightList.transform.GetChild(0).GetChild(2));
+        Assert.Equal("办公楼数量不足，不能拆除！", detail.PromptControl.ContentText.text);
+        Play.Click(detail.PromptControl.MiddleButton.transform);
+
+        Play.Handle.OnHstateClick();
+        ListControl state = Play.Handle.HstateControl.ListControl;
+        Assert.Equal(new[] { "教学楼", "2", "200" }, Row(state, 0, 3));
+        Assert.Equal(new[] { "办公楼", "1", "30", "21", "足够" }, Row(state, 1, 5));
+        Play.Handle.OnHkeepClick();
+        ListControl keep = Play.Handle.HkeepControl.ListControl;
+        Assert.Equal(new[] { "总计", "普通教学楼", "普通办公楼", "标准操场" }, Column(keep, 0));
+        Assert.Equal(new[] { "4", "2", "1", "1" }, Column(keep, 1));
+        Assert.Equal(new[] { "9000", "6000", "2000", "1000" }, Column(keep, 2));
+        Play.Handle.OnHhelpClick();
+        ListControl help = Play.Handle.HhelpControl.ListControl;
+        Assert.Equal(new[] { "普通教学楼", "现代教学楼", "普通办公楼", "标准操场" }, Column(help, 0));
+        Assert.Equal(new[] { "100", "100", "30", "不限" }, Column(help, 1));
+        Assert.Equal(new[] { "学习效率", "学习效率", "容纳教师", "特长发展" }, Column(help, 2));
+    }
+
+    // The start screen's slideshow fades each sprite in and out in turn.
+    [Fact]
+    public void SlideshowCyclesWithFades()
+    {
+        typeof(ConfManager).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+        Play.Start();
+        ImageControl slides = Play.Game.StartPanel.GetComponent<ImageControl>();
+        Sprite first = slides.ShowSprites[0];
+        Sprite second = new Sprite();
+        slides.ShowSprites = new[] { first, second };
+        Assert.Same(first, slides.ShowImage.sprite);
+        float alpha = slides.ShowImage.color.a;
+        Play.Frames(Application.targetFrameRate * 3 / 2);
+        Assert.True(slides.ShowImage.color.a > alpha + 0.1f);
+        Assert.Same(first, slides.ShowImage.sprite);
+        Play.Frames(Application.targetFrameRate * 15 / 2);
+        Assert.Same(second, slides.ShowImage.sprite);
+    }
 }
