@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using System.Reflection;
 using HeadMaster.Conf;
@@ -6,13 +7,23 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-public class ActivityTests
+public class ActivityTests : IDisposable
 {
-    // A new school, its guide clicked through, on the given date. The config tables live in a static
-    // that a scene before this one has filled (its list tables would be loaded twice), so it is dropped first.
-    private static SchoolInfo School(int month, int day)
+    // The config tables live in a static that each scene's start loads again (its list tables twice over),
+    // so every test starts, and leaves, with none loaded.
+    public ActivityTests()
+    {
+        Dispose();
+    }
+
+    public void Dispose()
     {
         typeof(ConfManager).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+    }
+
+    // A new school, its guide clicked through, on the given date.
+    private static SchoolInfo School(int month, int day)
+    {
         Play.Start();
         Play.NewSchool("一中");
         Play.Stage.TimeManager.Init(1, month, day);

@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using System.Reflection;
 using HeadMaster.Base;
@@ -7,14 +8,23 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-public class ScreenTests
+public class ScreenTests : IDisposable
 {
-    // A new school on its first day, the guide clicked through and the day's popups answered. The config
-    // tables live in a static that a scene before this one has filled (its list tables would be loaded
-    // twice), so it is dropped first.
-    private static SchoolInfo School()
+    // The config tables live in a static that each scene's start loads again (its list tables twice over),
+    // so every test starts, and leaves, with none loaded.
+    public ScreenTests()
+    {
+        Dispose();
+    }
+
+    public void Dispose()
     {
         typeof(ConfManager).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+    }
+
+    // A new school on its first day, the guide clicked through and the day's popups answered.
+    private static SchoolInfo School()
+    {
         Play.Start();
         Play.NewSchool("一中");
         while (Play.Stage.State != StageState.Work)
@@ -364,7 +374,6 @@ public class ScreenTests
     [Fact]
     public void SlideshowCyclesWithFades()
     {
-        typeof(ConfManager).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         Play.Start();
         ImageControl slides = Play.Game.StartPanel.GetComponent<ImageControl>();
         Sprite first = slides.ShowSprites[0];
