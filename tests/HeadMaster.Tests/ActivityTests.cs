@@ -1,26 +1,13 @@
 using System;
 using System.Linq;
-using System.Reflection;
 using HeadMaster.Conf;
 using HeadMaster.Data;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-public class ActivityTests : IDisposable
+public class ActivityTests
 {
-    // The config tables live in a static that each scene's start loads again (its list tables twice over),
-    // so every test starts, and leaves, with none loaded.
-    public ActivityTests()
-    {
-        Dispose();
-    }
-
-    public void Dispose()
-    {
-        typeof(ConfManager).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-    }
-
     // A new school, its guide clicked through, on the given date.
     private static SchoolInfo School(int month, int day)
     {

@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using System.Reflection;
 using HeadMaster.Base;
 using HeadMaster.Conf;
 using HeadMaster.Data;
@@ -8,20 +7,8 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-public class ScreenTests : IDisposable
+public class ScreenTests
 {
-    // The config tables live in a static that each scene's start loads again (its list tables twice over),
-    // so every test starts, and leaves, with none loaded.
-    public ScreenTests()
-    {
-        Dispose();
-    }
-
-    public void Dispose()
-    {
-        typeof(ConfManager).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-    }
-
     // A new school on its first day, the guide clicked through and the day's popups answered.
     private static SchoolInfo School()
     {
