@@ -83,4 +83,83 @@ public class StudentTests
         Assert.InRange(school.EnrollInfo.GradePlan(1), 147, 153);
         Assert.InRange(school.EnrollInfo.GradeTarget(1, false), 147, 153);
     }
+
+    // Each term opens with a course panel per grade (refusing a lesson past the total or below a subject's
+    // least) and closes for the holidays; study from a subject stops growing at its study_max.
+    [Fact]
+    public void TermsOpenWithCoursesPerGrade()
+    {
+        Play.Start();
+        Play.NewSchool("一中");
+        SchoolInfo school = Play.Stage.SchoolInfo;
+        school.StudentInfo.EnterEnroll();
+        school.StudentInfo.AppendStudent(0, 1, StudentSkill.None, 40);
+        school.StudentInfo.EnterNewYear();
+        Play.Stage.TimeManager.Init(1, 8, 31);
+
+        Until("学年开学了");
+        Play.Click(Popup.MiddleButton.transform);
+        var course = Play.Stage.CoursePanel.GetComponent<CourseControl>();
+        Assert.Equal("高一课程安排", course.TitleText.text);
+        Assert.Equal("地理", Cell(course.ListControl, 8, 0));
+        Play.Click(course.ListControl.transform.GetChild(8).GetChild(2));
+        Assert.Equal("没有剩余课程了！", course.PromptText.text);
+        Play.Click(course.ListControl.transform.GetChild(8).GetChild(3));
+        Assert.Equal("不能低于默认最少课程数！", course.PromptText.text);
+        course.OnConfirmClick();
+        Assert.Equal("高二课程安排", course.TitleText.text);
+        course.OnConfirmClick();
+        Assert.True(school.Teach);
+        Assert.Equal(40, school.StudentInfo.GradeCount(2));
+        Assert.Equal(2, school.CourseInfo.GetCourse(2, 9));
+
+        school.CourseInfo.SetCourse(1, 9, 3);
+        school.CourseInfo.SetCourse(2, 9, 7);
+        Play.Days(1);
+        Assert.Equal(school.StudentInfo.GetGradeInfo(1).DayStudy, school.StudentInfo.GetGradeInfo(2).DayStudy);
+
+        Play.Stage.TimeManager.Init(2, 1, 19);
+        Until("第一学期结束");
+        Play.Click(Popup.MiddleButton.transform);
+        Assert.False(school.Teach);
+        Until("第二学期开学了");
+        Play.Click(Popup.MiddleButton.transform);
+        Assert.Equal("高一课程安排", course.TitleText.text);
+        course.OnConfirmClick();
+        course.OnConfirmClick();
+        Assert.True(school.Teach);
+    }
+
+    // On the month's study day, students of a level with enough unused study move up a level, whatever
+    // their skill; with too little they move down.
+    [Fact]
+    public void StudyMovesStudentsOfEverySkill()
+    {
+        Play.Start();
+        Play.NewSchool("一中");
+        StudentInfo students = Play.Stage.SchoolInfo.StudentInfo;
+        students.EnterEnroll();
+        students.AppendStudent(0, 1, StudentSkill.Dance, 2);
+        students.AppendStudent(0, 1, StudentSkill.Act, 2);
+        students.EnterNewYear();
+        Play.Stage.TimeManager.Init(1, 8, 31);
+        Play.Days(2);
+        Play.Stage.TimeManager.Init(1, 9, 18);
+        GradeInfo grade = students.GetGradeInfo(2);
+        grade.UpdStudyPoint(301, false);
+
+        Until("学生上升到");
+        Assert.Equal("校长大人:\n\u3000\u3000本月4名普通生学生上升到优秀生。", Popup.ContentText.text);
+        Play.Click(Popup.MiddleButton.transform);
+        Assert.Equal(2, grade.GetLevelSkill(2, StudentSkill.Dance));
+        Assert.Equal(2, grade.GetLevelSkill(2, StudentSkill.Act));
+
+        Play.Stage.TimeManager.Init(1, 10, 19);
+        grade.UseStudyPoint(2, grade.GetUnuseStudy(2) + 350);
+        Until("学生下降到");
+        Assert.Equal("校长大人:\n\u3000\u3000本月3名优秀生学生下降到普通生。", Popup.ContentText.text);
+        Play.Click(Popup.MiddleButton.transform);
+        Assert.Equal(2, grade.GetLevelSkill(1, StudentSkill.Dance));
+        Assert.Equal(1, grade.GetLevelSkill(1, StudentSkill.Act));
+    }
 }
