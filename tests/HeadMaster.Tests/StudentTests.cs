@@ -162,4 +162,71 @@ public class StudentTests
         Assert.Equal(2, grade.GetLevelSkill(1, StudentSkill.Dance));
         Assert.Equal(1, grade.GetLevelSkill(1, StudentSkill.Act));
     }
+
+    // A school whose first intake, enrolled over the summer as planned, has started its first year.
+    private static StudentInfo FirstYear()
+    {
+        Play.Start();
+        Play.NewSchool("一中");
+        Play.Days(55);
+        Play.Stage.TimeManager.Init(1, 8, 31);
+        Play.Days(2);
+        return Play.Stage.SchoolInfo.StudentInfo;
+    }
+
+    // In winter, students join a grade short of its enrollment target, paying fees, and leave one over it,
+    // asking their fees back, which wait for the money.
+    [Fact]
+    public void WinterTransfersMoveStudentsTowardTheTarget()
+    {
+        StudentInfo students = FirstYear();
+        SchoolInfo school = Play.Stage.SchoolInfo;
+        students.RemoveStudent(1, 1, StudentSkill.None, 50);
+        Play.Stage.TimeManager.Init(2, 1, 20);
+
+        Until("想插班进入1年级");
+        int count = students.GradeCount(1) + Number(@"有(\d+)名");
+        long money = school.Money;
+        Play.Click(Popup.RightButton.transform);
+        Assert.Equal(count, students.GradeCount(1));
+        Assert.True(school.Money > money);
+
+        students.AppendStudent(1, 1, StudentSkill.None, 100);
+        Until("1年级学生要转学");
+        count = students.GradeCount(1);
+        money = school.Money;
+        school.DecreaseMoney(money);
+        Play.Click(Popup.RightButton.transform);
+        Assert.Equal("资金不足！", Popup.PromptText.text);
+        Assert.Equal(count, students.GradeCount(1));
+        school.IncreaseMoney(money);
+        count -= Number(@"有(\d+)名");
+        Play.Click(Popup.RightButton.transform);
+        Assert.Equal(count, students.GradeCount(1));
+        Assert.True(school.Money < money);
+    }
+
+    // In summer, students ask to join next year's grade short of its target, paying fees, and leave one
+    // over it.
+    [Fact]
+    public void SummerTransfersMoveStudentsTowardTheTarget()
+    {
+        StudentInfo students = FirstYear();
+        SchoolInfo school = Play.Stage.SchoolInfo;
+        students.RemoveStudent(1, 1, StudentSkill.None, 50);
+        Play.Stage.TimeManager.Init(2, 7, 4);
+
+        Until("想转入2年级");
+        int count = students.GradeCount(1) + Number(@"有(\d+)名");
+        long money = school.Money + Number(@"择校费(\d+)");
+        Play.Click(Popup.RightButton.transform);
+        Assert.Equal(count, students.GradeCount(1));
+        Assert.Equal(money, school.Money);
+
+        students.AppendStudent(1, 1, StudentSkill.None, 100);
+        Until("从2年级转走了");
+        count = students.GradeCount(1) - Number(@"有(\d+)名");
+        Play.Click(Popup.MiddleButton.transform);
+        Assert.Equal(count, students.GradeCount(1));
+    }
 }
