@@ -219,14 +219,15 @@ namespace HeadMaster.Data
         }
 
         /// <summary>
-        /// Builds a label from the year span. For example, a year of 2019 gives "2019-2020学年高考成绩".
+        /// Builds a label from the school year the June exam ends. For example, a year of 2020 gives
+        /// "2019-2020学年高考成绩".
         /// </summary>
         public string GetName()
         {
             StringBuilder sb = new StringBuilder(); 
-            sb.Append(_year);
+            sb.Append(_year - 1);
             sb.Append("-");
-            sb.Append(_year + 1);
+            sb.Append(_year);
             sb.Append("学年");
             sb.Append("高考成绩");
             return sb.ToString();
