@@ -31,17 +31,23 @@ public class StudentTests
         return list.transform.GetChild(row).GetChild(column).GetComponent<Text>().text;
     }
 
-    // The plan screen refuses an empty, too large or unaffordable plan; applicants come in batches up to the
-    // plan, and the plan is kept as a percent of the expected count.
-    [Fact]
-    public void EnrollmentAdmitsBatchesUpToThePlan()
+    // The enrollment popup's plan screen, on a new school.
+    private static EnrollControl PlanScreen()
     {
         Play.Start();
         Play.NewSchool("一中");
-        SchoolInfo school = Play.Stage.SchoolInfo;
         Until("请制定招生计划");
         Play.Click(Popup.MiddleButton.transform);
-        var enroll = Play.Stage.EnrollPanel.GetComponent<EnrollControl>();
+        return Play.Stage.EnrollPanel.GetComponent<EnrollControl>();
+    }
+
+    // The plan screen refuses an empty, too large or unaffordable plan, helps with the fees per level, and
+    // keeps the plan as a percent of the expected count.
+    [Fact]
+    public void EnrollmentPlanIsCheckedAndKeptAsPercent()
+    {
+        EnrollControl enroll = PlanScreen();
+        SchoolInfo school = Play.Stage.SchoolInfo;
         Assert.Equal("200", enroll.ActualText.text);
         enroll.OnHelpClick();
         Assert.Equal("2400", Cell(enroll.EhelpControl.ListControl, 1, 1));
@@ -61,33 +67,42 @@ public class StudentTests
         enroll.OnConfirmClick();
         Assert.Equal("资金不足！", enroll.PromptText.text);
         school.IncreaseMoney(money - 1);
-        int expect = int.Parse(enroll.ExpectText.text);
         enroll.OnConfirmClick();
         Assert.False(enroll.gameObject.activeSelf);
         Assert.Equal(money - 50000, school.Money);
-        Assert.Equal((int)(150 * 100f / expect + 0.5f), school.EnrollInfo.EnrollRatio);
+        Assert.Equal((int)(15000f / int.Parse(enroll.ExpectText.text) + 0.5f), school.EnrollInfo.EnrollRatio);
+    }
+
+    // Applicants come in batches, each admitted with its fees or turned away, until the plan is full; the
+    // intake's plan and target then stay what was planned.
+    [Fact]
+    public void EnrollmentAdmitsBatchesUpToThePlan()
+    {
+        EnrollControl enroll = PlanScreen();
+        SchoolInfo school = Play.Stage.SchoolInfo;
+        enroll.PlanInput.text = "150";
+        enroll.OnConfirmClick();
 
         Until("名新生报名");
         int count = Number(@"(\d+)名新生");
-        money = school.Money;
+        long money = school.Money + Number(@"择校费(\d+)");
         Play.Click(Popup.RightButton.transform);
         Assert.Equal(count, school.StudentInfo.GradeCount(0));
-        Assert.Equal(money + Number(@"择校费(\d+)"), school.Money);
+        Assert.Equal(money, school.Money);
         Until("名新生报名");
         Play.Click(Popup.LeftButton.transform);
         Assert.Equal(count, school.StudentInfo.GradeCount(0));
 
         Until("招生结束");
-        Assert.Equal(150, school.StudentInfo.GradeCount(0));
+        Assert.Contains("共录取新生150名", Popup.ContentText.text);
         Play.Click(Popup.MiddleButton.transform);
+        Assert.Equal(150, school.StudentInfo.GradeCount(0));
         Assert.InRange(school.EnrollInfo.GradePlan(1), 147, 153);
         Assert.InRange(school.EnrollInfo.GradeTarget(1, false), 147, 153);
     }
 
-    // Each term opens with a course panel per grade (refusing a lesson past the total or below a subject's
-    // least) and closes for the holidays; study from a subject stops growing at its study_max.
-    [Fact]
-    public void TermsOpenWithCoursesPerGrade()
+    // A school with a first-year grade of 40 on the last day of its summer holiday.
+    private static SchoolInfo SecondYear()
     {
         Play.Start();
         Play.NewSchool("一中");
@@ -96,8 +111,17 @@ public class StudentTests
         school.StudentInfo.AppendStudent(0, 1, StudentSkill.None, 40);
         school.StudentInfo.EnterNewYear();
         Play.Stage.TimeManager.Init(1, 8, 31);
+        return school;
+    }
 
+    // The school year opens with tuition and a course panel per grade, refusing a lesson past the total or
+    // below a subject's least; study from a subject stops growing at its study_max.
+    [Fact]
+    public void SchoolYearOpensWithCoursesPerGrade()
+    {
+        SchoolInfo school = SecondYear();
         Until("学年开学了");
+        long money = school.Money + Number(@"学费收入(\d+)");
         Play.Click(Popup.MiddleButton.transform);
         var course = Play.Stage.CoursePanel.GetComponent<CourseControl>();
         Assert.Equal("高一课程安排", course.TitleText.text);
@@ -110,6 +134,7 @@ public class StudentTests
         Assert.Equal("高二课程安排", course.TitleText.text);
         course.OnConfirmClick();
         Assert.True(school.Teach);
+        Assert.Equal(money, school.Money);
         Assert.Equal(40, school.StudentInfo.GradeCount(2));
         Assert.Equal(2, school.CourseInfo.GetCourse(2, 9));
 
@@ -117,17 +142,29 @@ public class StudentTests
         school.CourseInfo.SetCourse(2, 9, 7);
         Play.Days(1);
         Assert.Equal(school.StudentInfo.GetGradeInfo(1).DayStudy, school.StudentInfo.GetGradeInfo(2).DayStudy);
+    }
 
+    // The first term closes for the winter holiday and the second opens with a course panel per grade.
+    [Fact]
+    public void SecondTermOpensAfterTheWinterHoliday()
+    {
+        SchoolInfo school = SecondYear();
+        Play.Days(2);
         Play.Stage.TimeManager.Init(2, 1, 19);
         Until("第一学期结束");
         Play.Click(Popup.MiddleButton.transform);
         Assert.False(school.Teach);
+
         Until("第二学期开学了");
+        Assert.Contains("学生共" + school.StudentInfo.TotalCount1 + "名", Popup.ContentText.text);
         Play.Click(Popup.MiddleButton.transform);
+        var course = Play.Stage.CoursePanel.GetComponent<CourseControl>();
         Assert.Equal("高一课程安排", course.TitleText.text);
         course.OnConfirmClick();
+        Assert.Equal("高二课程安排", course.TitleText.text);
         course.OnConfirmClick();
         Assert.True(school.Teach);
+        Assert.False(Play.Stage.PopupPanel.activeSelf);
     }
 
     // On the month's study day, students of a level with enough unused study move up a level, whatever
