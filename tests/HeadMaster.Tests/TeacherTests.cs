@@ -40,16 +40,16 @@ public class TeacherTests
         return 0;
     }
 
-    // Summer head-hunting offers a teacher for a fee, refused while money is short; self-offered teachers come free.
+    // Summer head-hunting offers a teacher for a fee, with the staffing screen at hand, refused while money is
+    // short.
     [Fact]
-    public void OfferedTeachersAreHired()
+    public void HeadHuntedTeacherIsHiredForAFee()
     {
         Play.Start();
         Play.NewSchool("一中");
         TeacherInfo teachers = Play.Stage.SchoolInfo.TeacherInfo;
-        int total = teachers.TotalCount;
-
         Until("需付招聘费");
+        int total = teachers.TotalCount;
         int subject;
         int level = Offered(out subject);
         int count = teachers.SubjectLevelCount(subject, level);
@@ -71,14 +71,28 @@ public class TeacherTests
         Assert.Equal(count + 1, teachers.SubjectLevelCount(subject, level));
         Assert.Equal(money - cost, Play.Stage.SchoolInfo.Money);
         Assert.Equal(total + 1 + "人", Play.Stage.ShowControl.TeacherText.text);
+    }
 
+    // A teacher offering himself is hired at no cost; one turned away is not.
+    [Fact]
+    public void SelfOfferedTeacherIsHiredFree()
+    {
+        Play.Start();
+        Play.NewSchool("一中");
+        TeacherInfo teachers = Play.Stage.SchoolInfo.TeacherInfo;
         Until("自荐来校任教");
-        level = Offered(out subject);
-        count = teachers.SubjectLevelCount(subject, level);
-        money = Play.Stage.SchoolInfo.Money;
+        int subject;
+        int level = Offered(out subject);
+        int count = teachers.SubjectLevelCount(subject, level);
+        long money = Play.Stage.SchoolInfo.Money;
         Play.Click(Popup.RightButton.transform);
         Assert.Equal(count + 1, teachers.SubjectLevelCount(subject, level));
         Assert.Equal(money, Play.Stage.SchoolInfo.Money);
+
+        Until("自荐来校任教");
+        int total = teachers.TotalCount;
+        Play.Click(Popup.LeftButton.transform);
+        Assert.Equal(total, teachers.TotalCount);
     }
 
     // At the end of August teachers at retirement age leave, counted by level in the popup.
