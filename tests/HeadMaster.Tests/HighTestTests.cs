@@ -62,15 +62,13 @@ public class HighTestTests
         Assert.Equal(count - 60 + "人", Play.Stage.ShowControl.StudentText.text);
     }
 
-    // Scores come out with the top scorer's publicity offer first, refused while money is short, then the
-    // score panel: candidates, the top ten and the count per band.
+    // A top scorer's publicity offer names the score and, refused while money is short, buys repute.
     [Fact]
-    public void GaokaoScoresShowOnTheScorePanel()
+    public void TopScorerIsPublicised()
     {
         GradeInfo grade = Graduates();
         grade.HTestData.First = true;
         SchoolInfo school = Play.Stage.SchoolInfo;
-
         Until("夺得全省状元");
         Assert.Contains("以" + grade.HTestData.ScoreRank[0] + "分", Popup.ContentText.text);
         long money = school.Money;
@@ -82,7 +80,13 @@ public class HighTestTests
         Play.Click(Popup.RightButton.transform);
         Assert.Equal(money - 50000, school.Money);
         Assert.Equal(repute + 50, school.Repute);
+    }
 
+    // The score panel shows the school year, the candidates, the top ten and the count per score band.
+    [Fact]
+    public void GaokaoScoresShowOnTheScorePanel()
+    {
+        GradeInfo grade = Graduates();
         Until("高考成绩公布了");
         Play.Click(Popup.MiddleButton.transform);
         var score = Play.Stage.ScorePanel.GetComponent<ScoreControl>();
