@@ -101,8 +101,8 @@ public class StudentTests
         Assert.InRange(school.EnrollInfo.GradeTarget(1, false), 147, 153);
     }
 
-    // A school with a first-year grade of 40 on the last day of its summer holiday.
-    private static SchoolInfo SecondYear()
+    // A new school with a cohort of 40 about to start its second year, on the last day of the summer holiday.
+    private static SchoolInfo LastHolidayDay()
     {
         Play.Start();
         Play.NewSchool("一中");
@@ -119,7 +119,7 @@ public class StudentTests
     [Fact]
     public void SchoolYearOpensWithCoursesPerGrade()
     {
-        SchoolInfo school = SecondYear();
+        SchoolInfo school = LastHolidayDay();
         Until("学年开学了");
         long money = school.Money + Number(@"学费收入(\d+)");
         Play.Click(Popup.MiddleButton.transform);
@@ -148,7 +148,7 @@ public class StudentTests
     [Fact]
     public void SecondTermOpensAfterTheWinterHoliday()
     {
-        SchoolInfo school = SecondYear();
+        SchoolInfo school = LastHolidayDay();
         Play.Days(2);
         Play.Stage.TimeManager.Init(2, 1, 19);
         Until("第一学期结束");

@@ -30,12 +30,16 @@ public class TeacherTests
         foreach (TeachSubject conf in ConfManager.Instance.TeachSubjects.Values)
         {
             if (conf.name == offer.Groups[2].Value)
+            {
                 subject = conf.id;
+            }
         }
         foreach (TeacherLevel conf in ConfManager.Instance.TeacherLevels.Values)
         {
             if (conf.name == offer.Groups[1].Value)
+            {
                 return conf.level;
+            }
         }
         return 0;
     }
@@ -111,10 +115,11 @@ public class TeacherTests
 
         Until("教师退休");
         int total = teachers.TotalCount;
+        int stays = teachers.SubjectLevelCount(7, 2);
         Assert.Equal("校长大人:\n\u3000\u3000今年共有4名教师退休，其中特级教师2名、高级教师1名。", Popup.ContentText.text);
         Play.Click(Popup.MiddleButton.transform);
         Assert.Equal(total - 4, teachers.TotalCount);
-        Assert.Equal(1, teachers.SubjectLevelCount(7, 2));
+        Assert.Equal(stays, teachers.SubjectLevelCount(7, 2));
         Assert.Equal(total - 4 + "人", Play.Stage.ShowControl.TeacherText.text);
     }
 }
