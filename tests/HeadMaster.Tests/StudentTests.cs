@@ -1,0 +1,269 @@
+using System.Text.RegularExpressions;
+using HeadMaster.Data;
+using UnityEngine.UI;
+using Xunit;
+
+public class StudentTests
+{
+    private static PopupControl Popup
+    {
+        get { return Play.Stage.PopupPanel.GetComponent<PopupControl>(); }
+    }
+
+    // Plays on, answering every other popup, until a popup whose content holds the words is open.
+    private static void Until(string words)
+    {
+        for (int frame = 0; !(Play.Stage.PopupPanel.activeSelf && Popup.ContentText.text.Contains(words)); frame++)
+        {
+            Assert.True(frame < 30 * 400, "no popup with " + words);
+            Play.Answer();
+            Play.Frames(1);
+        }
+    }
+
+    private static int Number(string pattern)
+    {
+        return int.Parse(Regex.Match(Popup.ContentText.text, pattern).Groups[1].Value);
+    }
+
+    private static string Cell(ListControl list, int row, int column)
+    {
+        return list.transform.GetChild(row).GetChild(column).GetComponent<Text>().text;
+    }
+
+    // The enrollment popup's plan screen, on a new school.
+    private static EnrollControl PlanScreen()
+    {
+        Play.Start();
+        Play.NewSchool("一中");
+        Until("请制定招生计划");
+        Play.Click(Popup.MiddleButton.transform);
+        return Play.Stage.EnrollPanel.GetComponent<EnrollControl>();
+    }
+
+    // The plan screen refuses an empty, too large or unaffordable plan, helps with the fees per level, and
+    // keeps the plan as a percent of the expected count.
+    [Fact]
+    public void EnrollmentPlanIsCheckedAndKeptAsPercent()
+    {
+        EnrollControl enroll = PlanScreen();
+        SchoolInfo school = Play.Stage.SchoolInfo;
+        Assert.Equal("200", enroll.ActualText.text);
+        enroll.OnHelpClick();
+        Assert.Equal("2400", Cell(enroll.EhelpControl.ListControl, 1, 1));
+        Assert.Equal("1000", Cell(enroll.EhelpControl.ListControl, 1, 2));
+
+        enroll.PlanInput.text = "";
+        enroll.OnConfirmClick();
+        Assert.Equal("请先输入计划招收人数！", enroll.PromptText.text);
+        enroll.PlanInput.text = "201";
+        enroll.OnConfirmClick();
+        Assert.Equal("计划招收人数不能超出限制哦！", enroll.PromptText.text);
+        enroll.CostDrop.value = 1;
+        enroll.OnValueChanged(1);
+        long money = school.Money;
+        school.DecreaseMoney(money - 1);
+        enroll.PlanInput.text = "150";
+        enroll.OnConfirmClick();
+        Assert.Equal("资金不足！", enroll.PromptText.text);
+        school.IncreaseMoney(money - 1);
+        enroll.OnConfirmClick();
+        Assert.False(enroll.gameObject.activeSelf);
+        Assert.Equal(money - 50000, school.Money);
+        Assert.Equal((int)(15000f / int.Parse(enroll.ExpectText.text) + 0.5f), school.EnrollInfo.EnrollRatio);
+    }
+
+    // Applicants come in batches, each admitted with its fees or turned away, until the plan is full; the
+    // intake's plan and target then stay what was planned.
+    [Fact]
+    public void EnrollmentAdmitsBatchesUpToThePlan()
+    {
+        EnrollControl enroll = PlanScreen();
+        SchoolInfo school = Play.Stage.SchoolInfo;
+        enroll.PlanInput.text = "150";
+        enroll.OnConfirmClick();
+
+        Until("名新生报名");
+        int count = Number(@"(\d+)名新生");
+        long money = school.Money + Number(@"择校费(\d+)");
+        Play.Click(Popup.RightButton.transform);
+        Assert.Equal(count, school.StudentInfo.GradeCount(0));
+        Assert.Equal(money, school.Money);
+        Until("名新生报名");
+        Play.Click(Popup.LeftButton.transform);
+        Assert.Equal(count, school.StudentInfo.GradeCount(0));
+
+        Until("招生结束");
+        Assert.Contains("共录取新生150名", Popup.ContentText.text);
+        Play.Click(Popup.MiddleButton.transform);
+        Assert.Equal(150, school.StudentInfo.GradeCount(0));
+        Assert.InRange(school.EnrollInfo.GradePlan(1), 147, 153);
+        Assert.InRange(school.EnrollInfo.GradeTarget(1, false), 147, 153);
+    }
+
+    // A new school with a cohort of 40 about to start its second year, on the last day of the summer holiday.
+    private static SchoolInfo LastHolidayDay()
+    {
+        Play.Start();
+        Play.NewSchool("一中");
+        SchoolInfo school = Play.Stage.SchoolInfo;
+        school.StudentInfo.EnterEnroll();
+        school.StudentInfo.AppendStudent(0, 1, StudentSkill.None, 40);
+        school.StudentInfo.EnterNewYear();
+        Play.Stage.TimeManager.Init(1, 8, 31);
+        return school;
+    }
+
+    // The school year opens with tuition and a course panel per grade, refusing a lesson past the total or
+    // below a subject's least; study from a subject stops growing at its study_max.
+    [Fact]
+    public void SchoolYearOpensWithCoursesPerGrade()
+    {
+        SchoolInfo school = LastHolidayDay();
+        Until("学年开学了");
+        long money = school.Money + Number(@"学费收入(\d+)");
+        Play.Click(Popup.MiddleButton.transform);
+        var course = Play.Stage.CoursePanel.GetComponent<CourseControl>();
+        Assert.Equal("高一课程安排", course.TitleText.text);
+        Assert.Equal("地理", Cell(course.ListControl, 8, 0));
+        Play.Click(course.ListControl.transform.GetChild(8).GetChild(2));
+        Assert.Equal("没有剩余课程了！", course.PromptText.text);
+        Play.Click(course.ListControl.transform.GetChild(8).GetChild(3));
+        Assert.Equal("不能低于默认最少课程数！", course.PromptText.text);
+        course.OnConfirmClick();
+        Assert.Equal("高二课程安排", course.TitleText.text);
+        course.OnConfirmClick();
+        Assert.True(school.Teach);
+        Assert.Equal(money, school.Money);
+        Assert.Equal(40, school.StudentInfo.GradeCount(2));
+        Assert.Equal(2, school.CourseInfo.GetCourse(2, 9));
+
+        school.CourseInfo.SetCourse(1, 9, 3);
+        school.CourseInfo.SetCourse(2, 9, 7);
+        Play.Days(1);
+        Assert.Equal(school.StudentInfo.GetGradeInfo(1).DayStudy, school.StudentInfo.GetGradeInfo(2).DayStudy);
+    }
+
+    // The first term closes for the winter holiday and the second opens with a course panel per grade.
+    [Fact]
+    public void SecondTermOpensAfterTheWinterHoliday()
+    {
+        SchoolInfo school = LastHolidayDay();
+        Play.Days(2);
+        Play.Stage.TimeManager.Init(2, 1, 19);
+        Until("第一学期结束");
+        Play.Click(Popup.MiddleButton.transform);
+        Assert.False(school.Teach);
+
+        Until("第二学期开学了");
+        Assert.Contains("学生共" + school.StudentInfo.TotalCount1 + "名", Popup.ContentText.text);
+        Play.Click(Popup.MiddleButton.transform);
+        var course = Play.Stage.CoursePanel.GetComponent<CourseControl>();
+        Assert.Equal("高一课程安排", course.TitleText.text);
+        course.OnConfirmClick();
+        Assert.Equal("高二课程安排", course.TitleText.text);
+        course.OnConfirmClick();
+        Assert.True(school.Teach);
+        Assert.False(Play.Stage.PopupPanel.activeSelf);
+    }
+
+    // On the month's study day, students of a level with enough unused study move up a level, whatever
+    // their skill; with too little they move down.
+    [Fact]
+    public void StudyMovesStudentsOfEverySkill()
+    {
+        Play.Start();
+        Play.NewSchool("一中");
+        StudentInfo students = Play.Stage.SchoolInfo.StudentInfo;
+        students.EnterEnroll();
+        students.AppendStudent(0, 1, StudentSkill.Dance, 2);
+        students.AppendStudent(0, 1, StudentSkill.Act, 2);
+        students.EnterNewYear();
+        Play.Stage.TimeManager.Init(1, 8, 31);
+        Play.Days(2);
+        Play.Stage.TimeManager.Init(1, 9, 18);
+        GradeInfo grade = students.GetGradeInfo(2);
+        grade.UpdStudyPoint(301, false);
+
+        Until("学生上升到");
+        Assert.Equal("校长大人:\n\u3000\u3000本月4名普通生学生上升到优秀生。", Popup.ContentText.text);
+        Play.Click(Popup.MiddleButton.transform);
+        Assert.Equal(2, grade.GetLevelSkill(2, StudentSkill.Dance));
+        Assert.Equal(2, grade.GetLevelSkill(2, StudentSkill.Act));
+
+        Play.Stage.TimeManager.Init(1, 10, 19);
+        grade.UseStudyPoint(2, grade.GetUnuseStudy(2) + 350);
+        Until("学生下降到");
+        Assert.Equal("校长大人:\n\u3000\u3000本月3名优秀生学生下降到普通生。", Popup.ContentText.text);
+        Play.Click(Popup.MiddleButton.transform);
+        Assert.Equal(2, grade.GetLevelSkill(1, StudentSkill.Dance));
+        Assert.Equal(1, grade.GetLevelSkill(1, StudentSkill.Act));
+    }
+
+    // A school whose first intake, enrolled over the summer as planned, has started its first year.
+    private static StudentInfo FirstYear()
+    {
+        Play.Start();
+        Play.NewSchool("一中");
+        Play.Days(55);
+        Play.Stage.TimeManager.Init(1, 8, 31);
+        Play.Days(2);
+        return Play.Stage.SchoolInfo.StudentInfo;
+    }
+
+    // In winter, students join a grade short of its enrollment target, paying fees, and leave one over it,
+    // asking their fees back, which wait for the money.
+    [Fact]
+    public void WinterTransfersMoveStudentsTowardTheTarget()
+    {
+        StudentInfo students = FirstYear();
+        SchoolInfo school = Play.Stage.SchoolInfo;
+        students.RemoveStudent(1, 1, StudentSkill.None, 50);
+        Play.Stage.TimeManager.Init(2, 1, 20);
+
+        Until("想插班进入1年级");
+        int count = students.GradeCount(1) + Number(@"有(\d+)名");
+        long money = school.Money;
+        Play.Click(Popup.RightButton.transform);
+        Assert.Equal(count, students.GradeCount(1));
+        Assert.True(school.Money > money);
+
+        students.AppendStudent(1, 1, StudentSkill.None, 100);
+        Until("1年级学生要转学");
+        count = students.GradeCount(1);
+        money = school.Money;
+        school.DecreaseMoney(money);
+        Play.Click(Popup.RightButton.transform);
+        Assert.Equal("资金不足！", Popup.PromptText.text);
+        Assert.Equal(count, students.GradeCount(1));
+        school.IncreaseMoney(money);
+        count -= Number(@"有(\d+)名");
+        Play.Click(Popup.RightButton.transform);
+        Assert.Equal(count, students.GradeCount(1));
+        Assert.True(school.Money < money);
+    }
+
+    // In summer, students ask to join next year's grade short of its target, paying fees, and leave one
+    // over it.
+    [Fact]
+    public void SummerTransfersMoveStudentsTowardTheTarget()
+    {
+        StudentInfo students = FirstYear();
+        SchoolInfo school = Play.Stage.SchoolInfo;
+        students.RemoveStudent(1, 1, StudentSkill.None, 50);
+        Play.Stage.TimeManager.Init(2, 7, 4);
+
+        Until("想转入2年级");
+        int count = students.GradeCount(1) + Number(@"有(\d+)名");
+        long money = school.Money + Number(@"择校费(\d+)");
+        Play.Click(Popup.RightButton.transform);
+        Assert.Equal(count, students.GradeCount(1));
+        Assert.Equal(money, school.Money);
+
+        students.AppendStudent(1, 1, StudentSkill.None, 100);
+        Until("从2年级转走了");
+        count = students.GradeCount(1) - Number(@"有(\d+)名");
+        Play.Click(Popup.MiddleButton.transform);
+        Assert.Equal(count, students.GradeCount(1));
+    }
+}
