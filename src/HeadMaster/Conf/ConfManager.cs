@@ -173,14 +173,6 @@ namespace HeadMaster.Conf
         /// </summary>
         private ConfManager()
         {
-            Reset();
-        }
-
-        /// <summary>
-        /// Empties every table, so that Init loads each row once however often a scene runs it.
-        /// </summary>
-        private void Reset()
-        {
             PromptMsgs = new List<PromptMsg>();
             PromptKeys = new Dictionary<string, string>();
             PromptInfos = new Dictionary<string, PromptInfo>();
@@ -248,12 +240,12 @@ namespace HeadMaster.Conf
         /// Order matters in three places. InitTeacherEffect needs InitTeacherLevel first, and
         /// InitHardwareLevel needs InitHardwareKind first. InitStudentFeel must come before
         /// InitTeacherFeel and InitOrganiseFeel because it resets their lists. A missing resource,
-        /// or a root that is not a JSON array, throws and stops the remaining loads. Every table is
-        /// emptied first, so a second call, as a new scene makes, does not duplicate rows.
+        /// or a root that is not a JSON array, throws and stops the remaining loads. List-backed
+        /// tables are appended to, so a second call duplicates their rows; dictionary-backed tables
+        /// are overwritten key by key.
         /// </summary>
         public void Init()
         {
-            Reset();
             InitPromptMsg();
             InitPromptKey();
             InitPromptInfo();
