@@ -101,7 +101,17 @@ public static class Play
         if (Stage.ScorePanel.activeSelf) { Stage.ScorePanel.GetComponent<ScoreControl>().OnCloseClick(); return; }
         if (Stage.AdmitPanel.activeSelf) { Stage.AdmitPanel.GetComponent<AdmitControl>().OnCloseClick(); return; }
         if (Stage.EnrollPanel.activeSelf) { Stage.EnrollPanel.GetComponent<EnrollControl>().OnConfirmClick(); return; }
-        if (Stage.CoursePanel.activeSelf) { Stage.CoursePanel.GetComponent<CourseControl>().OnConfirmClick(); return; }
+        if (Stage.CoursePanel.activeSelf)
+        {
+            // The lessons left over go to the first subject before the timetable is confirmed.
+            var course = Stage.CoursePanel.GetComponent<CourseControl>();
+            while (course.OverplusText.text != "0")
+            {
+                Click(course.ListControl.transform.GetChild(0).GetChild(2));
+            }
+            course.OnConfirmClick();
+            return;
+        }
         var popup = Stage.PopupPanel.GetComponent<PopupControl>();
         foreach (Button button in new[] { popup.RightButton, popup.MiddleButton, popup.LeftButton })
         {

@@ -126,20 +126,27 @@ public class StudentTests
         var course = Play.Stage.CoursePanel.GetComponent<CourseControl>();
         Assert.Equal("高一课程安排", course.TitleText.text);
         Assert.Equal("地理", Cell(course.ListControl, 8, 0));
-        Play.Click(course.ListControl.transform.GetChild(8).GetChild(2));
-        Assert.Equal("没有剩余课程了！", course.PromptText.text);
+        course.OnConfirmClick();
+        Assert.Equal("还有剩余课程没有分配！", course.PromptText.text);
         Play.Click(course.ListControl.transform.GetChild(8).GetChild(3));
         Assert.Equal("不能低于默认最少课程数！", course.PromptText.text);
+        for (int i = 0; i < 6; i++)
+        {
+            Play.Click(course.ListControl.transform.GetChild(8).GetChild(2));
+        }
+        Assert.Equal("没有剩余课程了！", course.PromptText.text);
         course.OnConfirmClick();
         Assert.Equal("高二课程安排", course.TitleText.text);
-        course.OnConfirmClick();
+        Play.Answer();
         Assert.True(school.Teach);
         Assert.Equal(money, school.Money);
         Assert.Equal(40, school.StudentInfo.GradeCount(2));
+        Assert.Equal(7, school.CourseInfo.GetCourse(1, 9));
         Assert.Equal(2, school.CourseInfo.GetCourse(2, 9));
 
-        school.CourseInfo.SetCourse(1, 9, 3);
-        school.CourseInfo.SetCourse(2, 9, 7);
+        // Past study_max the 9th subject adds no study: 7 lessons of it teach as much as 3.
+        school.CourseInfo.SetCourse(2, 1, school.CourseInfo.GetCourse(1, 1));
+        school.CourseInfo.SetCourse(2, 9, 3);
         Play.Days(1);
         Assert.Equal(school.StudentInfo.GetGradeInfo(1).DayStudy, school.StudentInfo.GetGradeInfo(2).DayStudy);
     }
@@ -160,9 +167,9 @@ public class StudentTests
         Play.Click(Popup.MiddleButton.transform);
         var course = Play.Stage.CoursePanel.GetComponent<CourseControl>();
         Assert.Equal("高一课程安排", course.TitleText.text);
-        course.OnConfirmClick();
+        Play.Answer();
         Assert.Equal("高二课程安排", course.TitleText.text);
-        course.OnConfirmClick();
+        Play.Answer();
         Assert.True(school.Teach);
         Assert.False(Play.Stage.PopupPanel.activeSelf);
     }
