@@ -76,9 +76,11 @@ namespace UnityEngine
             }
         }
 
-        // Forgets every object, so that a new scene can be laid out in the same process.
+        // Forgets every object (each then counts as destroyed), so that a new scene can be laid out in the same process.
         public static void Reset()
         {
+            foreach (GameObject obj in GameObject.All)
+                obj._destroyed = true;
             GameObject.All.Clear();
             Time._now = 0;
         }

@@ -13,9 +13,34 @@ namespace UnityEngine
 
         public virtual string name { get { return _name; } set { _name = value; } }
 
+        // An object of a scene EngineHost.Reset forgot counts as destroyed.
+        internal virtual bool destroyed { get { return false; } }
+
         public static implicit operator bool(Object obj)
         {
             return obj != null;
+        }
+
+        // Unity's null: a destroyed object equals null.
+        public static bool operator ==(Object a, Object b)
+        {
+            bool none = ReferenceEquals(a, null) || a.destroyed;
+            return none == (ReferenceEquals(b, null) || b.destroyed) && (none || ReferenceEquals(a, b));
+        }
+
+        public static bool operator !=(Object a, Object b)
+        {
+            return !(a == b);
+        }
+
+        public override bool Equals(object other)
+        {
+            return ReferenceEquals(this, other);
+        }
+
+        public override int GetHashCode()
+        {
+            return base.GetHashCode();
         }
 
         // Clones a GameObject with its children and components; references inside the copied tree point at the copies.
@@ -80,6 +105,7 @@ namespace UnityEngine
 
         internal readonly List<Component> _components = new List<Component>();
         internal bool _active = true;
+        internal bool _destroyed;
         private readonly Transform _transform;
 
         public GameObject() : this("GameObject")
@@ -97,6 +123,8 @@ namespace UnityEngine
         public Transform transform { get { return _transform; } }
 
         public GameObject gameObject { get { return this; } }
+
+        internal override bool destroyed { get { return _destroyed; } }
 
         public bool activeSelf { get { return _active; } }
 
@@ -176,6 +204,8 @@ namespace UnityEngine
         public GameObject gameObject { get; internal set; }
 
         public Transform transform { get { return gameObject.transform; } }
+
+        internal override bool destroyed { get { return gameObject._destroyed; } }
 
         public override string name { get { return gameObject.name; } set { gameObject.name = value; } }
 
