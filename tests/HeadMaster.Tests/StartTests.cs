@@ -1,3 +1,4 @@
+using System.Collections;
 using System.Reflection;
 using System.Threading;
 using HeadMaster.Base;
@@ -25,7 +26,7 @@ public class StartTests
         Play.Handle.OnMenuClick();
     }
 
-    // The start shows only the home screen, orders the scene's music and fetches the sponsor names.
+    // The start loads the config, shows only the home screen, orders the scene's music and fetches the sponsor names.
     [Fact]
     public void StartShowsHomeWithMusicAndSponsors()
     {
@@ -36,6 +37,9 @@ public class StartTests
         SoundControl.Instance.MusicAssets = tracks;
         Play.Frames(1);
 
+        // The tables are loaded, and once only, though the game has now started twice in this process.
+        var rows = (ArrayList)MiniJson.jsonDecode(Resources.Load<TextAsset>("Config/teacher_init").text);
+        Assert.Equal(rows.Count, ConfManager.Instance.TeacherInits.Count);
         Assert.Same(tracks[0], Music().clip);
         Assert.True(Music().isPlaying);
         Assert.True(game.StartPanel.activeSelf);
