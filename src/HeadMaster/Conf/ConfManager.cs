@@ -11,7 +11,6 @@ namespace HeadMaster.Conf
         /// nothing is loaded until Init runs.
         /// </summary>
         private static ConfManager _instance;
-        private bool _loaded;
         //#回车提示
         public List<PromptMsg> PromptMsgs;
         /// <summary>
@@ -241,16 +240,12 @@ namespace HeadMaster.Conf
         /// Order matters in three places. InitTeacherEffect needs InitTeacherLevel first, and
         /// InitHardwareLevel needs InitHardwareKind first. InitStudentFeel must come before
         /// InitTeacherFeel and InitOrganiseFeel because it resets their lists. A missing resource,
-        /// or a root that is not a JSON array, throws and stops the remaining loads. The tables are
-        /// loaded once: a later call (a game started again in the same process) keeps them, since
-        /// list-backed tables would get their rows again.
+        /// or a root that is not a JSON array, throws and stops the remaining loads. List-backed
+        /// tables are appended to, so a second call duplicates their rows; dictionary-backed tables
+        /// are overwritten key by key.
         /// </summary>
         public void Init()
         {
-            if (_loaded)
-            {
-                return;
-            }
             InitPromptMsg();
             InitPromptKey();
             InitPromptInfo();
@@ -308,7 +303,6 @@ namespace HeadMaster.Conf
             InitStudentFeel();
             InitTeacherFeel();
             InitOrganiseFeel();      
-            _loaded = true;
         }
 
         #region Random Func
