@@ -6,14 +6,15 @@ using UnityEngine;
 
 public static class Program
 {
-    // The scene: GameControl and SoundControl on one object, each panel's root script on its panel, and the
+    // The scene: GameControl and SoundControl on one object, each panel's root script on its panel, a blank
+    // track and sprite where the art would be, and the
     // blank rows that code counts with childCount. The create and stage panels start hidden, so their scripts
     // wake when first shown, after the config tables are loaded.
     public static GameControl SetUp()
     {
         EngineHost.Reset();
         var game = new GameObject("Game").AddComponent<GameControl>();
-        game.gameObject.AddComponent<SoundControl>();
+        game.gameObject.AddComponent<SoundControl>().MusicAssets = new AudioClip[] { new AudioClip() };
 
         var start = game.StartPanel.AddComponent<StartManager>();
         start.SaveControl.ListPanel.transform.GetChild(2);

@@ -64,8 +64,9 @@ public static class Play
 
     public static void Guide()
     {
-        while (Stage.State == StageState.Guide)
+        for (int frame = 0; Stage.State == StageState.Guide; frame++)
         {
+            Assert.True(frame < 1000, "the guide does not end");
             Stage.GuideControl.OnButtonClick();
             Frames(1);
         }

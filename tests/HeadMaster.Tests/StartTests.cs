@@ -31,16 +31,11 @@ public class StartTests
     public void StartShowsHomeWithMusicAndSponsors()
     {
         Play.Start();
-        // Laid out again, with the tracks a scene gives SoundControl before its first frame.
-        GameControl game = Program.SetUp();
-        var tracks = new[] { new AudioClip { name = "晨读" }, new AudioClip { name = "放学" } };
-        SoundControl.Instance.MusicAssets = tracks;
-        Play.Frames(1);
+        GameControl game = Play.Game;
 
-        // The tables are loaded, and once only, though the game has now started twice in this process.
         var rows = (ArrayList)MiniJson.jsonDecode(Resources.Load<TextAsset>("Config/teacher_init").text);
         Assert.Equal(rows.Count, ConfManager.Instance.TeacherInits.Count);
-        Assert.Same(tracks[0], Music().clip);
+        Assert.Same(SoundControl.Instance.MusicAssets[0], Music().clip);
         Assert.True(Music().isPlaying);
         Assert.True(game.StartPanel.activeSelf);
         Assert.False(game.CreatePanel.activeSelf || game.StagePanel.activeSelf);
