@@ -7,9 +7,8 @@ using UnityEngine;
 public static class Program
 {
     // The scene: GameControl and SoundControl on one object, each panel's root script on its panel, a blank
-    // track and sprite where the art would be, and the
-    // blank rows that code counts with childCount. The create and stage panels start hidden, so their scripts
-    // wake when first shown, after the config tables are loaded.
+    // track and sprite where the art would be, and the blank rows that code counts with childCount. The create
+    // and stage panels start hidden, so their scripts wake when first shown, after the config tables are loaded.
     public static GameControl SetUp()
     {
         EngineHost.Reset();

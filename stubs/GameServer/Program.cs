@@ -47,6 +47,8 @@ public static class GameServer
                 client.SendTimeout = 10000;
                 NetworkStream stream = client.GetStream();
                 string line = ReadHead(stream);
+                // Each request line is logged, so a caller can see which address the game asked for.
+                Console.WriteLine(line);
                 int status = 404;
                 string body = "{\"code\":404}";
                 string[] parts = line == null ? new string[0] : line.Split(' ');

@@ -1,12 +1,17 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using System.Threading;
 
 // Runs the game server stand-in on a free loopback port; the game reaches it through the proxy setting.
 public static class Server
 {
+    // The lines the stand-in printed: "listening on …", then each request line it was sent.
+    public static readonly List<string> Requests = new List<string>();
+
     private static Process _process;
     private static int _port;
 
@@ -29,7 +34,17 @@ public static class Server
         var start = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "GameServer.dll") + " " + _port);
         start.RedirectStandardOutput = true;
         _process = Process.Start(start);
-        _process.StandardOutput.ReadLine();
+        var listening = new ManualResetEventSlim();
+        _process.OutputDataReceived += (sender, args) =>
+        {
+            lock (Requests)
+            {
+                Requests.Add(args.Data ?? "");
+            }
+            listening.Set();
+        };
+        _process.BeginOutputReadLine();
+        listening.Wait();
     }
 
     public static void Down()

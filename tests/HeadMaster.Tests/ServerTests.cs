@@ -34,6 +34,15 @@ public class ServerTests
         Assert.True(done(), "no answer from the server");
     }
 
+    // The game asked the server for this address (the request line names it whole, through the proxy).
+    private static void Asked(string url)
+    {
+        lock (Server.Requests)
+        {
+            Assert.Contains(Server.Requests, line => line.StartsWith("GET " + url));
+        }
+    }
+
     private static string Cell(ListControl list, int row, int column)
     {
         return list.transform.GetChild(row).GetChild(column).GetComponent<Text>().text;
@@ -105,6 +114,7 @@ public class ServerTests
         Text ticker = Play.Stage.ShowControl.PromptObj.GetComponent<Text>();
         Play.Handle.OnSaveClick();
         Await(() => ticker.text == "五中高中排名第1，超过了0所学校！");
+        Asked(GameConfig.SaveUrl + "?plat_id=" + GameConfig.PlatID + "&game_id=" + GameConfig.GameID + "&");
         Play.Handle.OnExitClick();
 
         Play.NewSchool("六中", 2);
@@ -117,6 +127,7 @@ public class ServerTests
         Await(() => ticker.text == "六中高中排名第1，超过了1所学校！");
         Play.Handle.OnRankClick();
         Await(() => rank.RankText.text == "当前排名：1");
+        Asked(GameConfig.RankUrl + "?plat_id=" + GameConfig.PlatID + "&game_id=" + GameConfig.GameID + "&");
         Assert.Equal(row, Enumerable.Range(0, 5).Select(n => Cell(rank.ListControl, 0, n)));
         Assert.Equal(new[] { "2", "五中高中" }, new[] { Cell(rank.ListControl, 1, 0), Cell(rank.ListControl, 1, 1) });
         Assert.True(rank.ListControl.gameObject.activeSelf && !rank.PromptText.gameObject.activeSelf);
@@ -139,6 +150,7 @@ public class ServerTests
 
         Await(() => version.NewText.text != "1.0.0");
         Assert.Equal("9.0.0", version.NewText.text);
+        Asked(GameConfig.VersionUrl + " ");
         var log = new StringWriter();
         TextWriter console = Console.Out;
         Console.SetOut(log);
