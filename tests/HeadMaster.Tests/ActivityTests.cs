@@ -1,9 +1,6 @@
 using System;
-using System.Linq;
 using HeadMaster.Conf;
 using HeadMaster.Data;
-using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
 
 public class ActivityTests
@@ -17,31 +14,11 @@ public class ActivityTests
         return Play.Stage.SchoolInfo;
     }
 
-    // Plays on, answering every other popup, until the popup titled title is open.
-    private static PopupControl Popup(string title)
-    {
-        var popup = Play.Stage.PopupPanel.GetComponent<PopupControl>();
-        for (int frame = 0; !(Play.Stage.PopupPanel.activeSelf && popup.TitleText.text == title); frame++)
-        {
-            Assert.True(frame < 60 * 40, "no " + title + " by " + Play.Stage.TimeManager.EncodeTime());
-            Play.Answer();
-            Play.Frames(1);
-        }
-        return popup;
-    }
-
-    // The texts of one column of a list's shown rows.
-    private static string[] Column(ListControl list, int column)
-    {
-        return list.transform.Cast<Transform>().Where(row => row.gameObject.activeSelf)
-            .Select(row => row.GetChild(column).GetComponent<Text>().text).ToArray();
-    }
-
     // The activity screen, opened from the menu: the state column of its rows.
     private static string[] Actives()
     {
         Play.Handle.OnActiveClick();
-        string[] states = Column(Play.Handle.ActiveControl.ListControl, 2);
+        string[] states = Play.Column(Play.Handle.ActiveControl.ListControl, 2);
         Play.Handle.ActiveControl.OnCloseClick();
         return states;
     }
@@ -51,14 +28,14 @@ public class ActivityTests
     public void ActivityAskedThenHeld()
     {
         SchoolInfo info = School(9, 4);
-        Popup("教师节慰问").LeftButton.onClick.Invoke();
-        PopupControl hold = Popup("教师节慰问");
+        Play.Until(p => p.TitleText.text == "教师节慰问", 11).LeftButton.onClick.Invoke();
+        PopupControl hold = Play.Until(p => p.TitleText.text == "教师节慰问", 11);
         int feel = info.TeacherFeel;
         Assert.EndsWith("教师节没有慰问，老师们有些失落。", hold.ContentText.text);
         hold.MiddleButton.onClick.Invoke();
         Assert.Equal(feel - 5, info.TeacherFeel);
 
-        PopupControl ask = Popup("校庆");
+        PopupControl ask = Play.Until(p => p.TitleText.text == "校庆", 11);
         Assert.EndsWith("1年校庆将至，举办需要5万，是否举办？", ask.ContentText.text);
         info.DecreaseMoney(info.Money - 1000);
         ask.RightButton.onClick.Invoke();
@@ -68,7 +45,7 @@ public class ActivityTests
         Assert.Equal(51000, info.Money);
         Assert.Equal(new[] { "未参加", "已报名", "未参加", "未参加" }, Actives());
 
-        Popup("校庆").MiddleButton.onClick.Invoke();
+        Play.Until(p => p.TitleText.text == "校庆", 11).MiddleButton.onClick.Invoke();
         Assert.Equal(new[] { "未参加", "剩余1天", "未参加", "未参加" }, Actives());
     }
 
@@ -100,11 +77,11 @@ public class ActivityTests
         {
             info.TeacherInfo.AppendTeacher(3, (int)StudentSkill.Math, -44);
         }
-        PopupControl begin = Popup("竞赛报名");
+        PopupControl begin = Play.Until(p => p.TitleText.text == "竞赛报名", 11);
         Assert.EndsWith("0-1学年全国数学联赛开始了，我校共有40名学生参赛，其中高一20名、高二20名。", begin.ContentText.text);
         begin.MiddleButton.onClick.Invoke();
 
-        PopupControl end = Popup("竞赛结果");
+        PopupControl end = Play.Until(p => p.TitleText.text == "竞赛结果", 11);
         end.MiddleButton.onClick.Invoke();
         int first = info.StudentInfo.GetGradeInfo(1).CTestData.GetCount(1);
         int second = info.StudentInfo.GetGradeInfo(2).CTestData.GetCount(1);
@@ -120,18 +97,18 @@ public class ActivityTests
     {
         SchoolInfo info = School(8, 7);
         Cohorts(info, 1, 4, StudentSkill.Sport, StudentSkill.Math);
-        PopupControl medal = Popup("校友荣誉");
+        PopupControl medal = Play.Until(p => p.TitleText.text == "校友荣誉", 11);
         Assert.EndsWith("我校校友获得奥运冠军，为母校争了光！", medal.ContentText.text);
         medal.MiddleButton.onClick.Invoke();
-        PopupControl story = Popup("校友故事");
+        PopupControl story = Play.Until(p => p.TitleText.text == "校友故事", 11);
         Assert.EndsWith("喜讯：校友成为著名数学家。", story.ContentText.text);
         story.MiddleButton.onClick.Invoke();
         Assert.True(info.StudentInfo.StoryData.IsExist(1));
 
         Play.Stage.TimeManager.Init(2, 8, 7);
-        Popup("校友荣誉").MiddleButton.onClick.Invoke();
+        Play.Until(p => p.TitleText.text == "校友荣誉", 11).MiddleButton.onClick.Invoke();
         Play.Handle.OnAchieveClick();
-        Assert.Equal(new[] { "奥运冠军" }, Column(Play.Handle.AchieveControl.ListControl, 0));
-        Assert.Equal(new[] { "2" }, Column(Play.Handle.AchieveControl.ListControl, 1));
+        Assert.Equal(new[] { "奥运冠军" }, Play.Column(Play.Handle.AchieveControl.ListControl, 0));
+        Assert.Equal(new[] { "2" }, Play.Column(Play.Handle.AchieveControl.ListControl, 1));
     }
 }

@@ -9,38 +9,15 @@ using Xunit;
 
 public class MoneyTests
 {
-    // Plays on, answering every other popup, until one with this title is open.
-    private static PopupControl PlayTo(string title, int days)
-    {
-        var popup = Play.Stage.PopupPanel.GetComponent<PopupControl>();
-        for (int frame = 0; !(Play.Stage.PopupPanel.activeSelf && popup.TitleText.text == title); frame++)
-        {
-            Assert.True(frame < (days + 1) * 200, title + " did not come by " + Play.Stage.TimeManager.EncodeTime());
-            Play.Answer();
-            Play.Frames(1);
-        }
-        return popup;
-    }
-
     // Answers what is open, then brings on the bill of the month's end, confirmed, with only `money` left.
     private static PopupControl BillWith(long money, int month)
     {
-        for (int frame = 0; Play.Stage.State != StageState.Work; frame++)
-        {
-            Assert.True(frame < 400, "still busy on " + Play.Stage.TimeManager.EncodeTime());
-            Play.Answer();
-            Play.Frames(1);
-        }
+        Play.Settle(1);
         SchoolInfo school = Play.Stage.SchoolInfo;
         Play.Stage.TimeManager.Init(1, month, 31);
         school.ExpendFlag = true;
         school.DecreaseMoney(school.Money - money);
-        return PlayTo("每月支出", 1);
-    }
-
-    private static string Label(Button button)
-    {
-        return button.transform.GetChild(0).GetComponent<Text>().text;
+        return Play.Until(p => p.TitleText.text == "每月支出", 1);
     }
 
     // The 25th warns of the bill, with the budget at hand; the 1st brings it, with last month's sheet, and pays it.
@@ -50,7 +27,7 @@ public class MoneyTests
         Play.Start();
         Play.NewSchool("一中");
         SchoolInfo school = Play.Stage.SchoolInfo;
-        var popup = PlayTo("月底支出", 30);
+        var popup = Play.Until(p => p.TitleText.text == "月底支出", 30);
         Assert.Equal("校长大人:\n\u3000\u30007月的工资和各项费用将在下月初支付，请确认资金充足。", popup.ContentText.text);
         Play.Click(popup.LeftButton.transform);             // the budget opens over the warning
         Assert.True(Play.Stage.BudgetPanel.activeSelf);
@@ -58,7 +35,7 @@ public class MoneyTests
         Play.Click(popup.RightButton.transform);            // confirmed: the bill comes on the 1st
         Assert.True(school.ExpendFlag);
 
-        popup = PlayTo("每月支出", 10);
+        popup = Play.Until(p => p.TitleText.text == "每月支出", 10);
         long[] fees = { school.TeacherInfo.TotalWage(), school.HardwareInfo.GetKeepFee(), school.GetLiveFee(7), 0 };
         Assert.EndsWith("合计" + CommonTool.ValueToCStr(fees.Sum()) + "。", popup.ContentText.text);
         Play.Click(popup.LeftButton.transform);             // July's sheet: the total, then each fee
@@ -86,7 +63,7 @@ public class MoneyTests
         SchoolInfo school = Play.Stage.SchoolInfo;
         var popup = BillWith(1000, 7);                      // too little to pay: a loan is offered
         Assert.False(popup.RightButton.gameObject.activeSelf);
-        Assert.Equal("申请贷款", Label(popup.MiddleButton));
+        Assert.Equal("申请贷款", Play.Label(popup.MiddleButton));
         Play.Click(popup.MiddleButton.transform);
         var loan = Play.Stage.LoanPanel.GetComponent<LoanControl>();
         Assert.Equal("500000", loan.LoanText.text);
@@ -99,7 +76,7 @@ public class MoneyTests
         Assert.False(school.ExpendFlag);
 
         popup = BillWith(1000, 8);                          // short again with the loan running: bankruptcy
-        Assert.Equal("宣告破产", Label(popup.MiddleButton));
+        Assert.Equal("宣告破产", Play.Label(popup.MiddleButton));
         Play.Click(popup.MiddleButton.transform);
         Assert.True(school.Break);
         Assert.Equal(StageState.Init, Play.Stage.State);

@@ -1,6 +1,8 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using HeadMaster.Conf;
 using UnityEngine;
 using UnityEngine.UI;
@@ -15,6 +17,11 @@ public static class Play
     public static GameControl Game;
     public static StageManager Stage;
     public static HandleControl Handle;
+
+    public static PopupControl Popup
+    {
+        get { return Stage.PopupPanel.GetComponent<PopupControl>(); }
+    }
 
     // A new scene with a saves folder of its own and the server stand-in up, run to the start screen.
     public static void Start()
@@ -87,6 +94,37 @@ public static class Play
         Stage.TimeManager.OnDayChange -= count;
     }
 
+    // Plays on, answering every other popup, until an open popup is the one wanted; as Days, within days.
+    public static PopupControl Until(Func<PopupControl, bool> wanted, int days,
+        [CallerArgumentExpression("wanted")] string what = null)
+    {
+        for (int frame = 0; !(Stage.PopupPanel.activeSelf && wanted(Popup)); frame++)
+        {
+            Assert.True(frame < (days + 1) * 200, "no popup meeting " + what + " by " + Stage.TimeManager.EncodeTime());
+            Answer();
+            Frames(1);
+        }
+        return Popup;
+    }
+
+    // Answers what is open until the stage works again; as Days, within days.
+    public static void Settle(int days)
+    {
+        for (int frame = 0; Stage.State != StageState.Work; frame++)
+        {
+            Assert.True(frame < (days + 1) * 200, "still busy on " + Stage.TimeManager.EncodeTime());
+            Answer();
+            Frames(1);
+        }
+    }
+
+    // Lets the game run freely, then opens the menu, which pauses it.
+    public static void OpenMenu()
+    {
+        Settle(9);
+        Handle.OnMenuClick();
+    }
+
     // The buttons a player presses on what is open: panels opened over a popup first, then the popup.
     public static void Answer()
     {
@@ -122,5 +160,23 @@ public static class Play
                 return;
             }
         }
+    }
+
+    public static string Cell(ListControl list, int row, int column)
+    {
+        return list.transform.GetChild(row).GetChild(column).GetComponent<Text>().text;
+    }
+
+    // The texts of one column of a list's shown rows.
+    public static string[] Column(ListControl list, int column)
+    {
+        return list.transform.Cast<Transform>().Where(row => row.gameObject.activeSelf)
+            .Select(row => row.GetChild(column).GetComponent<Text>().text).ToArray();
+    }
+
+    // The text on a button.
+    public static string Label(Button button)
+    {
+        return button.transform.GetChild(0).GetComponent<Text>().text;
     }
 }

@@ -4,18 +4,6 @@ using Xunit;
 
 public class SaveTests
 {
-    // Answers what is open until the game runs freely, then opens the menu, which pauses it.
-    private static void OpenMenu()
-    {
-        for (int i = 0; Play.Stage.State != StageState.Work; i++)
-        {
-            Assert.True(i < 2000, "no free moment at " + Play.Stage.TimeManager.EncodeTime());
-            Play.Answer();
-            Play.Frames(1);
-        }
-        Play.Handle.OnMenuClick();
-    }
-
     private static string Text(Transform row, int child)
     {
         Transform item = row.GetChild(child);
@@ -34,11 +22,11 @@ public class SaveTests
     {
         Play.Start();
         Play.NewSchool("一中");
-        OpenMenu();
+        Play.OpenMenu();
         Play.Handle.OnSaveClick();
         Play.Handle.OnExitClick();
         Play.NewSchool("二中", 2);
-        OpenMenu();
+        Play.OpenMenu();
         Play.Handle.OnSaveClick();
         Play.Handle.OnExitClick();
 
@@ -74,7 +62,7 @@ public class SaveTests
         Play.Start();
         Play.NewSchool("三中");
         Play.Days(3);
-        OpenMenu();
+        Play.OpenMenu();
         var info = Play.Stage.SchoolInfo;
         info.IncreaseMoney(12345);
         int saved = Play.Stage.TimeManager.EncodeTime();
@@ -84,7 +72,7 @@ public class SaveTests
         Play.Handle.OnMenuClick();
         Play.Days(2);
         int later = Play.Stage.TimeManager.EncodeTime();
-        OpenMenu();
+        Play.OpenMenu();
         Play.Handle.OnExitClick();
 
         StartManager.Instance.OnStartClick();

@@ -22,13 +22,6 @@ public class ScreenTests
         return Play.Stage.SchoolInfo;
     }
 
-    // The texts of one column of a list's shown rows.
-    private static string[] Column(ListControl list, int column)
-    {
-        return list.transform.Cast<Transform>().Where(row => row.gameObject.activeSelf)
-            .Select(row => row.GetChild(column).GetComponent<Text>().text).ToArray();
-    }
-
     // The texts of one shown row.
     private static string[] Row(ListControl list, int index, int columns)
     {
@@ -96,7 +89,7 @@ public class ScreenTests
 
         status.OnPrestigeClick();
         ListControl prestige = status.PrestigeControl.ListControl;
-        Assert.Equal(new[] { "师资", "高考", "设施", "竞赛", "名人", "名声" }, Column(prestige, 0));
+        Assert.Equal(new[] { "师资", "高考", "设施", "竞赛", "名人", "名声" }, Play.Column(prestige, 0));
         Assert.Equal(new[] { "名声", "20", "100", "300" }, Row(prestige, 5, 4));
         status.OnScoreClick();
         Assert.Equal(new[] { "名声", "100" }, Row(status.PointControl.ListControl, 5, 2));
@@ -110,7 +103,7 @@ public class ScreenTests
         SchoolInfo info = School();
         Play.Handle.OnPolicyClick();
         PolicyControl policy = Play.Handle.PolicyControl;
-        Assert.Equal(new[] { "晚自习", "猎头招聘" }, Column(policy.ListControl, 1));
+        Assert.Equal(new[] { "晚自习", "猎头招聘" }, Play.Column(policy.ListControl, 1));
         Assert.Equal("实行", Label(policy.ListControl, 0, 2));
         Assert.Equal("委托", Label(policy.ListControl, 1, 2));
 
@@ -166,7 +159,7 @@ public class ScreenTests
         Play.Handle.OnBudgetClick();
         BudgetControl budget = Play.Handle.BudgetControl;
         Assert.Equal(new[] { "1-7", "1-8", "1-9", "1-10", "1-11", "1-12", "2-1", "2-2", "2-3", "2-4", "2-5", "2-6" },
-            Column(budget.ListControl, 0));
+            Play.Column(budget.ListControl, 0));
         Assert.Equal(new[] { "1-9", "4.6万", "9000", "0", "0" }, Row(budget.ListControl, 2, 5));
         Assert.Equal("按当前开支，资金可维持到明年6月，届时剩余" + CommonTool.ValueToCStr(info.Money - 12 * month) + "。", budget.PromptText.text);
         budget.OnCloseClick();
@@ -190,9 +183,9 @@ public class ScreenTests
 
         Play.Handle.OnTwageClick();
         ListControl wage = Play.Handle.TwageControl.ListControl;
-        Assert.Equal(new[] { "总计", "一级教师", "特级教师" }, Column(wage, 0));
-        Assert.Equal(new[] { "22", "21", "1" }, Column(wage, 1));
-        Assert.Equal(new[] { "4.8万", "4.2万", "6000" }, Column(wage, 2));
+        Assert.Equal(new[] { "总计", "一级教师", "特级教师" }, Play.Column(wage, 0));
+        Assert.Equal(new[] { "22", "21", "1" }, Play.Column(wage, 1));
+        Assert.Equal(new[] { "4.8万", "4.2万", "6000" }, Play.Column(wage, 2));
 
         Play.Handle.OnRetireClick();
         TretireControl retire = Play.Handle.TretireControl;
@@ -202,12 +195,12 @@ public class ScreenTests
 
         Play.Handle.OnThelpClick();
         ThelpControl help = Play.Handle.ThelpControl;
-        Assert.Equal(15, Column(help.LeftList, 0).Length);
-        Assert.Equal(new[] { "一级教师", "高级教师", "特级教师" }, Column(help.RightList, 0));
-        Assert.Equal(new[] { "50", "50", "50" }, Column(help.RightList, 1));
-        Assert.Equal(new[] { "20", "40", "不能提升" }, Column(help.RightList, 2));
+        Assert.Equal(15, Play.Column(help.LeftList, 0).Length);
+        Assert.Equal(new[] { "一级教师", "高级教师", "特级教师" }, Play.Column(help.RightList, 0));
+        Assert.Equal(new[] { "50", "50", "50" }, Play.Column(help.RightList, 1));
+        Assert.Equal(new[] { "20", "40", "不能提升" }, Play.Column(help.RightList, 2));
         Play.Click(help.LeftList.transform.GetChild(3));
-        Assert.Equal(new[] { "100", "100", "100" }, Column(help.RightList, 1));
+        Assert.Equal(new[] { "100", "100", "100" }, Play.Column(help.RightList, 1));
     }
 
     // Teachers per subject and level: one is fired for its fee (not the last of a compulsory subject) and
@@ -218,17 +211,17 @@ public class ScreenTests
         SchoolInfo info = School();
         Play.Handle.OnTdetailClick();
         TdetailControl detail = Play.Handle.TdetailControl;
-        Assert.Equal(new[] { "总和", "一级教师", "高级教师", "特级教师" }, Column(detail.RightList, 0));
-        Assert.Equal(new[] { "21", "20", "0", "1" }, Column(detail.RightList, 1));
+        Assert.Equal(new[] { "总和", "一级教师", "高级教师", "特级教师" }, Play.Column(detail.RightList, 0));
+        Assert.Equal(new[] { "21", "20", "0", "1" }, Play.Column(detail.RightList, 1));
         Play.Click(detail.LeftList.transform.GetChild(0));
-        Assert.Equal(new[] { "2", "2", "0", "0" }, Column(detail.RightList, 1));
+        Assert.Equal(new[] { "2", "2", "0", "0" }, Play.Column(detail.RightList, 1));
 
         long money = info.Money;
         Play.Click(detail.RightList.transform.GetChild(1).GetChild(3));
         Assert.EndsWith("一级教师（语文）需支付补偿金5000，是否解聘？", detail.PromptControl.ContentText.text);
         Play.Click(detail.PromptControl.RightButton.transform);
         Assert.Equal(money - 5000, info.Money);
-        Assert.Equal(new[] { "1", "1", "0", "0" }, Column(detail.RightList, 1));
+        Assert.Equal(new[] { "1", "1", "0", "0" }, Play.Column(detail.RightList, 1));
         Play.Click(detail.RightList.transform.GetChild(1).GetChild(3));
         Assert.Equal("语文是必修课，不能解聘唯一的语文教师！", detail.PromptControl.ContentText.text);
         Play.Click(detail.PromptControl.MiddleButton.transform);
@@ -238,7 +231,7 @@ public class ScreenTests
         Assert.Equal("语文教学成长点不足！", detail.PromptControl.PromptText.text);
         info.TeacherInfo.UpdTeachGrow(1, 20);
         Play.Click(detail.PromptControl.RightButton.transform);
-        Assert.Equal(new[] { "1", "0", "1", "0" }, Column(detail.RightList, 1));
+        Assert.Equal(new[] { "1", "0", "1", "0" }, Play.Column(detail.RightList, 1));
     }
 
     // The student screens: counts per grade and level, a grade's growth, and its courses (none shown before
@@ -264,21 +257,21 @@ public class ScreenTests
 
         Play.Handle.OnSdetailClick();
         SdetailControl detail = Play.Handle.SdetailControl;
-        Assert.Equal(new[] { "高一", "新生" }, Column(detail.LeftList, 0));
-        Assert.Equal(new[] { "45", "30", "10", "5" }, Column(detail.RightList, 1));
+        Assert.Equal(new[] { "高一", "新生" }, Play.Column(detail.LeftList, 0));
+        Assert.Equal(new[] { "45", "30", "10", "5" }, Play.Column(detail.RightList, 1));
         Play.Click(detail.LeftList.transform.GetChild(0));
-        Assert.Equal(new[] { "40", "30", "10", "0" }, Column(detail.RightList, 1));
+        Assert.Equal(new[] { "40", "30", "10", "0" }, Play.Column(detail.RightList, 1));
 
         Play.Handle.OnSstateClick();
         SstateControl state = Play.Handle.SstateControl;
-        Assert.Equal(new[] { "学习成长", "素质成长", "素质总值", "情绪成长", "情绪总值" }, Column(state.ListControl, 0));
+        Assert.Equal(new[] { "学习成长", "素质成长", "素质总值", "情绪成长", "情绪总值" }, Play.Column(state.ListControl, 0));
         Assert.Equal(new[] { "素质总值", "12.50" }, Row(state.ListControl, 2, 2));
 
         Play.Handle.OnScourseClick();
         Assert.False(course.MsgPanel.activeSelf);
-        Assert.Equal(new[] { "数学", "体育" }, Column(course.ListControl, 0));
-        Assert.Equal(new[] { "6", "3" }, Column(course.ListControl, 1));
-        Assert.Equal(new[] { "6", "-3" }, Column(course.ListControl, 2));
+        Assert.Equal(new[] { "数学", "体育" }, Play.Column(course.ListControl, 0));
+        Assert.Equal(new[] { "6", "3" }, Play.Column(course.ListControl, 1));
+        Assert.Equal(new[] { "6", "-3" }, Play.Column(course.ListControl, 2));
     }
 
     // The build screen builds a kind at the chosen level on free area with money there is, and expands the
@@ -290,9 +283,9 @@ public class ScreenTests
         Play.Handle.OnHbuildClick();
         HbuildControl build = Play.Handle.HbuildControl;
         Assert.Equal("2000", build.RestAreaText.text);
-        Assert.Equal(new[] { "教学楼", "办公楼", "操场" }, Column(build.ListControl, 0));
-        Assert.Equal(new[] { "2", "1", "1" }, Column(build.ListControl, 1));
-        Assert.Equal(new[] { "200", "30", "不限" }, Column(build.ListControl, 2));
+        Assert.Equal(new[] { "教学楼", "办公楼", "操场" }, Play.Column(build.ListControl, 0));
+        Assert.Equal(new[] { "2", "1", "1" }, Play.Column(build.ListControl, 1));
+        Assert.Equal(new[] { "200", "30", "不限" }, Play.Column(build.ListControl, 2));
         Play.Click(build.ListControl.transform.GetChild(2).GetChild(3));
         Play.Click(build.ConfirmButton.transform);
         Assert.Equal("学校面积不够！", build.PromptText.text);
@@ -328,8 +321,8 @@ public class ScreenTests
         SchoolInfo info = School();
         Play.Handle.OnHdetailClick();
         HdetailControl detail = Play.Handle.HdetailControl;
-        Assert.Equal(new[] { "教学楼", "办公楼", "操场" }, Column(detail.LeftList, 0));
-        Assert.Equal(new[] { "普通教学楼", "普通教学楼" }, Column(detail.RightList, 0));
+        Assert.Equal(new[] { "教学楼", "办公楼", "操场" }, Play.Column(detail.LeftList, 0));
+        Assert.Equal(new[] { "普通教学楼", "普通教学楼" }, Play.Column(detail.RightList, 0));
         long money = info.Money;
         Play.Click(detail.RightList.transform.GetChild(0).GetChild(3));
         Assert.Equal("普通教学楼升级需要200000，升级后每月维护费5000，是否升级？", detail.PromptControl.ContentText.text);
@@ -347,14 +340,14 @@ public class ScreenTests
         Assert.Equal(new[] { "办公楼", "1", "30", "21", "足够" }, Row(state, 1, 5));
         Play.Handle.OnHkeepClick();
         ListControl keep = Play.Handle.HkeepControl.ListControl;
-        Assert.Equal(new[] { "总计", "普通教学楼", "普通办公楼", "标准操场" }, Column(keep, 0));
-        Assert.Equal(new[] { "4", "2", "1", "1" }, Column(keep, 1));
-        Assert.Equal(new[] { "9000", "6000", "2000", "1000" }, Column(keep, 2));
+        Assert.Equal(new[] { "总计", "普通教学楼", "普通办公楼", "标准操场" }, Play.Column(keep, 0));
+        Assert.Equal(new[] { "4", "2", "1", "1" }, Play.Column(keep, 1));
+        Assert.Equal(new[] { "9000", "6000", "2000", "1000" }, Play.Column(keep, 2));
         Play.Handle.OnHhelpClick();
         ListControl help = Play.Handle.HhelpControl.ListControl;
-        Assert.Equal(new[] { "普通教学楼", "现代教学楼", "普通办公楼", "标准操场" }, Column(help, 0));
-        Assert.Equal(new[] { "100", "100", "30", "不限" }, Column(help, 1));
-        Assert.Equal(new[] { "学习效率", "学习效率", "容纳教师", "特长发展" }, Column(help, 2));
+        Assert.Equal(new[] { "普通教学楼", "现代教学楼", "普通办公楼", "标准操场" }, Play.Column(help, 0));
+        Assert.Equal(new[] { "100", "100", "30", "不限" }, Play.Column(help, 1));
+        Assert.Equal(new[] { "学习效率", "学习效率", "容纳教师", "特长发展" }, Play.Column(help, 2));
     }
 
     // The start screen's slideshow fades each sprite in and out in turn.

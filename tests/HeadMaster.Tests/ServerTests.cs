@@ -12,17 +12,6 @@ public class ServerTests
 {
     private static readonly string[] Level1Sponsors = { "晨曦小组", "青禾工作室", "远山团队" };
 
-    // Answers what is open until the game runs freely.
-    private static void Free()
-    {
-        for (int i = 0; Play.Stage.State != StageState.Work; i++)
-        {
-            Assert.True(i < 2000, "no free moment at " + Play.Stage.TimeManager.EncodeTime());
-            Play.Answer();
-            Play.Frames(1);
-        }
-    }
-
     // Steps frames until the server's answer has been taken in.
     private static void Await(Func<bool> done)
     {
@@ -43,11 +32,6 @@ public class ServerTests
         }
     }
 
-    private static string Cell(ListControl list, int row, int column)
-    {
-        return list.transform.GetChild(row).GetChild(column).GetComponent<Text>().text;
-    }
-
     // The ad button pays a server-named sponsor once a month; on 3/1 the fixed sponsor pays its level's sum.
     [Fact]
     public void SponsorsPayThroughAdButtonAndFixedSponsor()
@@ -55,7 +39,7 @@ public class ServerTests
         Play.Start();
         Play.NewSchool("四中");
         Await(() => Play.Game.RandomSponsor(1) != "示例团队");
-        Free();
+        Play.Settle(9);
         var info = Play.Stage.SchoolInfo;
         SchoolSponsor conf = ConfManager.Instance.SchoolSponsors[info.Level][1];
         long money = info.Money + conf.money;
@@ -99,8 +83,7 @@ public class ServerTests
         try
         {
             Play.NewSchool("五中");
-            Free();
-            Play.Handle.OnMenuClick();
+            Play.OpenMenu();
             Play.Handle.OnRankClick();
             Await(() => rank.RankText.text != "");
             Assert.Equal("当前排名：--", rank.RankText.text);
@@ -118,8 +101,7 @@ public class ServerTests
         Play.Handle.OnExitClick();
 
         Play.NewSchool("六中", 2);
-        Free();
-        Play.Handle.OnMenuClick();
+        Play.OpenMenu();
         var info = Play.Stage.SchoolInfo;
         info.IncreaseRepute(300);
         string[] row = { "1", "六中高中", ConfManager.Instance.SchoolLevels[info.Level].name, info.CalcScore().ToString(), "1-7-1" };
@@ -128,8 +110,8 @@ public class ServerTests
         Play.Handle.OnRankClick();
         Await(() => rank.RankText.text == "当前排名：1");
         Asked(GameConfig.RankUrl + "?plat_id=" + GameConfig.PlatID + "&game_id=" + GameConfig.GameID + "&");
-        Assert.Equal(row, Enumerable.Range(0, 5).Select(n => Cell(rank.ListControl, 0, n)));
-        Assert.Equal(new[] { "2", "五中高中" }, new[] { Cell(rank.ListControl, 1, 0), Cell(rank.ListControl, 1, 1) });
+        Assert.Equal(row, Enumerable.Range(0, 5).Select(n => Play.Cell(rank.ListControl, 0, n)));
+        Assert.Equal(new[] { "2", "五中高中" }, new[] { Play.Cell(rank.ListControl, 1, 0), Play.Cell(rank.ListControl, 1, 1) });
         Assert.True(rank.ListControl.gameObject.activeSelf && !rank.PromptText.gameObject.activeSelf);
     }
 
@@ -140,8 +122,7 @@ public class ServerTests
     {
         Play.Start();
         Play.NewSchool("七中");
-        Free();
-        Play.Handle.OnMenuClick();
+        Play.OpenMenu();
         Play.Handle.OnVersionClick();
         VersionControl version = Play.Handle.VersionControl;
         Assert.Equal("1.0.0", version.NowText.text);

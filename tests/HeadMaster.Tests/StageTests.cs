@@ -1,4 +1,3 @@
-using System;
 using System.Linq;
 using HeadMaster.Base;
 using HeadMaster.Conf;
@@ -10,46 +9,6 @@ using Xunit;
 public class StageTests
 {
     private const string Salute = "校长大人:\n\u3000\u3000";
-
-    // Plays on, answering every other popup, until an open popup is the one wanted.
-    private static PopupControl PlayUntil(Func<PopupControl, bool> wanted, int days)
-    {
-        var popup = Play.Stage.PopupPanel.GetComponent<PopupControl>();
-        for (int frame = 0; !(Play.Stage.PopupPanel.activeSelf && wanted(popup)); frame++)
-        {
-            Assert.True(frame < (days + 1) * 200, "nothing wanted came by " + Play.Stage.TimeManager.EncodeTime());
-            Play.Answer();
-            Play.Frames(1);
-        }
-        return popup;
-    }
-
-    private static PopupControl PlayTo(string title, int days)
-    {
-        return PlayUntil(popup => popup.TitleText.text == title, days);
-    }
-
-    // Answers what is open until the stage works again.
-    private static void Settle()
-    {
-        for (int frame = 0; Play.Stage.State != StageState.Work; frame++)
-        {
-            Assert.True(frame < 400, "still busy on " + Play.Stage.TimeManager.EncodeTime());
-            Play.Answer();
-            Play.Frames(1);
-        }
-    }
-
-    private static string[] Column(ListControl list, int column)
-    {
-        return list.transform.Cast<Transform>().Where(row => row.gameObject.activeSelf)
-            .Select(row => row.GetChild(column).GetComponent<Text>().text).ToArray();
-    }
-
-    private static string Label(Button button)
-    {
-        return button.transform.GetChild(0).GetComponent<Text>().text;
-    }
 
     // The bar shows the date, money, level and prestige, staff and pupils; the ticker puts warnings first, in red.
     [Fact]
@@ -112,7 +71,7 @@ public class StageTests
         Assert.True(Play.Stage.PopupPanel.activeSelf);
         Assert.NotEqual(first, popup.TitleText.text);
 
-        Settle();                                           // the queue is empty: the clock goes on
+        Play.Settle(1);                                     // the queue is empty: the clock goes on
         Assert.False(Play.Stage.PopupPanel.activeSelf);
         Play.Frames(Application.targetFrameRate + 1);
         Assert.Equal(10702, Play.Stage.TimeManager.EncodeTime());
@@ -126,10 +85,10 @@ public class StageTests
         Play.NewSchool("一中");
         SchoolInfo school = Play.Stage.SchoolInfo;
         var items = ConfManager.Instance.ThingItems.Values;
-        var popup = PlayUntil(p => items.Any(item => item.name == p.TitleText.text), 1000);
+        var popup = Play.Until(p => items.Any(item => item.name == p.TitleText.text), 1000);
         ThingItem item = items.First(i => i.name == popup.TitleText.text);
         Assert.DoesNotContain("{", popup.ContentText.text);
-        Assert.Equal(item.handle_right, Label(popup.RightButton));
+        Assert.Equal(item.handle_right, Play.Label(popup.RightButton));
 
         long money = school.Money;
         school.DecreaseMoney(money - 1);                    // too little money: a prompt, the popup stays
@@ -142,9 +101,9 @@ public class StageTests
         Assert.False(Play.Stage.PopupPanel.activeSelf);
 
         ThingResult result = ConfManager.Instance.ThingResult2s[item.id][1][0];   // the result of handling it
-        popup = PlayUntil(p => p.TitleText.text == item.name && !p.RightButton.gameObject.activeSelf, 20);
+        popup = Play.Until(p => p.TitleText.text == item.name && !p.RightButton.gameObject.activeSelf, 20);
         Assert.DoesNotContain("{", popup.ContentText.text);
-        Assert.Equal(result.middle, Label(popup.MiddleButton));
+        Assert.Equal(result.middle, Play.Label(popup.MiddleButton));
         long value = school.GetValue(result.effect_type);
         Play.Click(popup.MiddleButton.transform);
         Assert.Equal(value + result.effect_value, school.GetValue(result.effect_type));
@@ -156,7 +115,7 @@ public class StageTests
     {
         Play.Start();
         Play.NewSchool("一中");
-        var popup = PlayTo("期中考试", 140);
+        var popup = Play.Until(p => p.TitleText.text == "期中考试", 140);
         Assert.Equal(Salute + "1-2学年期中考试结束了，成绩已经公布。", popup.ContentText.text);
         Play.Click(popup.MiddleButton.transform);
         var score = Play.Stage.ScorePanel.GetComponent<ScoreControl>();
@@ -166,14 +125,14 @@ public class StageTests
         Assert.False(tabs.GetChild(0).gameObject.activeSelf);   // no third grade yet
         Assert.Equal("高一", tabs.GetChild(2).GetChild(0).GetComponent<Text>().text);
         Assert.True(data.ScoreRank.Count > 1);
-        Assert.Equal(Enumerable.Range(1, data.ScoreRank.Count).Select(n => n.ToString()), Column(score.LeftList, 0));
-        Assert.Equal(data.ScoreRank.Select(s => s.ToString()), Column(score.LeftList, 1));
+        Assert.Equal(Enumerable.Range(1, data.ScoreRank.Count).Select(n => n.ToString()), Play.Column(score.LeftList, 0));
+        Assert.Equal(data.ScoreRank.Select(s => s.ToString()), Play.Column(score.LeftList, 1));
         var bands = ConfManager.Instance.StudentScores;
-        Assert.Equal(bands.Select(b => b.down + "-" + b.up), Column(score.RightList, 0));
-        Assert.Equal(bands.Select(b => data.ScoreDict[b.id].ToString()), Column(score.RightList, 1));
+        Assert.Equal(bands.Select(b => b.down + "-" + b.up), Play.Column(score.RightList, 0));
+        Assert.Equal(bands.Select(b => data.ScoreDict[b.id].ToString()), Play.Column(score.RightList, 1));
         score.OnCloseClick();
 
-        popup = PlayTo("考试奖励", 1);
+        popup = Play.Until(p => p.TitleText.text == "考试奖励", 1);
         Assert.Equal(Salute + "期中考试成绩不错，按惯例发放奖金10000，是否发放？", popup.ContentText.text);
         SchoolInfo school = Play.Stage.SchoolInfo;
         long money = school.Money;
@@ -190,7 +149,7 @@ public class StageTests
     {
         Play.Start();
         Play.NewSchool("一中");
-        Settle();
+        Play.Settle(1);
         SchoolInfo school = Play.Stage.SchoolInfo;
         while (school.Prestige < 200)
         {
@@ -206,13 +165,13 @@ public class StageTests
         Assert.Equal(prestige + 100, school.Prestige);
         Assert.Equal(2, school.Level);
         Assert.Equal("重点高中（" + school.Prestige + "）", Play.Stage.ShowControl.SchoolText.text);
-        var popup = PlayTo("学校升级", 1);
+        var popup = Play.Until(p => p.TitleText.text == "学校升级", 1);
         Assert.Equal(Salute + "市教育局批准一中高中升为重点高中！", popup.ContentText.text);
 
         status.OnLoanClick();
         status.LoanControl.OnConfirmClick();                // costs 10 repute: back under the band
         Assert.Equal(1, school.Level);
-        popup = PlayTo("学校降级", 1);
+        popup = Play.Until(p => p.TitleText.text == "学校降级", 1);
         Assert.Equal(Salute + "市教育局通知：一中高中由重点高中降为普通高中。", popup.ContentText.text);
     }
 }

@@ -14,18 +14,6 @@ public class StartTests
             .GetValue(SoundControl.Instance);
     }
 
-    // Answers what is open until the game runs freely, then opens the menu, which pauses it.
-    private static void OpenMenu()
-    {
-        for (int i = 0; Play.Stage.State != StageState.Work; i++)
-        {
-            Assert.True(i < 2000, "no free moment at " + Play.Stage.TimeManager.EncodeTime());
-            Play.Answer();
-            Play.Frames(1);
-        }
-        Play.Handle.OnMenuClick();
-    }
-
     // The start loads the config, shows only the home screen, orders the scene's music and fetches the sponsor names.
     [Fact]
     public void StartShowsHomeWithMusicAndSponsors()
@@ -111,7 +99,7 @@ public class StartTests
     {
         Play.Start();
         Play.NewSchool("实验");
-        OpenMenu();
+        Play.OpenMenu();
         HandleControl handle = Play.Handle;
         int date = Play.Stage.TimeManager.EncodeTime();
         Assert.True(handle.MenuPanel.activeSelf);
@@ -147,7 +135,7 @@ public class StartTests
     {
         Play.Start();
         Play.NewSchool("启航");
-        OpenMenu();
+        Play.OpenMenu();
         Play.Handle.OnSystemClick();
         Play.Handle.OnSetupClick();
         SetupControl setup = Play.Handle.SetupControl;
@@ -165,7 +153,7 @@ public class StartTests
         Play.Days(2);
         Assert.Null(Play.Game.DataManager.GetAuto());
 
-        OpenMenu();
+        Play.OpenMenu();
         Play.Handle.OnSetupClick();
         setup.SaveCloseClick();
         sound.MusicCloseClick();

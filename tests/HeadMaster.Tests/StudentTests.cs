@@ -1,34 +1,12 @@
 using System.Text.RegularExpressions;
 using HeadMaster.Data;
-using UnityEngine.UI;
 using Xunit;
 
 public class StudentTests
 {
-    private static PopupControl Popup
-    {
-        get { return Play.Stage.PopupPanel.GetComponent<PopupControl>(); }
-    }
-
-    // Plays on, answering every other popup, until a popup whose content holds the words is open.
-    private static void Until(string words)
-    {
-        for (int frame = 0; !(Play.Stage.PopupPanel.activeSelf && Popup.ContentText.text.Contains(words)); frame++)
-        {
-            Assert.True(frame < 30 * 400, "no popup with " + words);
-            Play.Answer();
-            Play.Frames(1);
-        }
-    }
-
     private static int Number(string pattern)
     {
-        return int.Parse(Regex.Match(Popup.ContentText.text, pattern).Groups[1].Value);
-    }
-
-    private static string Cell(ListControl list, int row, int column)
-    {
-        return list.transform.GetChild(row).GetChild(column).GetComponent<Text>().text;
+        return int.Parse(Regex.Match(Play.Popup.ContentText.text, pattern).Groups[1].Value);
     }
 
     // The enrollment popup's plan screen, on a new school.
@@ -36,8 +14,8 @@ public class StudentTests
     {
         Play.Start();
         Play.NewSchool("一中");
-        Until("请制定招生计划");
-        Play.Click(Popup.MiddleButton.transform);
+        Play.Until(p => p.ContentText.text.Contains("请制定招生计划"), 59);
+        Play.Click(Play.Popup.MiddleButton.transform);
         return Play.Stage.EnrollPanel.GetComponent<EnrollControl>();
     }
 
@@ -50,8 +28,8 @@ public class StudentTests
         SchoolInfo school = Play.Stage.SchoolInfo;
         Assert.Equal("200", enroll.ActualText.text);
         enroll.OnHelpClick();
-        Assert.Equal("2400", Cell(enroll.EhelpControl.ListControl, 1, 1));
-        Assert.Equal("1000", Cell(enroll.EhelpControl.ListControl, 1, 2));
+        Assert.Equal("2400", Play.Cell(enroll.EhelpControl.ListControl, 1, 1));
+        Assert.Equal("1000", Play.Cell(enroll.EhelpControl.ListControl, 1, 2));
 
         enroll.PlanInput.text = "";
         enroll.OnConfirmClick();
@@ -83,19 +61,19 @@ public class StudentTests
         enroll.PlanInput.text = "150";
         enroll.OnConfirmClick();
 
-        Until("名新生报名");
+        Play.Until(p => p.ContentText.text.Contains("名新生报名"), 59);
         int count = Number(@"(\d+)名新生");
         long money = school.Money + Number(@"择校费(\d+)");
-        Play.Click(Popup.RightButton.transform);
+        Play.Click(Play.Popup.RightButton.transform);
         Assert.Equal(count, school.StudentInfo.GradeCount(0));
         Assert.Equal(money, school.Money);
-        Until("名新生报名");
-        Play.Click(Popup.LeftButton.transform);
+        Play.Until(p => p.ContentText.text.Contains("名新生报名"), 59);
+        Play.Click(Play.Popup.LeftButton.transform);
         Assert.Equal(count, school.StudentInfo.GradeCount(0));
 
-        Until("招生结束");
-        Assert.Contains("共录取新生150名", Popup.ContentText.text);
-        Play.Click(Popup.MiddleButton.transform);
+        Play.Until(p => p.ContentText.text.Contains("招生结束"), 59);
+        Assert.Contains("共录取新生150名", Play.Popup.ContentText.text);
+        Play.Click(Play.Popup.MiddleButton.transform);
         Assert.Equal(150, school.StudentInfo.GradeCount(0));
         Assert.InRange(school.EnrollInfo.GradePlan(1), 147, 153);
         Assert.InRange(school.EnrollInfo.GradeTarget(1, false), 147, 153);
@@ -120,12 +98,12 @@ public class StudentTests
     public void SchoolYearOpensWithCoursesPerGrade()
     {
         SchoolInfo school = LastHolidayDay();
-        Until("学年开学了");
+        Play.Until(p => p.ContentText.text.Contains("学年开学了"), 59);
         long money = school.Money + Number(@"学费收入(\d+)");
-        Play.Click(Popup.MiddleButton.transform);
+        Play.Click(Play.Popup.MiddleButton.transform);
         var course = Play.Stage.CoursePanel.GetComponent<CourseControl>();
         Assert.Equal("高一课程安排", course.TitleText.text);
-        Assert.Equal("地理", Cell(course.ListControl, 8, 0));
+        Assert.Equal("地理", Play.Cell(course.ListControl, 8, 0));
         course.OnConfirmClick();
         Assert.Equal("还有剩余课程没有分配！", course.PromptText.text);
         Play.Click(course.ListControl.transform.GetChild(8).GetChild(3));
@@ -158,13 +136,13 @@ public class StudentTests
         SchoolInfo school = LastHolidayDay();
         Play.Days(2);
         Play.Stage.TimeManager.Init(2, 1, 19);
-        Until("第一学期结束");
-        Play.Click(Popup.MiddleButton.transform);
+        Play.Until(p => p.ContentText.text.Contains("第一学期结束"), 59);
+        Play.Click(Play.Popup.MiddleButton.transform);
         Assert.False(school.Teach);
 
-        Until("第二学期开学了");
-        Assert.Contains("学生共" + school.StudentInfo.TotalCount1 + "名", Popup.ContentText.text);
-        Play.Click(Popup.MiddleButton.transform);
+        Play.Until(p => p.ContentText.text.Contains("第二学期开学了"), 59);
+        Assert.Contains("学生共" + school.StudentInfo.TotalCount1 + "名", Play.Popup.ContentText.text);
+        Play.Click(Play.Popup.MiddleButton.transform);
         var course = Play.Stage.CoursePanel.GetComponent<CourseControl>();
         Assert.Equal("高一课程安排", course.TitleText.text);
         Play.Answer();
@@ -192,17 +170,17 @@ public class StudentTests
         GradeInfo grade = students.GetGradeInfo(2);
         grade.UpdStudyPoint(301, false);
 
-        Until("学生上升到");
-        Assert.Equal("校长大人:\n\u3000\u3000本月4名普通生学生上升到优秀生。", Popup.ContentText.text);
-        Play.Click(Popup.MiddleButton.transform);
+        Play.Until(p => p.ContentText.text.Contains("学生上升到"), 59);
+        Assert.Equal("校长大人:\n\u3000\u3000本月4名普通生学生上升到优秀生。", Play.Popup.ContentText.text);
+        Play.Click(Play.Popup.MiddleButton.transform);
         Assert.Equal(2, grade.GetLevelSkill(2, StudentSkill.Dance));
         Assert.Equal(2, grade.GetLevelSkill(2, StudentSkill.Act));
 
         Play.Stage.TimeManager.Init(1, 10, 19);
         grade.UseStudyPoint(2, grade.GetUnuseStudy(2) + 350);
-        Until("学生下降到");
-        Assert.Equal("校长大人:\n\u3000\u3000本月3名优秀生学生下降到普通生。", Popup.ContentText.text);
-        Play.Click(Popup.MiddleButton.transform);
+        Play.Until(p => p.ContentText.text.Contains("学生下降到"), 59);
+        Assert.Equal("校长大人:\n\u3000\u3000本月3名优秀生学生下降到普通生。", Play.Popup.ContentText.text);
+        Play.Click(Play.Popup.MiddleButton.transform);
         Assert.Equal(2, grade.GetLevelSkill(1, StudentSkill.Dance));
         Assert.Equal(1, grade.GetLevelSkill(1, StudentSkill.Act));
     }
@@ -228,24 +206,24 @@ public class StudentTests
         students.RemoveStudent(1, 1, StudentSkill.None, 50);
         Play.Stage.TimeManager.Init(2, 1, 20);
 
-        Until("想插班进入1年级");
+        Play.Until(p => p.ContentText.text.Contains("想插班进入1年级"), 59);
         int count = students.GradeCount(1) + Number(@"有(\d+)名");
         long money = school.Money;
-        Play.Click(Popup.RightButton.transform);
+        Play.Click(Play.Popup.RightButton.transform);
         Assert.Equal(count, students.GradeCount(1));
         Assert.True(school.Money > money);
 
         students.AppendStudent(1, 1, StudentSkill.None, 100);
-        Until("1年级学生要转学");
+        Play.Until(p => p.ContentText.text.Contains("1年级学生要转学"), 59);
         count = students.GradeCount(1);
         money = school.Money;
         school.DecreaseMoney(money);
-        Play.Click(Popup.RightButton.transform);
-        Assert.Equal("资金不足！", Popup.PromptText.text);
+        Play.Click(Play.Popup.RightButton.transform);
+        Assert.Equal("资金不足！", Play.Popup.PromptText.text);
         Assert.Equal(count, students.GradeCount(1));
         school.IncreaseMoney(money);
         count -= Number(@"有(\d+)名");
-        Play.Click(Popup.RightButton.transform);
+        Play.Click(Play.Popup.RightButton.transform);
         Assert.Equal(count, students.GradeCount(1));
         Assert.True(school.Money < money);
     }
@@ -260,17 +238,17 @@ public class StudentTests
         students.RemoveStudent(1, 1, StudentSkill.None, 50);
         Play.Stage.TimeManager.Init(2, 7, 4);
 
-        Until("想转入2年级");
+        Play.Until(p => p.ContentText.text.Contains("想转入2年级"), 59);
         int count = students.GradeCount(1) + Number(@"有(\d+)名");
         long money = school.Money + Number(@"择校费(\d+)");
-        Play.Click(Popup.RightButton.transform);
+        Play.Click(Play.Popup.RightButton.transform);
         Assert.Equal(count, students.GradeCount(1));
         Assert.Equal(money, school.Money);
 
         students.AppendStudent(1, 1, StudentSkill.None, 100);
-        Until("从2年级转走了");
+        Play.Until(p => p.ContentText.text.Contains("从2年级转走了"), 59);
         count = students.GradeCount(1) - Number(@"有(\d+)名");
-        Play.Click(Popup.MiddleButton.transform);
+        Play.Click(Play.Popup.MiddleButton.transform);
         Assert.Equal(count, students.GradeCount(1));
     }
 }

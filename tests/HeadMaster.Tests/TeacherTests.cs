@@ -6,26 +6,10 @@ using Xunit;
 
 public class TeacherTests
 {
-    private static PopupControl Popup
-    {
-        get { return Play.Stage.PopupPanel.GetComponent<PopupControl>(); }
-    }
-
-    // Plays on, answering every other popup, until a popup whose content holds the words is open.
-    private static void Until(string words)
-    {
-        for (int frame = 0; !(Play.Stage.PopupPanel.activeSelf && Popup.ContentText.text.Contains(words)); frame++)
-        {
-            Assert.True(frame < 30 * 400, "no popup with " + words);
-            Play.Answer();
-            Play.Frames(1);
-        }
-    }
-
     // The offer's level and subject, as the popup names them.
     private static int Offered(out int subject)
     {
-        Match offer = Regex.Match(Popup.ContentText.text, @"\d+岁的(.+)（(.+)）");
+        Match offer = Regex.Match(Play.Popup.ContentText.text, @"\d+岁的(.+)（(.+)）");
         subject = 0;
         foreach (TeachSubject conf in ConfManager.Instance.TeachSubjects.Values)
         {
@@ -52,13 +36,13 @@ public class TeacherTests
         Play.Start();
         Play.NewSchool("一中");
         TeacherInfo teachers = Play.Stage.SchoolInfo.TeacherInfo;
-        Until("需付招聘费");
+        Play.Until(p => p.ContentText.text.Contains("需付招聘费"), 59);
         int total = teachers.TotalCount;
         int subject;
         int level = Offered(out subject);
         int count = teachers.SubjectLevelCount(subject, level);
-        int cost = int.Parse(Regex.Match(Popup.ContentText.text, @"招聘费(\d+)").Groups[1].Value);
-        Play.Click(Popup.MiddleButton.transform);
+        int cost = int.Parse(Regex.Match(Play.Popup.ContentText.text, @"招聘费(\d+)").Groups[1].Value);
+        Play.Click(Play.Popup.MiddleButton.transform);
         var rows = Play.Stage.TstatePanel.GetComponent<TstateControl>().ListControl.transform;
         Assert.Equal("数学", rows.GetChild(1).GetChild(0).GetComponent<Text>().text);
         Assert.Equal("3", rows.GetChild(1).GetChild(1).GetComponent<Text>().text);
@@ -67,11 +51,11 @@ public class TeacherTests
 
         long money = Play.Stage.SchoolInfo.Money;
         Play.Stage.SchoolInfo.DecreaseMoney(money - cost + 1);
-        Play.Click(Popup.RightButton.transform);
-        Assert.Equal("资金不足！", Popup.PromptText.text);
+        Play.Click(Play.Popup.RightButton.transform);
+        Assert.Equal("资金不足！", Play.Popup.PromptText.text);
         Assert.Equal(total, teachers.TotalCount);
         Play.Stage.SchoolInfo.IncreaseMoney(money - cost + 1);
-        Play.Click(Popup.RightButton.transform);
+        Play.Click(Play.Popup.RightButton.transform);
         Assert.Equal(count + 1, teachers.SubjectLevelCount(subject, level));
         Assert.Equal(money - cost, Play.Stage.SchoolInfo.Money);
         Assert.Equal(total + 1 + "人", Play.Stage.ShowControl.TeacherText.text);
@@ -84,18 +68,18 @@ public class TeacherTests
         Play.Start();
         Play.NewSchool("一中");
         TeacherInfo teachers = Play.Stage.SchoolInfo.TeacherInfo;
-        Until("自荐来校任教");
+        Play.Until(p => p.ContentText.text.Contains("自荐来校任教"), 59);
         int subject;
         int level = Offered(out subject);
         int count = teachers.SubjectLevelCount(subject, level);
         long money = Play.Stage.SchoolInfo.Money;
-        Play.Click(Popup.RightButton.transform);
+        Play.Click(Play.Popup.RightButton.transform);
         Assert.Equal(count + 1, teachers.SubjectLevelCount(subject, level));
         Assert.Equal(money, Play.Stage.SchoolInfo.Money);
 
-        Until("自荐来校任教");
+        Play.Until(p => p.ContentText.text.Contains("自荐来校任教"), 59);
         int total = teachers.TotalCount;
-        Play.Click(Popup.LeftButton.transform);
+        Play.Click(Play.Popup.LeftButton.transform);
         Assert.Equal(total, teachers.TotalCount);
     }
 
@@ -113,11 +97,11 @@ public class TeacherTests
         teachers.AppendTeacher(2, 7, 1 - 59);
         Play.Stage.TimeManager.Init(1, 8, 29);
 
-        Until("教师退休");
+        Play.Until(p => p.ContentText.text.Contains("教师退休"), 59);
         int total = teachers.TotalCount;
         int stays = teachers.SubjectLevelCount(7, 2);
-        Assert.Equal("校长大人:\n\u3000\u3000今年共有4名教师退休，其中特级教师2名、高级教师1名。", Popup.ContentText.text);
-        Play.Click(Popup.MiddleButton.transform);
+        Assert.Equal("校长大人:\n\u3000\u3000今年共有4名教师退休，其中特级教师2名、高级教师1名。", Play.Popup.ContentText.text);
+        Play.Click(Play.Popup.MiddleButton.transform);
         Assert.Equal(total - 4, teachers.TotalCount);
         Assert.Equal(stays, teachers.SubjectLevelCount(7, 2));
         Assert.Equal(total - 4 + "人", Play.Stage.ShowControl.TeacherText.text);
