@@ -14,11 +14,7 @@ public class ScreenTests
     {
         Play.Start();
         Play.NewSchool("一中");
-        while (Play.Stage.State != StageState.Work)
-        {
-            Play.Answer();
-            Play.Frames(1);
-        }
+        Play.Settle(9);
         return Play.Stage.SchoolInfo;
     }
 
