@@ -126,11 +126,17 @@ namespace UnityEngine
         }
     }
 
-    // Kept as lines of key=value in a file under persistentDataPath, written on Save.
+    // Kept as lines of key=value in a file under persistentDataPath, written on Save and, as Unity does on quit,
+    // when the process ends.
     public static class PlayerPrefs
     {
         private static Dictionary<string, string> _values;
         private static string _file;
+
+        static PlayerPrefs()
+        {
+            AppDomain.CurrentDomain.ProcessExit += (sender, args) => Save();
+        }
 
         private static Dictionary<string, string> Values
         {
