@@ -135,7 +135,7 @@ public class EventProducer : IEventProducer
 	public void StopPolicy(int id)
 	{
 		SchoolPolicy policy_conf = ConfManager.Instance.SchoolPolicy2s[id];
-		if (policy_conf == null) {
+		if (policy_conf == null || policy_conf.trigger == null) {
 			return;
 		}
 		if (_trigger_dict.ContainsKey(policy_conf.trigger)) {

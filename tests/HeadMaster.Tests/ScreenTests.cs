@@ -119,6 +119,13 @@ public class ScreenTests
         Play.Click(policy.ListControl.transform.GetChild(0).GetChild(2));
         Assert.False(info.PolicyInfo.HasExist(2));
         Assert.Equal("实行", Label(policy.ListControl, 0, 2));
+
+        // Cancelling the head-hunt ends its round of hiring at once.
+        Play.Click(policy.ListControl.transform.GetChild(1).GetChild(2));
+        Play.Click(policy.PromptControl.RightButton.transform);
+        Play.Click(policy.ListControl.transform.GetChild(1).GetChild(2));
+        policy.OnCloseClick();
+        Play.Until(p => p.ContentText.text.EndsWith("这一轮教师招聘结束了。"), 0);
     }
 
     // Clubs are founded and dismissed only while teaching runs.

@@ -81,6 +81,14 @@ public class TeacherTests
         int total = teachers.TotalCount;
         Play.Click(Play.Popup.LeftButton.transform);
         Assert.Equal(total, teachers.TotalCount);
+
+        // A head-hunt enacted on the policy screen takes the place of self-offers until it runs out.
+        Play.Handle.OnPolicyClick();
+        Play.Click(Play.Handle.PolicyControl.ListControl.transform.GetChild(1).GetChild(2));
+        Play.Click(Play.Handle.PolicyControl.PromptControl.RightButton.transform);
+        Play.Handle.PolicyControl.OnCloseClick();
+        Play.Days(61);
+        Play.Until(p => p.ContentText.text.Contains("自荐来校任教"), 59);
     }
 
     // At the end of August teachers at retirement age leave, counted by level in the popup.

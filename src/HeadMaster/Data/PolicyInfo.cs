@@ -39,7 +39,7 @@ namespace HeadMaster.Data {
 
 		/// <summary>
 		/// Removing a policy puts back the hidden policy of the same kind, so a kind falls back to
-		/// its hidden default.
+		/// its hidden default, and raises OnPolicyStop.
 		/// </summary>
 		public void DelPolicy(int id) {
 			_policy_dict.Remove(id);
@@ -47,6 +47,7 @@ namespace HeadMaster.Data {
 			if (school_policy != null) {
 				_policy_dict[school_policy.id] = school_policy.day;
 			}
+			DoChangeEvent(OnPolicyStop, id);
 		}
 
 		/// <summary>
@@ -98,8 +99,7 @@ namespace HeadMaster.Data {
 			foreach (int id in id_list) {
 				_policy_dict[id]--;
 				if (_policy_dict[id] == 0) {
-					_policy_dict.Remove(id);
-					DoChangeEvent(OnPolicyStop, id);
+					DelPolicy(id);
 				}
 			}
 			if (flag) {
