@@ -53,19 +53,20 @@ public class TretireControl : MonoBehaviour {
         } else {
             PromptText.text = "今年" + month + "月底教师退休情况如下";
         }
+        int later = month < StageManager.Instance.SchoolInfo.TimeManager.CurrentMonth ? 1 : 0;
         foreach (var conf in ConfManager.Instance.TeachSubjects.Values) {
-            ShowItem(index, conf, ref height);
+            ShowItem(index, conf, later, ref height);
             ++index;
         }
     }
-    private void ShowItem(int index, TeachSubject conf, ref float height) {
+    private void ShowItem(int index, TeachSubject conf, int later, ref float height) {
         var schoolInfo = StageManager.Instance.SchoolInfo;
         var transform = ListControl.GetChild(index, "Prefab/TretireItem");
         transform.GetChild(0).GetComponent<Text>().text = conf.name;
         transform.GetChild(1).GetComponent<Text>().text = schoolInfo.TeacherInfo.SubjectCount(conf.id).ToString();
         // Column 2 is the number of teachers in this subject who will retire at the next
-        // retirement point.
-        transform.GetChild(2).GetComponent<Text>().text = schoolInfo.TeacherInfo.RetireSCount(conf.id).ToString();
+        // retirement point, counted with next year's ages once this year's is over.
+        transform.GetChild(2).GetComponent<Text>().text = schoolInfo.TeacherInfo.RetireSCount(conf.id, later).ToString();
         transform.gameObject.SetActive(true);
         height += transform.GetComponent<RectTransform>().sizeDelta.y;
     }

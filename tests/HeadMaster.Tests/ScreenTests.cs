@@ -195,6 +195,12 @@ public class ScreenTests
         Assert.Equal("今年8月底教师退休情况如下", retire.PromptText.text);
         Assert.Equal(new[] { "语文", "2", "0" }, Row(retire.ListControl, 0, 3));
         Assert.Equal(new[] { "物理", "3", "1" }, Row(retire.ListControl, 3, 3));
+        // After August it counts those who reach their retire age next year.
+        info.TeacherInfo.AppendTeacher(1, 1, 1 - 59);
+        Play.Stage.TimeManager.Init(1, 10, 1);
+        Play.Handle.OnRetireClick();
+        Assert.Equal("明年8月底教师退休情况如下", retire.PromptText.text);
+        Assert.Equal(new[] { "语文", "3", "1" }, Row(retire.ListControl, 0, 3));
 
         Play.Handle.OnThelpClick();
         ThelpControl help = Play.Handle.ThelpControl;

@@ -152,12 +152,12 @@ namespace HeadMaster.Data
         }
 
         /// <summary>
-        /// 退休（统计退休人数）
+        /// 退休（统计退休人数），later为1时统计明年的退休人数
         /// </summary>
-        public int GetRetire()
+        public int GetRetire(int later = 0)
         {
             int count = 0;
-            int current = _school_info.TimeManager.CurrentYear;
+            int current = _school_info.TimeManager.CurrentYear + later;
             TeacherLevel level = ConfManager.Instance.TeacherLevels[_level];
 
             foreach (int birth in _births)

@@ -302,7 +302,7 @@ namespace HeadMaster.Data
             return count;
         }
 
-        public int RetireSCount(int subject)
+        public int RetireSCount(int subject, int later = 0)
         {
             if (!_subject_dict.ContainsKey(subject))
             {
@@ -311,7 +311,7 @@ namespace HeadMaster.Data
             int count = 0;
             foreach (TeacherData data in _subject_dict[subject].Values)
             {
-                count += data.GetRetire();
+                count += data.GetRetire(later);
             }
             return count;
         }
