@@ -128,7 +128,7 @@ public class SdetailControl : MonoBehaviour
             else
             {
                 form.GetChild(0).GetComponent<Text>().text = conf.name;
-                form.GetChild(1).GetComponent<Text>().text = StageManager.Instance.SchoolInfo.StudentInfo.LevelCount(conf.level, true).ToString();
+                form.GetChild(1).GetComponent<Text>().text = StageManager.Instance.SchoolInfo.StudentInfo.LevelCount(conf.level, false).ToString();
             }
         }
         else

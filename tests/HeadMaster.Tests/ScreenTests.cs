@@ -281,6 +281,12 @@ public class ScreenTests
         Assert.Equal(new[] { "数学", "体育" }, Play.Column(course.ListControl, 0));
         Assert.Equal(new[] { "6", "3" }, Play.Column(course.ListControl, 1));
         Assert.Equal(new[] { "6", "-3" }, Play.Column(course.ListControl, 2));
+
+        // A grade done with the gaokao leaves the list, its total and its level rows alike.
+        info.StudentInfo.GetGradeInfo(1).HighTestEnd();
+        Play.Handle.OnSdetailClick();
+        Assert.Equal(new[] { "新生" }, Play.Column(detail.LeftList, 0));
+        Assert.Equal(new[] { "5", "0", "0", "5" }, Play.Column(detail.RightList, 1));
     }
 
     // The build screen builds a kind at the chosen level on free area with money there is, and expands the
