@@ -176,9 +176,15 @@ public class StudentTests
         Assert.Equal(2, grade.GetLevelSkill(2, StudentSkill.Dance));
         Assert.Equal(2, grade.GetLevelSkill(2, StudentSkill.Act));
 
+        // Promotions and demotions due on the same study day both come.
         Play.Stage.TimeManager.Init(1, 10, 19);
+        students.AppendStudent(2, 1, StudentSkill.None, 1);
+        grade.UseStudyPoint(1, grade.GetUnuseStudy(1) - 350);
         grade.UseStudyPoint(2, grade.GetUnuseStudy(2) + 350);
+        Play.Until(p => p.ContentText.text.Contains("学生上升到"), 59);
+        Play.Click(Play.Popup.MiddleButton.transform);
         Play.Until(p => p.ContentText.text.Contains("学生下降到"), 59);
+        Assert.Equal(10, Play.Stage.TimeManager.CurrentMonth);
         Assert.Equal("校长大人:\n\u3000\u3000本月3名优秀生学生下降到普通生。", Play.Popup.ContentText.text);
         Play.Click(Play.Popup.MiddleButton.transform);
         Assert.Equal(2, grade.GetLevelSkill(1, StudentSkill.Dance));

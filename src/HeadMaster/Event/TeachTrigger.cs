@@ -148,16 +148,13 @@ namespace HeadMaster.Event
                 }
             }
 
-            // Up and down results are not sent together: when any promotion exists, the demotions
-            // are dropped for this pass.
+            // Promotions and demotions of one pass are each sent as their own event.
             if (up_list.Count > 0)
             {
                 EventInfo evt = _event_manager.AllocEvent();
                 evt._name = "StudyUpWork";
                 evt._args["info"] = up_list;
                 _event_manager.AppendEvent(evt);
-
-                return true;
             }
 
             if (down_list.Count > 0)
@@ -170,7 +167,7 @@ namespace HeadMaster.Event
                 return true;
             }
 
-            return false;
+            return up_list.Count > 0;
         }
 
         /// <summary>
