@@ -67,28 +67,50 @@ public class ActivityTests
         }
     }
 
-    // A contest is announced to the grades it lists and credits those grades when it ends.
+    // A contest is announced to the grades it lists and credits those grades when it ends, each with no more
+    // winners than it sent. Winners are drawn anew each end day (none: no result), so it is played until three
+    // results have come.
     [Fact]
     public void ContestBeginsThenEndsForItsGrades()
     {
         SchoolInfo info = School(3, 14);
         Cohorts(info, 3, 3, StudentSkill.Math);
+        info.StudentInfo.RemoveStudent(1, 1, StudentSkill.Math, 18);
+        info.StudentInfo.RemoveStudent(2, 1, StudentSkill.Math, 18);
         for (int i = 0; i < 4; i++)
         {
             info.TeacherInfo.AppendTeacher(3, (int)StudentSkill.Math, -44);
         }
         PopupControl begin = Play.Until(p => p.TitleText.text == "竞赛报名", 11);
-        Assert.EndsWith("0-1学年全国数学联赛开始了，我校共有40名学生参赛，其中高一20名、高二20名。", begin.ContentText.text);
+        Assert.EndsWith("0-1学年全国数学联赛开始了，我校共有4名学生参赛，其中高一2名、高二2名。", begin.ContentText.text);
         begin.MiddleButton.onClick.Invoke();
 
-        PopupControl end = Play.Until(p => p.TitleText.text == "竞赛结果", 11);
-        end.MiddleButton.onClick.Invoke();
-        int first = info.StudentInfo.GetGradeInfo(1).CTestData.GetCount(1);
-        int second = info.StudentInfo.GetGradeInfo(2).CTestData.GetCount(1);
-        Assert.InRange(first, 2, 5);
-        Assert.InRange(second, 2, 5);
+        Func<bool> result = () => Play.Stage.PopupPanel.activeSelf && Play.Popup.TitleText.text == "竞赛结果";
+        for (int round = 0, results = 0; results < 3; round++)
+        {
+            Assert.True(round < 30, "too few contest results");
+            Play.Stage.TimeManager.Init(1, 4, 14);
+            Play.Days(1);
+            while (Play.Stage.State == StageState.Popup && !result())
+            {
+                Play.Answer();
+                Play.Frames(1);
+            }
+            if (!result())
+            {
+                continue;
+            }
+            int first = info.StudentInfo.GetGradeInfo(1).CTestData.GetCount(1);
+            int second = info.StudentInfo.GetGradeInfo(2).CTestData.GetCount(1);
+            Play.Popup.MiddleButton.onClick.Invoke();
+            first = info.StudentInfo.GetGradeInfo(1).CTestData.GetCount(1) - first;
+            second = info.StudentInfo.GetGradeInfo(2).CTestData.GetCount(1) - second;
+            Assert.InRange(first, 0, 2);
+            Assert.InRange(second, 0, 2);
+            Assert.EndsWith("0-1学年全国数学联赛结束，我校" + (first + second) + "名学生获得一等奖！", Play.Popup.ContentText.text);
+            results++;
+        }
         Assert.Equal(0, info.StudentInfo.GetGradeInfo(3).CTestData.GetCount(1));
-        Assert.EndsWith("0-1学年全国数学联赛结束，我校" + (first + second) + "名学生获得一等奖！", end.ContentText.text);
     }
 
     // Graduates with a skill bring medals (listed on the achievement screen) and stories.
