@@ -47,13 +47,13 @@ public class TretireControl : MonoBehaviour {
         int month = ConfManager.Instance.SchoolParams["RetireMonth"];
 
         // Once the current month is past the retirement month, this year's retirement is over, so
-        // the text refers to next year. In the retirement month itself it still says this year.
-        if(month < StageManager.Instance.SchoolInfo.TimeManager.CurrentMonth) {
+        // the text and the counts refer to next year. In the retirement month itself it still says this year.
+        int later = month < StageManager.Instance.SchoolInfo.TimeManager.CurrentMonth ? 1 : 0;
+        if(later > 0) {
             PromptText.text = "明年" + month + "月底教师退休情况如下";
         } else {
             PromptText.text = "今年" + month + "月底教师退休情况如下";
         }
-        int later = month < StageManager.Instance.SchoolInfo.TimeManager.CurrentMonth ? 1 : 0;
         foreach (var conf in ConfManager.Instance.TeachSubjects.Values) {
             ShowItem(index, conf, later, ref height);
             ++index;
