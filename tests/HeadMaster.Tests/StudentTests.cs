@@ -202,8 +202,8 @@ public class StudentTests
         return Play.Stage.SchoolInfo.StudentInfo;
     }
 
-    // In winter, students join a grade short of its enrollment target, paying fees, and leave one over it,
-    // asking their fees back, which wait for the money.
+    // In winter, students join a grade short of its enrollment target, paying fees, and leave one over it
+    // unless the school pays, when it has the money, to keep them.
     [Fact]
     public void WinterTransfersMoveStudentsTowardTheTarget()
     {
@@ -228,10 +228,14 @@ public class StudentTests
         Assert.Equal("资金不足！", Play.Popup.PromptText.text);
         Assert.Equal(count, students.GradeCount(1));
         school.IncreaseMoney(money);
-        count -= Number(@"有(\d+)名");
         Play.Click(Play.Popup.RightButton.transform);
         Assert.Equal(count, students.GradeCount(1));
         Assert.True(school.Money < money);
+
+        Play.Until(p => p.ContentText.text.Contains("1年级学生要转学"), 59);
+        count -= Number(@"有(\d+)名");
+        Play.Click(Play.Popup.LeftButton.transform);
+        Assert.Equal(count, students.GradeCount(1));
     }
 
     // In summer, students ask to join next year's grade short of its target, paying fees, and leave one

@@ -352,14 +352,15 @@ namespace HeadMaster.Event
              int.Parse(_event_info._args["charge"].ToString()) : 0;
 
       // When the school cannot pay the charge, a prompt is shown and the event stays open; on a
-      // successful payment the students are removed the same way as in OnClick.
+      // successful payment the students stay.
       if (!_school_info.DecreaseMoney(charge))
       {
         _popup_control.SetPrompt(ConfManager.Instance.PromptKeys["MoneyLess"]);
         return;
       }
 
-      OnClick();
+      _school_info.EnrollInfo.TransferStat();
+      Finish();
     }
   }
 }
