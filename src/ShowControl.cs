@@ -146,13 +146,12 @@ public class ShowControl : MonoBehaviour
 	/// <summary>
 	/// Returns the next configured message whose show is nonzero, cycling round the list; the index
 	/// wraps to 0 after the last entry. Each call advances by at most one full pass, so with no
-	/// showable entry it returns the last entry it read, even though show is 0, and null only when
-	/// the list is empty.
+	/// showable entry, or an empty list, it returns null.
 	/// </summary>
 	private PromptMsg GetPromptConf()
 	{
 		PromptMsg info = null;
-		while (_prompt_index < ConfManager.Instance.PromptMsgs.Count)
+		for (int i = 0; i < ConfManager.Instance.PromptMsgs.Count; i++)
 		{
 			info = ConfManager.Instance.PromptMsgs[_prompt_index];
 			_prompt_index++;
@@ -166,7 +165,7 @@ public class ShowControl : MonoBehaviour
 				return info;
 			}
 		}
-		return info;
+		return null;
 	}
 
 	private void ShowPrompt(string msg, bool important)

@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Threading.Tasks;
 using HeadMaster.Base;
 using HeadMaster.Conf;
 using HeadMaster.Data;
@@ -44,6 +45,15 @@ public class StageTests
             Play.Frames(1);
         }
         Assert.Equal(Color.red, prompt.color);
+
+        // With every message switched off the ticker shows none, and the frame still ends.
+        foreach (PromptMsg msg in ConfManager.Instance.PromptMsgs)
+        {
+            msg.show = 0;
+        }
+        show.ResetPrompt();
+        Assert.True(Task.Run(() => Play.Frames(1)).Wait(10000), "the ticker hangs");
+        Assert.Equal(warning, prompt.text);
     }
 
     // One popup at a time: the clock waits on it, and the next comes PopupInter seconds after Finish.
