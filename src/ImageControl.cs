@@ -54,10 +54,9 @@ public class ImageControl : MonoBehaviour
         // Alpha climbs 30 × 0.01 from 0.4 to 0.7 over about 3 seconds, then falls back to 0.4, so
         // each sprite takes about 6 seconds and the cycle never ends.
         Color color = new Color(1, 1, 1, start_a);
-        while (true)
+        // With an empty sprite array the loop ends at once, as it would never yield.
+        while (ShowSprites.Length > 0)
         {
-            // With an empty sprite array this inner loop does nothing and the outer loop never
-            // yields.
             for (int i = 0; i < ShowSprites.Length; ++i)
             {
                 ShowImage.sprite = ShowSprites[i];
@@ -84,7 +83,7 @@ public class ImageControl : MonoBehaviour
     //日更时
     private void TimeManager_OnDayChange()
     {
-        if (_sprite_index > ShowSprites.Length)
+        if (_sprite_index >= ShowSprites.Length)
         {
             return;
         }

@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Threading.Tasks;
 using HeadMaster.Base;
 using HeadMaster.Conf;
 using HeadMaster.Data;
@@ -380,6 +381,12 @@ public class ScreenTests
         Assert.True(slides.ShowImage.color.a > alpha + 0.1f);
         Assert.Same(first, slides.ShowImage.sprite);
         Play.Frames(Application.targetFrameRate * 15 / 2);
+        Assert.Same(second, slides.ShowImage.sprite);
+
+        // With no sprites the slideshow stops, and showing the screen again does not hang.
+        slides.ShowSprites = new Sprite[0];
+        slides.enabled = false;
+        Assert.True(Task.Run(() => slides.enabled = true).Wait(10000), "the slideshow hangs");
         Assert.Same(second, slides.ShowImage.sprite);
     }
 }
