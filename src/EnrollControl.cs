@@ -185,14 +185,13 @@ public class EnrollControl : MonoBehaviour
         int count = int.Parse(ExpectText.text);
         int limit = int.Parse(ActualText.text);
         //读取本次招生计划
-        if(string.Empty == PlanInput.text)
+        int actual;
+        if(!int.TryParse(PlanInput.text, out actual))
         {
             PromptText.text = "请先输入计划招收人数！";
             PromptText.gameObject.SetActive(true);
             return;
         }
-        // Only emptiness is checked first; non-numeric text would throw here.
-        int actual = int.Parse(PlanInput.text);
         //计算招生人数限制
         int count_min = ConfManager.Instance.SchoolParams["EnrollMin"];
         if(actual<count_min || actual>limit)

@@ -214,8 +214,7 @@ public class SaveControl : MonoBehaviour
         {
             OnCloseClick();
             GameControl.Instance.DataManager.Del(ident);
-            // OnCreateClick calls OnCloseClick again, so on restart the close callback runs twice.
-            OnCreateClick(ident);
+            GameControl.Instance.Create(ident);
             NextPanel.SetActive(false);
         }
         else

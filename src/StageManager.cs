@@ -365,10 +365,9 @@ public class StageManager : MonoBehaviour
 
 		// 初始化校区大小
 		int area = ConfManager.Instance.SchoolParams["AreaInit"];
-		// Raises the area to at least the configured starting area for a save that holds less;
-		// IncreaseArea is given the full starting value, not the difference.
+		// Raises the area to the configured starting area for a save that holds less.
 		if(area > _school_info.Area){
-			_school_info.IncreaseArea(area);
+			_school_info.IncreaseArea(area - _school_info.Area);
 		}
 
 		// 重新计算校园声望
@@ -381,7 +380,7 @@ public class StageManager : MonoBehaviour
 		ShowControl.RefreshName(data.Name);
 		
 		// 显示最新年月日
-		ShowControl.RefreshTime(data.Year, data.Month, data.Day);
+		ShowControl.RefreshTime(_time_manager.CurrentYear, _time_manager.CurrentMonth, _time_manager.CurrentDay);
 
 		// 显示最新资金
 		ShowControl.RefreshMoney(_school_info.Money);

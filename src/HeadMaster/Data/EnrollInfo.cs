@@ -471,7 +471,7 @@ namespace HeadMaster.Data
                 totalcount += count;
             }
             /* check capacity */
-            if (capacity < totalcount)
+            if (capacity < totalcount && ratio_sum > 0)
                 return selcount - (int)((totalcount - capacity) * rate_reset / ratio_sum);
             return selcount;
         }

@@ -548,9 +548,9 @@ namespace HeadMaster.Data
                 {
                     long result = money;
 
-                    // Divides before multiplying, so amounts under 100 give 0 and the remainder is
-                    // dropped. Example: 1,250 at a ratio of 80 gives 12*80 = 960.
-                    result = (result / 100) * conf.wish_ratio;
+                    // Multiplies before dividing, so no remainder is dropped. Example: 1,250 at a
+                    // ratio of 80 gives 1250*80/100 = 1000.
+                    result = result * conf.wish_ratio / 100;
                     return (int)result;
                 }
             }
