@@ -53,8 +53,8 @@ public class BudgetControl : MonoBehaviour
             grade2students[grade.grade] = school_info.StudentInfo.GradeCount(grade.grade, true);
 
         int monthcost = 0;
-        int monthloan = 0;
-        bool is_enough = false;
+        int repaid_loan = 0;
+        bool is_short = false;
         // left_money is only compared against, never reduced; total_money is the running cost from
         // the first forecast month onward, so the check each month is cumulative spending against
         // starting funds.
@@ -66,7 +66,7 @@ public class BudgetControl : MonoBehaviour
         string sloanmonth = CommonTool.ValueToCStr(totalmonthloan);
         string swage = CommonTool.ValueToCStr(totalwage);
         string skeep = CommonTool.ValueToCStr(totalkeep);
-        int student_monthcost = ConfManager.Instance.SchoolParams["LiveFee"];
+        int live_fee = ConfManager.Instance.SchoolParams["LiveFee"];
         // When the current month is already past the target, the target month is taken to be in
         // the following year, so the forecast runs to December and then from January.
         if (school_info.TimeManager.CurrentMonth <= target)
@@ -84,23 +84,23 @@ public class BudgetControl : MonoBehaviour
                     // listed for that month. For example, 20 days, 30 students and a fee of 5 give
                     // 3000. grade2students must hold every grade used in grade_days, or the lookup
                     // throws.
-                    monthcost += kv.Value * grade2students[kv.Key] * student_monthcost;
+                    monthcost += kv.Value * grade2students[kv.Key] * live_fee;
                 }
 
                 // Repayment is capped by what is still owed: a full instalment while enough
                 // remains, then the remainder once, then zero. For example, with 250 owed and 100
                 // a month the rows show 100, 100, 50, 0.
-                if (totalloan - monthloan >= totalmonthloan)
+                if (totalloan - repaid_loan >= totalmonthloan)
                 {
                     total_money += totalmonthloan;
-                    monthloan += totalmonthloan;
+                    repaid_loan += totalmonthloan;
                     sloan = sloanmonth;
                 }
-                else if (totalloan - monthloan > 0)
+                else if (totalloan - repaid_loan > 0)
                 {
-                    total_money += totalloan - monthloan;
-                    sloan = CommonTool.ValueToCStr(totalloan - monthloan);
-                    monthloan = totalloan;
+                    total_money += totalloan - repaid_loan;
+                    sloan = CommonTool.ValueToCStr(totalloan - repaid_loan);
+                    repaid_loan = totalloan;
                 }
                 else
                 {
@@ -110,11 +110,11 @@ public class BudgetControl : MonoBehaviour
                 total_money += totalwage;
                 total_money += totalkeep;
 
-                // is_enough actually marks that funds have run out; only the first month that
-                // overspends sets the warning, and it also stops the closing "good" message.
-                if ((!is_enough) && total_money > left_money)
+                // Only the first month that overspends sets the warning, and it also stops the
+                // closing "good" message.
+                if ((!is_short) && total_money > left_money)
                 {
-                    is_enough = true;
+                    is_short = true;
                     // The first argument is the year word shown in the prompt text; "今" marks the
                     // current year and "明" marks the next.
                     PromptText.text = string.Format(ConfManager.Instance.PromptKeys["BudgetBad"], "今", i);
@@ -122,7 +122,7 @@ public class BudgetControl : MonoBehaviour
                 ShowItem(index, year + "-" + i, swage, skeep, CommonTool.ValueToCStr(monthcost), sloan, ref height);
                 index += 1;
             }
-            if (!is_enough)
+            if (!is_short)
             {
                 // Leftover funds are the starting money minus every cost summed up to the target
                 // month.
@@ -140,20 +140,20 @@ public class BudgetControl : MonoBehaviour
                 school_month = ConfManager.Instance.SchoolMonths[i];
                 foreach (KeyValuePair<int, int> kv in school_month.grade_days)
                 {
-                    monthcost += kv.Value * grade2students[kv.Key] * student_monthcost;
+                    monthcost += kv.Value * grade2students[kv.Key] * live_fee;
                 }
 
-                if (totalloan - monthloan >= totalmonthloan)
+                if (totalloan - repaid_loan >= totalmonthloan)
                 {
                     total_money += totalmonthloan;
-                    monthloan += totalmonthloan;
+                    repaid_loan += totalmonthloan;
                     sloan = sloanmonth;
                 }
-                else if (totalloan - monthloan > 0)
+                else if (totalloan - repaid_loan > 0)
                 {
-                    total_money += totalloan - monthloan;
-                    sloan = CommonTool.ValueToCStr(totalloan - monthloan);
-                    monthloan = totalloan;
+                    total_money += totalloan - repaid_loan;
+                    sloan = CommonTool.ValueToCStr(totalloan - repaid_loan);
+                    repaid_loan = totalloan;
                 }
                 else
                 {
@@ -163,9 +163,9 @@ public class BudgetControl : MonoBehaviour
                 total_money += totalwage;
                 total_money += totalkeep;
 
-                if ((!is_enough) && total_money > left_money)
+                if ((!is_short) && total_money > left_money)
                 {
-                    is_enough = true;
+                    is_short = true;
                     PromptText.text = string.Format(ConfManager.Instance.PromptKeys["BudgetBad"], "今", i);
                 }
                 ShowItem(index, year + "-" + i, swage, skeep, CommonTool.ValueToCStr(monthcost), sloan, ref height);
@@ -181,20 +181,20 @@ public class BudgetControl : MonoBehaviour
                 school_month = ConfManager.Instance.SchoolMonths[i];
                 foreach (KeyValuePair<int, int> kv in school_month.grade_days)
                 {
-                    monthcost += kv.Value * grade2students[kv.Key] * student_monthcost;
+                    monthcost += kv.Value * grade2students[kv.Key] * live_fee;
                 }
 
-                if (totalloan - monthloan >= totalmonthloan)
+                if (totalloan - repaid_loan >= totalmonthloan)
                 {
                     total_money += totalmonthloan;
-                    monthloan += totalmonthloan;
+                    repaid_loan += totalmonthloan;
                     sloan = sloanmonth;
                 }
-                else if (totalloan - monthloan > 0)
+                else if (totalloan - repaid_loan > 0)
                 {
-                    total_money += totalloan - monthloan;
-                    sloan = CommonTool.ValueToCStr(totalloan - monthloan);
-                    monthloan = totalloan;
+                    total_money += totalloan - repaid_loan;
+                    sloan = CommonTool.ValueToCStr(totalloan - repaid_loan);
+                    repaid_loan = totalloan;
                 }
                 else
                 {
@@ -204,16 +204,16 @@ public class BudgetControl : MonoBehaviour
                 total_money += totalwage;
                 total_money += totalkeep;
 
-                if ((!is_enough) && total_money > left_money)
+                if ((!is_short) && total_money > left_money)
                 {
-                    is_enough = true;
+                    is_short = true;
                     PromptText.text = string.Format(ConfManager.Instance.PromptKeys["BudgetBad"], "明", i);
                 }
                 ShowItem(index, year + "-" + i, swage, skeep, CommonTool.ValueToCStr(monthcost), sloan, ref height);
                 index += 1;
             }
 
-            if (!is_enough)
+            if (!is_short)
             {
                 PromptText.text = string.Format(ConfManager.Instance.PromptKeys["BudgetGood"], "明", target, CommonTool.ValueToCStr(left_money - total_money));
             }

@@ -156,7 +156,7 @@ public class CorporControl : MonoBehaviour
             this.PromptControl.SetButton(PromptButton.Left, prompt.left, this.OnCancelHandle);
             this.PromptControl.SetButton(PromptButton.Right, prompt.right, () =>
             {
-                this.OnCreateConcfirm(conf);
+                this.OnCreateConfirm(conf);
             });
             this.PromptControl.Show();
         }
@@ -181,7 +181,7 @@ public class CorporControl : MonoBehaviour
     /// <summary>
     /// 确认提示
     /// </summary>
-    private void OnCreateConcfirm(SchoolCorpor conf)
+    private void OnCreateConfirm(SchoolCorpor conf)
     {
         this.PromptControl.Hide();
         // Creation happens only after the confirm button. The list is then rebuilt so this row

@@ -90,7 +90,7 @@ public class CourseControl : MonoBehaviour
     #endregion
 
     #region 私有方法
-    protected void OnIncreseClick(int subject, Text text)
+    protected void OnIncreaseClick(int subject, Text text)
     {
         if (_overplus == 0)
         {
@@ -106,7 +106,7 @@ public class CourseControl : MonoBehaviour
         text.text = this._course_dict[subject].ToString();
     }
 
-    protected void OnDecreseClick(int subject, Text text)
+    protected void OnDecreaseClick(int subject, Text text)
     {
         // A subject cannot drop below its less_count. For example, with less_count 2 the count can
         // go down to 2 but no lower.
@@ -211,11 +211,11 @@ public class CourseControl : MonoBehaviour
         // counter.
         add_button.onClick.AddListener(() =>
         {
-            this.OnIncreseClick(conf.id, count_text);
+            this.OnIncreaseClick(conf.id, count_text);
         });
         red_button.onClick.AddListener(() =>
         {
-            this.OnDecreseClick(conf.id, count_text);
+            this.OnDecreaseClick(conf.id, count_text);
         });
 
         item.gameObject.SetActive(true);

@@ -245,9 +245,9 @@ public class DataManager
         string path = _data_path + AutoSaveKey + ".txt";
         StreamReader reader = File.OpenText(path);
         String data = reader.ReadToEnd();
-        string[] temps = data.Split(new char[]{' '});
-        _save_ident = int.Parse(temps[0]);
-        data = temps[1];
+        string[] parts = data.Split(new char[]{' '});
+        _save_ident = int.Parse(parts[0]);
+        data = parts[1];
         reader.Close();
         data = RijndaelDecrypt(data, CryptKey);
         return data;
@@ -340,7 +340,7 @@ public class DataManager
     private string RijndaelDecrypt(string data, string key)
     {
         byte[] keyArray = Encoding.UTF8.GetBytes(key);
-        byte[] toEncryptArray = Convert.FromBase64String(data);
+        byte[] toDecryptArray = Convert.FromBase64String(data);
 
         RijndaelManaged rDel = new RijndaelManaged();
         rDel.Key = keyArray;
@@ -348,7 +348,7 @@ public class DataManager
         rDel.Padding = PaddingMode.PKCS7;
 
         ICryptoTransform cTransform = rDel.CreateDecryptor();
-        byte[] resultArray = cTransform.TransformFinalBlock(toEncryptArray, 0, toEncryptArray.Length);
+        byte[] resultArray = cTransform.TransformFinalBlock(toDecryptArray, 0, toDecryptArray.Length);
         return Encoding.UTF8.GetString(resultArray);
     }
 }

@@ -8,7 +8,7 @@ using HeadMaster.Event;
 
 /// <summary>
 /// Queues events and shows them one at a time. The shown event stays in _handle_event until its
-/// handler calls DelocEvent.
+/// handler calls DeallocEvent.
 /// </summary>
 public class EventManager : IEventManager
 {
@@ -63,7 +63,7 @@ public class EventManager : IEventManager
 
 			// 等待事件处理
 			_handle_flag = true;
-			// The flag is set before Handle so that a DelocEvent inside Handle still clears it
+			// The flag is set before Handle so that a DeallocEvent inside Handle still clears it
 			// through HandleOver.
 			handler.Handle(_handle_event);
 
@@ -146,7 +146,7 @@ public class EventManager : IEventManager
 	}
     
 	// 释放事件
-	public void DelocEvent(EventInfo info)
+	public void DeallocEvent(EventInfo info)
 	{
 		// Every handler must call this exactly once, since it is the only path that unlocks the
 		// queue.

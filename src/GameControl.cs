@@ -184,9 +184,9 @@ public class GameControl : MonoBehaviour
     }
 
     // 登录成功
-    private void LoginCallback(bool flag, string data)
+    private void LoginCallback(bool success, string data)
     {
-        if (flag) {
+        if (success) {
             try {
                 Hashtable root = MiniJson.jsonDecode(data) as Hashtable;
                 if (int.Parse(root["code"].ToString()) == 0) {
@@ -200,9 +200,9 @@ public class GameControl : MonoBehaviour
     }
     
     // 赞助成功
-    private void SponsorCallback(bool flag, string data)
+    private void SponsorCallback(bool success, string data)
     {
-        if (flag) {
+        if (success) {
             try {
                 int level;
                 Hashtable root = MiniJson.jsonDecode(data) as Hashtable;

@@ -375,11 +375,11 @@ public class HandleControl : MonoBehaviour {
     }
 
     /// <summary>
-    /// A failed request (flag false) and a nonzero code are both dropped silently, and any parse
+    /// A failed request (success false) and a nonzero code are both dropped silently, and any parse
     /// error or missing key is only logged, so saving never depends on the ranking reply.
     /// </summary>
-    private void OnSaveCall(bool flag, string data) {
-        if (flag) {
+    private void OnSaveCall(bool success, string data) {
+        if (success) {
             try {
                 Hashtable hash = MiniJson.jsonDecode(data) as Hashtable;
                 int code = int.Parse(hash["code"].ToString());

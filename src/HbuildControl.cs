@@ -71,7 +71,7 @@ public class HbuildControl : MonoBehaviour {
 
     private void ShowItem(int index, HardwareKind conf, ref float height) {
         HeadMaster.Data.SchoolInfo info = StageManager.Instance.SchoolInfo;
-        int cur_count = info.HardwareInfo.GetHardHareCount(conf.kind, true);
+        int cur_count = info.HardwareInfo.GetHardwareCount(conf.kind, true);
 
         Transform child = ListControl.GetChild(index, "Prefab/HbuildItem");
         Text name = child.GetChild(0).GetComponent<Text>();

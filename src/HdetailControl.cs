@@ -396,7 +396,7 @@ public class HdetailControl : MonoBehaviour
         HardwareLevel level_conf = kind_conf.HardwareLevels[info.Level];
 
         //拆除硬件时，不能导致硬件数量不足的状态
-        if (kind_conf.must == 0 || StageManager.Instance.SchoolInfo.HardwareInfo.GetHardHareCount(kind, false) > 1)
+        if (kind_conf.must == 0 || StageManager.Instance.SchoolInfo.HardwareInfo.GetHardwareCount(kind, false) > 1)
         {
             //提示面板的数据
             PromptInfo prompt = ConfManager.Instance.PromptInfos["HardwareDestroy"];

@@ -64,7 +64,7 @@ public class HkeepControl : MonoBehaviour
             {
                 // Only levels that have at least one facility get a row. Upkeep is count times
                 // keep_cost; example: 3 at 200 gives 600.
-                count = school.HardwareInfo.GetHardHareCount(info.kind, info.level, false);
+                count = school.HardwareInfo.GetHardwareCount(info.kind, info.level, false);
                 if (count > 0)
                 {
                     ShowItem(index, info.name + kind.name, count,

@@ -60,7 +60,7 @@ public class HstateControl : MonoBehaviour
         SchoolInfo school = StageManager.Instance.SchoolInfo;
         // Count is taken with true here, unlike the detail screen's false. Capacity is count times
         // the per-unit capacity; example: 3 × 40 = 120.
-        int count = school.HardwareInfo.GetHardHareCount(conf.kind, true);
+        int count = school.HardwareInfo.GetHardwareCount(conf.kind, true);
         int capacity = count * conf.capacity;
         int expect;
 

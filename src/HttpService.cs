@@ -4,8 +4,8 @@ using System.Net.Http;
 using System.Threading.Tasks;
 using UnityEngine;
 
-//------网络请求回调: flag 是否成功, data 返回内容（失败时为空串）
-public delegate void HttpCallback(bool flag, string data);
+//------网络请求回调: success 是否成功, data 返回内容（失败时为空串）
+public delegate void HttpCallback(bool success, string data);
 
 //------网络服务
 // Requests run as a Task on a background thread; a coroutine waits for it, so the callback is

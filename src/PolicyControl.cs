@@ -125,7 +125,7 @@ public class PolicyControl : MonoBehaviour
         PromptControl.SetTitle(promptInfo.title);
         PromptControl.SetContent(promptInfo.content);
         PromptControl.SetButton(PromptButton.Left, promptInfo.left, OnHandleCancel);
-        PromptControl.SetButton(PromptButton.Right, promptInfo.right, () => { OnHandleConcfirm(conf); });
+        PromptControl.SetButton(PromptButton.Right, promptInfo.right, () => { OnHandleConfirm(conf); });
         PromptControl.Show();
     }
 
@@ -134,7 +134,7 @@ public class PolicyControl : MonoBehaviour
         PromptControl.Hide();
     }
 
-    private void OnHandleConcfirm(SchoolPolicy conf)
+    private void OnHandleConfirm(SchoolPolicy conf)
     {
         // DecreaseMoney returns false and charges nothing when funds are short, and the prompt
         // stays open showing the message.

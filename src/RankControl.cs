@@ -62,9 +62,9 @@ public class RankControl : MonoBehaviour
         HttpService.Instance.AsyncGet(builder.ToString(), Callback);
     }
 
-    private void Callback(bool flag, string data)
+    private void Callback(bool success, string data)
     {
-        if (true == flag)
+        if (true == success)
         {
             try
             {

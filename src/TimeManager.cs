@@ -22,7 +22,7 @@ public class TimeManager : ITimeManager {
     /// Months in neither set are treated as February by IncreaseDay.
     /// </summary>
     private HashSet<int> _big_months;      //------包含31天的月
-    private HashSet<int> _sma_months;      //------包含30天的月
+    private HashSet<int> _small_months;      //------包含30天的月
     #endregion
 
     #region
@@ -44,7 +44,7 @@ public class TimeManager : ITimeManager {
         _day_length = day_length;
 
         _big_months = new HashSet<int>();
-        _sma_months = new HashSet<int>();
+        _small_months = new HashSet<int>();
 
         _big_months.Add(1);
         _big_months.Add(3);
@@ -54,10 +54,10 @@ public class TimeManager : ITimeManager {
         _big_months.Add(10);
         _big_months.Add(12);
 
-        _sma_months.Add(4);
-        _sma_months.Add(6);
-        _sma_months.Add(9);
-        _sma_months.Add(11);
+        _small_months.Add(4);
+        _small_months.Add(6);
+        _small_months.Add(9);
+        _small_months.Add(11);
     }
     #endregion
 
@@ -153,7 +153,7 @@ public class TimeManager : ITimeManager {
                 _current_day ++;
                 DoDayChange();
             }
-        } else if (_sma_months.Contains(_current_month)) {
+        } else if (_small_months.Contains(_current_month)) {
             if (_current_day + 1 > 30) {
                 _current_month ++;
                 _current_day = 1;

@@ -68,9 +68,9 @@ public class VersionControl : MonoBehaviour
         }
     }
 
-    void Callback(bool flag, string data)
+    void Callback(bool success, string data)
     {
-        if (flag == true)
+        if (success == true)
         {
             try
             {

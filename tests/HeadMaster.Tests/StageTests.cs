@@ -24,7 +24,7 @@ public class StageTests
 
         Play.Days(30);                                      // July: staff hired, pupils enrolled
         SchoolInfo school = Play.Stage.SchoolInfo;
-        int office = ConfManager.Instance.HardwareKinds[2].capacity * school.HardwareInfo.GetHardHareCount(2, true);
+        int office = ConfManager.Instance.HardwareKinds[2].capacity * school.HardwareInfo.GetHardwareCount(2, true);
         while (school.TeacherInfo.TotalCount <= office)
         {
             school.TeacherInfo.AppendTeacher(1, 1, -30);   // more staff than the office holds
@@ -152,8 +152,8 @@ public class StageTests
         Assert.Equal(feel + 5, school.StudentFeel);
     }
 
-    // Publicity lifts repute, prestige and the level (issue 4 item 4); a loan's repute cost drops it, and the
-    // drop names the new level (item 8).
+    // Publicity lifts repute, prestige and the level; a loan's repute cost drops it, and the
+    // drop names the new level.
     [Fact]
     public void LevelRisesWithPublicityAndDropsWithLoan()
     {

@@ -378,17 +378,17 @@ namespace HeadMaster.Conf
             // 500 and 2000 for levels 1, 2 and 3, prestige 800 returns level 2 and prestige 2000
             // returns level 3. It returns null when prestige is below every limit. Starting at -1
             // lets a level 0 row qualify.
-            int _level = -1;
-            SchoolLevel _value = null;
+            int best_level = -1;
+            SchoolLevel best = null;
             foreach (SchoolLevel level in ConfManager.Instance.SchoolLevels.Values)
             {
-                if (level.prestige_limit <= prestige && level.level > _level)
+                if (level.prestige_limit <= prestige && level.level > best_level)
                 {
-                    _level = level.level;
-                    _value = level;
+                    best_level = level.level;
+                    best = level;
                 }
             }
-            return _value;
+            return best;
         }
 
         //学校声望
@@ -454,7 +454,7 @@ namespace HeadMaster.Conf
         }
 
         //声望档次
-        public int GetSchoolReputeL(int repute)
+        public int GetSchoolReputeLevel(int repute)
         {
             // A repute outside every band yields 0 rather than null.
             SchoolRepute cfg = GetSchoolRepute(repute);

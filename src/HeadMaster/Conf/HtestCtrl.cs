@@ -52,12 +52,12 @@ namespace HeadMaster.Conf
             admit_money = int.Parse(table["admit_money"].ToString());
             admit_repute = int.Parse(table["admit_repute"].ToString());
             admits = new Dictionary<int, float>();
-            ArrayList al = table["admits"] as ArrayList;
-            ArrayList bl = table["reputes"] as ArrayList;
+            ArrayList admit_list = table["admits"] as ArrayList;
+            ArrayList repute_list = table["reputes"] as ArrayList;
             // The loop count comes from reputes, so admits must have at least as many entries.
-            for (int i = 0; i < bl.Count; i++)
+            for (int i = 0; i < repute_list.Count; i++)
             {
-                admits[int.Parse(al[i].ToString())] = float.Parse(bl[i].ToString());
+                admits[int.Parse(admit_list[i].ToString())] = float.Parse(repute_list[i].ToString());
             }
         }
     }

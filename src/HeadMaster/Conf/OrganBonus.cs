@@ -19,12 +19,12 @@ namespace HeadMaster.Conf
             level = int.Parse(table["level"].ToString());
             money = int.Parse(table["money"].ToString());
             admits = new Dictionary<int, int>();
-            ArrayList al = table["admits"] as ArrayList;
-            ArrayList bl = table["moneys"] as ArrayList;
+            ArrayList admit_list = table["admits"] as ArrayList;
+            ArrayList money_list = table["moneys"] as ArrayList;
             // The loop count comes from moneys, so admits must be at least that long.
-            for (int i = 0; i < bl.Count; i++)
+            for (int i = 0; i < money_list.Count; i++)
             {
-                admits[int.Parse(al[i].ToString())] = int.Parse(bl[i].ToString());
+                admits[int.Parse(admit_list[i].ToString())] = int.Parse(money_list[i].ToString());
             }
         }
     }

@@ -38,7 +38,7 @@ namespace HeadMaster.Data {
 			foreach (HardwareKind hard_hard_kind in ConfManager.Instance.HardwareKinds.Values) {
 				// Passing true counts buildings under construction too, so planned space is
 				// already taken.
-				area += hard_hard_kind.area * GetHardHareCount(hard_hard_kind.kind, flag: true);
+				area += hard_hard_kind.area * GetHardwareCount(hard_hard_kind.kind, flag: true);
 			}
 			return area;
 		}
@@ -59,7 +59,7 @@ namespace HeadMaster.Data {
 			int result = 0;
 			foreach (HardwareKind hard_hard_kind in ConfManager.Instance.HardwareKinds.Values) {
 				foreach (KeyValuePair<int, HardwareLevel> hard_hard_level in hard_hard_kind.HardwareLevels) {
-					result += GetHardHareCount(hard_hard_kind.kind, hard_hard_level.Key) * hard_hard_level.Value.score;
+					result += GetHardwareCount(hard_hard_kind.kind, hard_hard_level.Key) * hard_hard_level.Value.score;
 				}
 			}
 			return result;
@@ -70,7 +70,7 @@ namespace HeadMaster.Data {
 			PrestigeRadio hard_hard_radio = ConfManager.Instance.PrestigeRadio2s[3];
 			foreach (HardwareKind hard_hard_kind in ConfManager.Instance.HardwareKinds.Values) {
 				foreach (KeyValuePair<int, HardwareLevel> hard_hard_level in hard_hard_kind.HardwareLevels) {
-					result += GetHardHareCount(hard_hard_kind.kind, hard_hard_level.Key) * hard_hard_level.Value.prestige;
+					result += GetHardwareCount(hard_hard_kind.kind, hard_hard_level.Key) * hard_hard_level.Value.prestige;
 				}
 			}
 			// Reputation from facilities is capped by the third radio entry's max.
@@ -100,7 +100,7 @@ namespace HeadMaster.Data {
 				for (int i = hard_hard_kind.Levels.Count - 1; i >= 0; i--) {//每种建筑的所有等级
 					hardware_level = hard_hard_kind.HardwareLevels[hard_hard_kind.Levels[i]];
 					// Levels with no finished building give no effect.
-					if (GetHardHareCount(hardware_level.kind, hardware_level.level) == 0) {
+					if (GetHardwareCount(hardware_level.kind, hardware_level.level) == 0) {
 						continue;
 					}
 					// A kind with no capacity, or nobody to serve, yields the full effect of the
@@ -110,7 +110,7 @@ namespace HeadMaster.Data {
 						effect += hardware_level.GetEffect(id);
 						break;
 					}
-					sum = hard_hard_kind.capacity * GetHardHareCount(hardware_level.kind, hardware_level.level);
+					sum = hard_hard_kind.capacity * GetHardwareCount(hardware_level.kind, hardware_level.level);
 					if (sum >= count) {
 						// Share weighted by pupils covered. Example: capacity 50, two buildings
 						// give sum 100; with 80 pupils the effect counts at 80/80, with 200 pupils
@@ -152,7 +152,7 @@ namespace HeadMaster.Data {
 				capacity = 0;
 				foreach (HardwareLevel hard_hard_level in hard_hard_kind.HardwareLevels.Values) {
 					// Unfinished buildings count toward capacity here.
-					capacity += hard_hard_kind.capacity * GetHardHareCount(hard_hard_kind.kind, hard_hard_level.level, true);
+					capacity += hard_hard_kind.capacity * GetHardwareCount(hard_hard_kind.kind, hard_hard_level.level, true);
 				}
 				if (result < 0 || result > capacity) {
 					result = capacity;
@@ -171,7 +171,7 @@ namespace HeadMaster.Data {
 				}
 				capacity = 0;
 				foreach (HardwareLevel hard_hard_level in hard_hard_kind.HardwareLevels.Values) {
-					capacity += hard_hard_kind.capacity * GetHardHareCount(hard_hard_kind.kind, hard_hard_level.level, true);
+					capacity += hard_hard_kind.capacity * GetHardwareCount(hard_hard_kind.kind, hard_hard_level.level, true);
 				}
 				if (result < 0 || result > capacity) {
 					result = capacity;
@@ -180,7 +180,7 @@ namespace HeadMaster.Data {
 			return result;
 		}
 
-		public int GetHardHareCount(int kind, int level, bool flag = false) {
+		public int GetHardwareCount(int kind, int level, bool flag = false) {
 			if (!_hardware_dict.ContainsKey(kind)) {
 				return 0;
 			}
@@ -196,7 +196,7 @@ namespace HeadMaster.Data {
 			return result;
 		}
 
-		public int GetHardHareCount(int kind, bool flag = false) {
+		public int GetHardwareCount(int kind, bool flag = false) {
 			if (!_hardware_dict.ContainsKey(kind)) {
 				return 0;
 			}
@@ -307,7 +307,7 @@ namespace HeadMaster.Data {
 				}
 				count = 0;
 				foreach (HardwareLevel hard_hard_level in hard_hard_kind.HardwareLevels.Values) {
-					count += hard_hard_kind.capacity * GetHardHareCount(hard_hard_kind.kind, hard_hard_level.level, true);
+					count += hard_hard_kind.capacity * GetHardwareCount(hard_hard_kind.kind, hard_hard_level.level, true);
 				}
 				if (hard_hard_kind.kind == teacher_hardware && count < teacher_count) {
 					DoPromptEvent(OnHardwarePrompt, string.Format(ConfManager.Instance.PromptKeys["HardwareWarn1"], hard_hard_kind.name));

@@ -24,7 +24,7 @@ namespace HeadMaster.Event
         Hashtable Pack();
 
         EventInfo AllocEvent();
-        void DelocEvent(EventInfo info);
+        void DeallocEvent(EventInfo info);
 
         void AppendEvent(EventInfo info);
         EventInfo RemoveEvent();

@@ -40,7 +40,7 @@ namespace HeadMaster.Event
 			OnFinish();
 			// The event is handed back to the manager before _event_info is cleared, so OnFinish
 			// can still read it.
-			_event_manager.DelocEvent( _event_info );
+			_event_manager.DeallocEvent( _event_info );
 			_show_panel.SetActive( false );
 			_event_info = null;
 		}

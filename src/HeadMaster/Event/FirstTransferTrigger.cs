@@ -131,9 +131,9 @@ namespace HeadMaster.Event
             } else if (enroll_data.Charge > enroll_info.EnrollCharge) {
                 reason = TransferType.Charge;
             } else {
-                // Repute is compared by the bucket from GetSchoolReputeL, not by raw value.
-                int enroll_repute = ConfManager.Instance.GetSchoolReputeL(enroll_data.Repute);
-                int school_repute = ConfManager.Instance.GetSchoolReputeL(enroll_info.SchoolRepute);
+                // Repute is compared by the bucket from GetSchoolReputeLevel, not by raw value.
+                int enroll_repute = ConfManager.Instance.GetSchoolReputeLevel(enroll_data.Repute);
+                int school_repute = ConfManager.Instance.GetSchoolReputeLevel(enroll_info.SchoolRepute);
                 if (enroll_repute < school_repute) {
                     reason = TransferType.Repute;
                 }
@@ -238,8 +238,8 @@ namespace HeadMaster.Event
             } else if (enroll_data.Charge < enroll_info.EnrollCharge) {
                 reason = TransferType.Charge;
             } else {
-                int enroll_repute = ConfManager.Instance.GetSchoolReputeL(enroll_data.Repute);
-                int school_repute = ConfManager.Instance.GetSchoolReputeL(enroll_info.SchoolRepute);
+                int enroll_repute = ConfManager.Instance.GetSchoolReputeLevel(enroll_data.Repute);
+                int school_repute = ConfManager.Instance.GetSchoolReputeLevel(enroll_info.SchoolRepute);
                 if (enroll_repute > school_repute) {
                     reason = TransferType.Repute;
                 } else if (_school_info.HardwareInfo.StudentCapacity() < _school_info.StudentInfo.TotalCount1) {

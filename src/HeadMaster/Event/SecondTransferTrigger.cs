@@ -128,9 +128,9 @@ namespace HeadMaster.Event
             } else if (enroll_data.Charge > enroll_info.EnrollCharge) {
                 reason = TransferType.Charge;
             } else {
-                int enroll_repute = ConfManager.Instance.GetSchoolReputeL(enroll_data.Repute);
+                int enroll_repute = ConfManager.Instance.GetSchoolReputeLevel(enroll_data.Repute);
                 // Repute here uses the school's own Repute, not EnrollInfo.SchoolRepute.
-                int school_repute = ConfManager.Instance.GetSchoolReputeL(_school_info.Repute);
+                int school_repute = ConfManager.Instance.GetSchoolReputeLevel(_school_info.Repute);
                 if (enroll_repute < school_repute) {
                     reason = TransferType.Repute;
                 }
@@ -230,8 +230,8 @@ namespace HeadMaster.Event
             } else if (enroll_data.Charge < enroll_info.EnrollCharge) {
                 reason = TransferType.Charge;
             } else {
-                int enroll_repute = ConfManager.Instance.GetSchoolReputeL(enroll_data.Repute);
-                int school_repute = ConfManager.Instance.GetSchoolReputeL(_school_info.Repute);
+                int enroll_repute = ConfManager.Instance.GetSchoolReputeLevel(enroll_data.Repute);
+                int school_repute = ConfManager.Instance.GetSchoolReputeLevel(_school_info.Repute);
                 if (enroll_repute > school_repute) {
                     reason = TransferType.Repute;
                 } else if (_school_info.HardwareInfo.StudentCapacity() < _school_info.StudentInfo.TotalCount1) {
