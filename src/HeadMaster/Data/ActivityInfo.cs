@@ -91,7 +91,7 @@ namespace HeadMaster.Data
         /// <summary>
         /// 天数处理
         /// </summary>
-        protected override void Dayhandle()
+        protected override void DayHandle()
         {
             //is refresh
             bool flag = false;

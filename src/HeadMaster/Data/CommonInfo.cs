@@ -16,7 +16,7 @@ namespace HeadMaster.Data
         public CommonInfo(SchoolInfo school)
         {
             _school_info = school;
-            _school_info.TimeManager.OnDayChange += this.Dayhandle;
+            _school_info.TimeManager.OnDayChange += this.DayHandle;
             _school_info.TimeManager.OnMonthChange += this.MonthHandle;
         }
 
@@ -62,7 +62,7 @@ namespace HeadMaster.Data
         /// <summary>
         /// 天数处理
         /// </summary>
-        protected virtual void Dayhandle()
+        protected virtual void DayHandle()
         {
         }
 

@@ -85,7 +85,7 @@ namespace HeadMaster.Data
             // Effect ids 201 to 209 cap each subject's count at its study_max before weighting.
             // For example, with study_max 4, a count of 6 contributes effect*4. Other ids use the
             // raw count.
-            if ((id >= 201) && (id <= 209))
+            if ((id >= (int)EffectType.StudyTime1) && (id <= (int)EffectType.StudyTime9))
             {
                 foreach(KeyValuePair<int, int> kv in _course_dict[grade])
                 {

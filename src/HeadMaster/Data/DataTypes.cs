@@ -35,7 +35,7 @@ namespace HeadMaster.Data
     public enum PrestigeType
     {
         Teacher = 1,
-        Hightest = 2,
+        HighTest = 2,
         Hardware = 3,
         Contest = 4,
         Notable = 5,

@@ -161,7 +161,7 @@ namespace HeadMaster.Data
         private int _school_repute; /* 招生时的学校知名度 */
         private bool _enroll_flag;  /* 招生标识 */
         /// <summary>
-        /// Counts down one per day in Dayhandle. EnrollState is true only when it reaches exactly
+        /// Counts down one per day in DayHandle. EnrollState is true only when it reaches exactly
         /// 0, and -1 stays put because only positive values are decremented.
         /// </summary>
         private int _enroll_state;  /* 招生状态 -1->完成 大于0表示距离下次 */
@@ -300,7 +300,7 @@ namespace HeadMaster.Data
         /* function */
         public void TransferStat()
         {
-            // The upper bound gets +1, which suggests Random excludes its maximum so that
+            // The upper bound gets +1 because Random excludes its maximum, so that
             // TransferCDMax itself can be drawn.
             _transfer_state = ConfManager.Instance.Random(
                     ConfManager.Instance.SchoolParams["TransferCDMin"],
@@ -427,16 +427,16 @@ namespace HeadMaster.Data
             return target;
         }
 
-        public int GradeTarget(int grade, bool flag)
+        public int GradeTarget(int grade, bool use_current_repute)
         {
             if (!_enroll_datas.ContainsKey(grade))
                 return 0;
             // The room left is the hardware capacity minus the current plan count.
             int capacity = _school_info.HardwareInfo.StudentCapacity() - _plan_count;
             int base_count = 0;
-            // When flag is set, the live school repute is used instead of the snapshot taken at
-            // StartEnroll.
-            if (flag)
+            // When use_current_repute is set, the live school repute is used instead of the
+            // snapshot taken at StartEnroll.
+            if (use_current_repute)
                 base_count = ConfManager.Instance.CalcEnrollCount(_school_level, _enroll_charge, _enroll_cost, _school_info.Repute);
             else
                 base_count = ConfManager.Instance.CalcEnrollCount(_school_level, _enroll_charge, _enroll_cost, _school_repute);
@@ -444,7 +444,7 @@ namespace HeadMaster.Data
             int selcount = 0;
             int count;
             float ratio_sum = 0.0f;
-            float rate_reset = 0.0f;
+            float sel_ratio = 0.0f;
             int min = ConfManager.Instance.SchoolParams["EnrollMin"];
             foreach(KeyValuePair<int, EnrollData> kv in _enroll_datas)
             {
@@ -455,7 +455,7 @@ namespace HeadMaster.Data
                     count = min;
                     if (grade == kv.Key)
                     {
-                        rate_reset = 0.0f;
+                        sel_ratio = 0.0f;
                         selcount = count;
                     }
                 }
@@ -463,7 +463,7 @@ namespace HeadMaster.Data
                 {
                     if (grade == kv.Key)
                     {
-                        rate_reset = kv.Value.RatioF;
+                        sel_ratio = kv.Value.RatioF;
                         selcount = count;
                     }
                     ratio_sum += kv.Value.RatioF; 
@@ -472,12 +472,12 @@ namespace HeadMaster.Data
             }
             /* check capacity */
             if (capacity < totalcount && ratio_sum > 0)
-                return selcount - (int)((totalcount - capacity) * rate_reset / ratio_sum);
+                return selcount - (int)((totalcount - capacity) * sel_ratio / ratio_sum);
             return selcount;
         }
 
         /* Handle interface */
-        protected override void Dayhandle()
+        protected override void DayHandle()
         {
             if (_enroll_state > 0)
                 --_enroll_state;

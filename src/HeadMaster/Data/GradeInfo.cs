@@ -383,7 +383,7 @@ namespace HeadMaster.Data
             bool result = false;
             // 计算所有学校的升学率
             int sum = 0;
-            int ban;
+            int roll;
             List<StudentUniv> list = new List<StudentUniv>();
             foreach (KeyValuePair<int, int> kv in _htest_data.AdmitDict)
             {
@@ -404,10 +404,10 @@ namespace HeadMaster.Data
                         if (sum > 0)
                         {
                             // 随机本科升学
-                            ban = ConfManager.Instance.Random(0, sum);
+                            roll = ConfManager.Instance.Random(0, sum);
                             foreach (StudentUniv univ in list)
                             {
-                                if (ban < univ.weight)
+                                if (roll < univ.weight)
                                 {
                                     _htest_data.UnivDict[univ.id]++;
                                     _qualt_point -= univ.quality_limit;
@@ -415,7 +415,7 @@ namespace HeadMaster.Data
                                     break;
                                 }
 
-                                ban -= univ.weight;
+                                roll -= univ.weight;
                             }
                         }
                     }
@@ -456,24 +456,24 @@ namespace HeadMaster.Data
             }
             
             // all students generate score
-            ScoreRandom scoreConf2;
+            ScoreRandom randomConf;
             int diff = 0;
             int minScore, maxScore;
             // GetScoreConf returns null when accumulated study fits no band, and then the next
             // line throws.
             foreach (StudentData studentData in _level_dict.Values)
             {
-                scoreConf2 = GetScoreConf(studentData.Level, (int)_all_study_dict[studentData.Level]);
-                diff = scoreConf2.score_up - scoreConf2.score_down;
+                randomConf = GetScoreConf(studentData.Level, (int)_all_study_dict[studentData.Level]);
+                diff = randomConf.score_up - randomConf.score_down;
                 // Mood shifts the band by a percentage of its width. For band 400..600 with down
                 // -10 and up 5, diff is 200, so scores are drawn from 380..610. The integer
                 // division truncates toward zero.
-                minScore = scoreConf2.score_down + diff * down / 100;
-                maxScore = scoreConf2.score_up + diff * up / 100;
+                minScore = randomConf.score_down + diff * down / 100;
+                maxScore = randomConf.score_up + diff * up / 100;
                 for (int i = 0; i < studentData.Count; i++)
                 {
-                    // Random's upper bound is passed as max+1 so maxScore itself can be drawn,
-                    // assuming an exclusive upper bound.
+                    // Random excludes its upper bound, so it is passed as max+1 for maxScore
+                    // itself to be drawn.
                     score = ConfManager.Instance.Random(minScore,  maxScore + 1);
                     // 粗略分数分布
                     foreach (StudentScore conf in ConfManager.Instance.StudentScores)
@@ -545,7 +545,7 @@ namespace HeadMaster.Data
             }
             
             // all students generate score
-            ScoreRandom scoreConf2;
+            ScoreRandom randomConf;
             int diff = 0;
             int minScore, maxScore;
             StudentTest testConf = ConfManager.Instance.StudentTests[id];
@@ -557,10 +557,10 @@ namespace HeadMaster.Data
                 // days with total_day 180, the band is looked up with 900. A zero divisor would
                 // make this infinite or NaN.
                 value = _all_study_dict[studentData.Level] / (gradeConf.start_day + testConf.grade_day) * gradeConf.total_day;
-                scoreConf2 = GetScoreConf(studentData.Level, (int)value);
-                diff = scoreConf2.score_up - scoreConf2.score_down;
-                minScore = scoreConf2.score_down + diff * down / 100;
-                maxScore = scoreConf2.score_up + diff * up / 100;
+                randomConf = GetScoreConf(studentData.Level, (int)value);
+                diff = randomConf.score_up - randomConf.score_down;
+                minScore = randomConf.score_down + diff * down / 100;
+                maxScore = randomConf.score_up + diff * up / 100;
                 for (int i = 0; i < studentData.Count; i++)
                 {
                     score = ConfManager.Instance.Random(minScore,  maxScore + 1);
@@ -661,7 +661,7 @@ namespace HeadMaster.Data
             return null;
         }
 
-        protected override void Dayhandle()
+        protected override void DayHandle()
         {
         }
 

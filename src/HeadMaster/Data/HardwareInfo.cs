@@ -35,10 +35,10 @@ namespace HeadMaster.Data {
 
 		public int GetUseArea() {
 			int area = 0;
-			foreach (HardwareKind hard_hard_kind in ConfManager.Instance.HardwareKinds.Values) {
+			foreach (HardwareKind kind_conf in ConfManager.Instance.HardwareKinds.Values) {
 				// Passing true counts buildings under construction too, so planned space is
 				// already taken.
-				area += hard_hard_kind.area * GetHardwareCount(hard_hard_kind.kind, flag: true);
+				area += kind_conf.area * GetHardwareCount(kind_conf.kind, with_build: true);
 			}
 			return area;
 		}
@@ -57,9 +57,9 @@ namespace HeadMaster.Data {
 
 		public int CalcScore() {
 			int result = 0;
-			foreach (HardwareKind hard_hard_kind in ConfManager.Instance.HardwareKinds.Values) {
-				foreach (KeyValuePair<int, HardwareLevel> hard_hard_level in hard_hard_kind.HardwareLevels) {
-					result += GetHardwareCount(hard_hard_kind.kind, hard_hard_level.Key) * hard_hard_level.Value.score;
+			foreach (HardwareKind kind_conf in ConfManager.Instance.HardwareKinds.Values) {
+				foreach (KeyValuePair<int, HardwareLevel> level_pair in kind_conf.HardwareLevels) {
+					result += GetHardwareCount(kind_conf.kind, level_pair.Key) * level_pair.Value.score;
 				}
 			}
 			return result;
@@ -67,15 +67,15 @@ namespace HeadMaster.Data {
 
 		public int CalcPrestige() {
 			int result = 0;
-			PrestigeRadio hard_hard_radio = ConfManager.Instance.PrestigeRadio2s[3];
-			foreach (HardwareKind hard_hard_kind in ConfManager.Instance.HardwareKinds.Values) {
-				foreach (KeyValuePair<int, HardwareLevel> hard_hard_level in hard_hard_kind.HardwareLevels) {
-					result += GetHardwareCount(hard_hard_kind.kind, hard_hard_level.Key) * hard_hard_level.Value.prestige;
+			PrestigeRadio radio_conf = ConfManager.Instance.PrestigeRadio2s[(int)PrestigeType.Hardware];
+			foreach (HardwareKind kind_conf in ConfManager.Instance.HardwareKinds.Values) {
+				foreach (KeyValuePair<int, HardwareLevel> level_pair in kind_conf.HardwareLevels) {
+					result += GetHardwareCount(kind_conf.kind, level_pair.Key) * level_pair.Value.prestige;
 				}
 			}
 			// Reputation from facilities is capped by the third radio entry's max.
-			if (result > hard_hard_radio.max) {
-				result = hard_hard_radio.max;
+			if (result > radio_conf.max) {
+				result = radio_conf.max;
 			}
 			return result;
 		}
@@ -87,18 +87,18 @@ namespace HeadMaster.Data {
 			int sum = 0;
 			int student_count = 0;
 			// Id 10100 measures against the teaching staff, every other id against pupils.
-			if (id == 10100) {
+			if (id == (int)EffectType.TeachGrow0R) {
 				student_count = _school_info.TeacherInfo.TotalCount;
 			} else {
 				student_count = _school_info.StudentInfo.TotalCount1;
 			}
-			foreach (HardwareKind hard_hard_kind in ConfManager.Instance.HardwareKinds.Values) {//每种建筑
+			foreach (HardwareKind kind_conf in ConfManager.Instance.HardwareKinds.Values) {//每种建筑
 				count = student_count;
 				// Levels are walked from the last entry down, so buildings at the later levels
 				// serve pupils first and earlier levels only take the remainder; this relies on
 				// Levels being ordered.
-				for (int i = hard_hard_kind.Levels.Count - 1; i >= 0; i--) {//每种建筑的所有等级
-					hardware_level = hard_hard_kind.HardwareLevels[hard_hard_kind.Levels[i]];
+				for (int i = kind_conf.Levels.Count - 1; i >= 0; i--) {//每种建筑的所有等级
+					hardware_level = kind_conf.HardwareLevels[kind_conf.Levels[i]];
 					// Levels with no finished building give no effect.
 					if (GetHardwareCount(hardware_level.kind, hardware_level.level) == 0) {
 						continue;
@@ -106,11 +106,11 @@ namespace HeadMaster.Data {
 					// A kind with no capacity, or nobody to serve, yields the full effect of the
 					// highest level that has a building; with count 0 the division below is never
 					// reached, so student_count of 0 never divides.
-					if (hard_hard_kind.capacity <= 0 || count == 0) {
+					if (kind_conf.capacity <= 0 || count == 0) {
 						effect += hardware_level.GetEffect(id);
 						break;
 					}
-					sum = hard_hard_kind.capacity * GetHardwareCount(hardware_level.kind, hardware_level.level);
+					sum = kind_conf.capacity * GetHardwareCount(hardware_level.kind, hardware_level.level);
 					if (sum >= count) {
 						// Share weighted by pupils covered. Example: capacity 50, two buildings
 						// give sum 100; with 80 pupils the effect counts at 80/80, with 200 pupils
@@ -143,16 +143,16 @@ namespace HeadMaster.Data {
 			// required kinds, since the scarcest kind limits pupils.
 			int result = -1;
 			int teacher_hardware = ConfManager.Instance.SchoolParams["TeacherHardware"];
-			foreach (HardwareKind hard_hard_kind in ConfManager.Instance.HardwareKinds.Values) {
+			foreach (HardwareKind kind_conf in ConfManager.Instance.HardwareKinds.Values) {
 				// Only required kinds with a capacity count; the staff kind is left to
 				// TeacherCapacity.
-				if (hard_hard_kind.must == 0 || hard_hard_kind.capacity < 0 || hard_hard_kind.kind == teacher_hardware) {
+				if (kind_conf.must == 0 || kind_conf.capacity < 0 || kind_conf.kind == teacher_hardware) {
 					continue;
 				}
 				capacity = 0;
-				foreach (HardwareLevel hard_hard_level in hard_hard_kind.HardwareLevels.Values) {
+				foreach (HardwareLevel level_conf in kind_conf.HardwareLevels.Values) {
 					// Unfinished buildings count toward capacity here.
-					capacity += hard_hard_kind.capacity * GetHardwareCount(hard_hard_kind.kind, hard_hard_level.level, true);
+					capacity += kind_conf.capacity * GetHardwareCount(kind_conf.kind, level_conf.level, true);
 				}
 				if (result < 0 || result > capacity) {
 					result = capacity;
@@ -165,13 +165,13 @@ namespace HeadMaster.Data {
 			int capacity = 0;
 			int result = -1;
 			int teacher_hardware = ConfManager.Instance.SchoolParams["TeacherHardware"];
-			foreach (HardwareKind hard_hard_kind in ConfManager.Instance.HardwareKinds.Values) {
-				if (hard_hard_kind.must == 0 || hard_hard_kind.capacity < 0 || hard_hard_kind.kind != teacher_hardware) {
+			foreach (HardwareKind kind_conf in ConfManager.Instance.HardwareKinds.Values) {
+				if (kind_conf.must == 0 || kind_conf.capacity < 0 || kind_conf.kind != teacher_hardware) {
 					continue;
 				}
 				capacity = 0;
-				foreach (HardwareLevel hard_hard_level in hard_hard_kind.HardwareLevels.Values) {
-					capacity += hard_hard_kind.capacity * GetHardwareCount(hard_hard_kind.kind, hard_hard_level.level, true);
+				foreach (HardwareLevel level_conf in kind_conf.HardwareLevels.Values) {
+					capacity += kind_conf.capacity * GetHardwareCount(kind_conf.kind, level_conf.level, true);
 				}
 				if (result < 0 || result > capacity) {
 					result = capacity;
@@ -180,15 +180,15 @@ namespace HeadMaster.Data {
 			return result;
 		}
 
-		public int GetHardwareCount(int kind, int level, bool flag = false) {
+		public int GetHardwareCount(int kind, int level, bool with_build = false) {
 			if (!_hardware_dict.ContainsKey(kind)) {
 				return 0;
 			}
 			int result = 0;
 			foreach (HardwareData hardware in _hardware_dict[kind].Values) {
 				if (level == hardware.Level) {
-					// flag true also counts buildings still under construction.
-					if (flag || hardware.State != HardwareState.Build) {
+					// with_build true also counts buildings still under construction.
+					if (with_build || hardware.State != HardwareState.Build) {
 						result++;
 					}
 				}
@@ -196,13 +196,13 @@ namespace HeadMaster.Data {
 			return result;
 		}
 
-		public int GetHardwareCount(int kind, bool flag = false) {
+		public int GetHardwareCount(int kind, bool with_build = false) {
 			if (!_hardware_dict.ContainsKey(kind)) {
 				return 0;
 			}
 			int result = 0;
 			foreach (HardwareData hardware in _hardware_dict[kind].Values) {
-				if (flag || hardware.State != HardwareState.Build) {
+				if (with_build || hardware.State != HardwareState.Build) {
 					result++;
 				}
 			}
@@ -277,17 +277,17 @@ namespace HeadMaster.Data {
 			return true;
 		}
 
-		protected override void Dayhandle() {
-			bool flag = false;
+		protected override void DayHandle() {
+			bool changed = false;
 			foreach (Dictionary<int, HardwareData> hardware_dict in _hardware_dict.Values) {
 				foreach (HardwareData hardware in hardware_dict.Values) {
 					if (hardware.RefreshDay()) {
-						flag = true;
+						changed = true;
 					}
 				}
 			}
 			// Refresh and reputation work run once per day, only if some building changed state.
-			if (flag) {
+			if (changed) {
 				DoRefreshEvent(OnDataRefresh);
 				_school_info.CalcPrestige();
 			}
@@ -298,27 +298,27 @@ namespace HeadMaster.Data {
 			int student_count = _school_info.StudentInfo.ExpectCount;
 			int teacher_count = _school_info.TeacherInfo.TotalCount;
 			int teacher_hardware = ConfManager.Instance.SchoolParams["TeacherHardware"];
-			foreach (HardwareKind hard_hard_kind in ConfManager.Instance.HardwareKinds.Values) {
+			foreach (HardwareKind kind_conf in ConfManager.Instance.HardwareKinds.Values) {
 				// Monthly check: each required kind with capacity is compared with staff for the
 				// staff kind and with expected pupils for the others, and a warning is raised when
 				// short.
-				if ((hard_hard_kind.must == 0 || hard_hard_kind.capacity < 0) ) {
+				if ((kind_conf.must == 0 || kind_conf.capacity < 0) ) {
 					continue;
 				}
 				count = 0;
-				foreach (HardwareLevel hard_hard_level in hard_hard_kind.HardwareLevels.Values) {
-					count += hard_hard_kind.capacity * GetHardwareCount(hard_hard_kind.kind, hard_hard_level.level, true);
+				foreach (HardwareLevel level_conf in kind_conf.HardwareLevels.Values) {
+					count += kind_conf.capacity * GetHardwareCount(kind_conf.kind, level_conf.level, true);
 				}
-				if (hard_hard_kind.kind == teacher_hardware && count < teacher_count) {
-					DoPromptEvent(OnHardwarePrompt, string.Format(ConfManager.Instance.PromptKeys["HardwareWarn1"], hard_hard_kind.name));
-				} else if (hard_hard_kind.kind != teacher_hardware && count < student_count) {
-					DoPromptEvent(OnHardwarePrompt, string.Format(ConfManager.Instance.PromptKeys["HardwareWarn1"], hard_hard_kind.name));
+				if (kind_conf.kind == teacher_hardware && count < teacher_count) {
+					DoPromptEvent(OnHardwarePrompt, string.Format(ConfManager.Instance.PromptKeys["HardwareWarn1"], kind_conf.name));
+				} else if (kind_conf.kind != teacher_hardware && count < student_count) {
+					DoPromptEvent(OnHardwarePrompt, string.Format(ConfManager.Instance.PromptKeys["HardwareWarn1"], kind_conf.name));
 				}
 			}
 			HardwareKind kind_hardware;
-			foreach (KeyValuePair<int, Dictionary<int, HardwareData>> hardware_dict in _hardware_dict) {
-				kind_hardware = ConfManager.Instance.HardwareKinds[hardware_dict.Key];
-				foreach (HardwareData hardware in hardware_dict.Value.Values) {
+			foreach (KeyValuePair<int, Dictionary<int, HardwareData>> kind_pair in _hardware_dict) {
+				kind_hardware = ConfManager.Instance.HardwareKinds[kind_pair.Key];
+				foreach (HardwareData hardware in kind_pair.Value.Values) {
 					if (hardware.State == HardwareState.Aging) {
 						DoPromptEvent(OnHardwarePrompt, string.Format(ConfManager.Instance.PromptKeys["HardwareWarn2"], kind_hardware.name));
 						// One aging warning per kind per month, however many of its buildings are
@@ -337,9 +337,9 @@ namespace HeadMaster.Data {
 		public override void Init() {
 			Reset();
 			HardwareData hardware;
-			foreach (HardwareInit hard_hard_init in ConfManager.Instance.HardwareInits) {
-				for (int i = 0; i < hard_hard_init.count; i++) {
-					hardware = new HardwareData(_school_info, ++_build_ident, hard_hard_init.kind, hard_hard_init.level);
+			foreach (HardwareInit init_conf in ConfManager.Instance.HardwareInits) {
+				for (int i = 0; i < init_conf.count; i++) {
+					hardware = new HardwareData(_school_info, ++_build_ident, init_conf.kind, init_conf.level);
 					if (!_hardware_dict.ContainsKey(hardware.Kind)) {
 						_hardware_dict[hardware.Kind] = new Dictionary<int, HardwareData>();
 					}
@@ -357,9 +357,9 @@ namespace HeadMaster.Data {
 			_build_ident = table.ContainsKey("ident") ? int.Parse(table["ident"].ToString()) : _build_ident;
 			if (table.ContainsKey("hardware")) {
 				HardwareData hardware;
-				foreach (object hard_hard_temp in table["hardware"] as ArrayList) {
+				foreach (object item in table["hardware"] as ArrayList) {
 					hardware = new HardwareData(_school_info);
-					hardware.Init(hard_hard_temp as Hashtable);
+					hardware.Init(item as Hashtable);
 					if (!_hardware_dict.ContainsKey(hardware.Kind)) {
 						_hardware_dict[hardware.Kind] = new Dictionary<int, HardwareData>();
 					}

@@ -65,8 +65,8 @@ namespace HeadMaster.Data {
 		public float GetEffect(int grade, int id) {
 			float effect = 0f;
 			SchoolPolicy school_policy;
-			foreach (KeyValuePair<int, int> policy_dict in _policy_dict) {
-				school_policy = ConfManager.Instance.SchoolPolicy2s[policy_dict.Key];
+			foreach (KeyValuePair<int, int> pair in _policy_dict) {
+				school_policy = ConfManager.Instance.SchoolPolicy2s[pair.Key];
 				// Ids below 10000 apply to all grades; larger ids apply only to the grade id /
 				// 10000, e.g. 20003 to grade 2.
 				if (school_policy.id < 10000 || school_policy.id / 10000 == grade) {
@@ -77,12 +77,12 @@ namespace HeadMaster.Data {
 		}
 
 		public void EmployHandle() {
-			// Cooldown is drawn from EmployCDMin to EmployCDMax; the +1 suggests an exclusive
-			// upper bound.
+			// Cooldown is drawn from EmployCDMin to EmployCDMax; Random excludes its maximum, so
+			// the +1 lets EmployCDMax itself be drawn.
 			_employ_state = ConfManager.Instance.Random(ConfManager.Instance.SchoolParams["EmployCDMin"], ConfManager.Instance.SchoolParams["EmployCDMax"] + 1);
 		}
 
-		protected override void Dayhandle() {
+		protected override void DayHandle() {
 			if (_employ_state > 0) {
 				_employ_state--;
 			}
@@ -90,9 +90,9 @@ namespace HeadMaster.Data {
 			List<int> id_list = new List<int>();
 			// Keys are collected first because the dictionary cannot be changed while it is
 			// enumerated; policies at 0 or below never expire.
-			foreach (KeyValuePair<int, int> policy_dict in _policy_dict) {
-				if (policy_dict.Value > 0) {
-					id_list.Add(policy_dict.Key);
+			foreach (KeyValuePair<int, int> pair in _policy_dict) {
+				if (pair.Value > 0) {
+					id_list.Add(pair.Key);
 					flag = true;
 				}
 			}

@@ -117,12 +117,12 @@ namespace HeadMaster.Data
 		/// </summary>
 		public float GetEffect(int grade, int id)
 		{
-			float effect1 = _teacher_info.GetEffect(id);
-			float effect2 = _policy_info.GetEffect(grade, id);
-			float effect3 = _hardware_info.GetEffect(id);
-			float effect4 = _course_info.GetEffect(grade, id);
-			float effect5 = _corpor_info.GetEffect(id);
-			return effect1 + effect2 + effect3 + effect4 + effect5;
+			float teacher_effect = _teacher_info.GetEffect(id);
+			float policy_effect = _policy_info.GetEffect(grade, id);
+			float hardware_effect = _hardware_info.GetEffect(id);
+			float course_effect = _course_info.GetEffect(grade, id);
+			float corpor_effect = _corpor_info.GetEffect(id);
+			return teacher_effect + policy_effect + hardware_effect + course_effect + corpor_effect;
 		}
 
 		#region 评分、名望
@@ -131,7 +131,7 @@ namespace HeadMaster.Data
 		{
 			switch (kind) {
 			case (int)PrestigeType.Teacher: return _teacher_info.CalcScore();
-			case (int)PrestigeType.Hightest: return StudentInfo.CalcHtestScore();
+			case (int)PrestigeType.HighTest: return StudentInfo.CalcHtestScore();
 			case (int)PrestigeType.Hardware: return _hardware_info.CalcScore();
 			case (int)PrestigeType.Contest: return StudentInfo.CalcCtestScore();
 			case (int)PrestigeType.Notable: return StudentInfo.CalcNotableScore();
@@ -148,7 +148,7 @@ namespace HeadMaster.Data
 			switch (kind)
 			{
 			case (int)PrestigeType.Teacher: return _teacher_info.CalcPrestige();
-			case (int)PrestigeType.Hightest: return StudentInfo.CalcHtestPrestige();
+			case (int)PrestigeType.HighTest: return StudentInfo.CalcHtestPrestige();
 			case (int)PrestigeType.Hardware: return _hardware_info.CalcPrestige();
 			case (int)PrestigeType.Contest: return StudentInfo.CalcCtestPrestige();
 			case (int)PrestigeType.Notable: return StudentInfo.CalcNotablePrestige();

@@ -119,7 +119,7 @@ namespace HeadMaster.Data
         }
 
         /// <summary>
-        // 总情绪值
+        /// 总情绪值
         /// </summary>
         public float TotalEmotn
         {
@@ -215,10 +215,9 @@ namespace HeadMaster.Data
                         {
                             pday += day;
                         }
-                        // Extrapolates the points so far to a full course. GetQualtPoint's type is
-                        // not shown here, so whether this division truncates depends on it. If
-                        // pday were 0 an integer division would throw, while a float division
-                        // would give infinity.
+                        // Extrapolates the points so far to a full course. GetQualtPoint is a
+                        // float, so the division does not truncate, and a pday of 0 gives
+                        // infinity instead of throwing.
                         return (long)((ginfo1.GetQualtPoint() / pday) * sgrade.total_day);
                     }
                     break;
@@ -319,15 +318,15 @@ namespace HeadMaster.Data
         /// <summary>
         /// 获取年级信息
         /// </summary>
-        public GradeInfo GetGradeInfo(int grade, bool flag = false)
+        public GradeInfo GetGradeInfo(int grade, bool include_over = false)
         {
             if (!_cur_grade_dict.ContainsKey(grade))
             {
                 return null;
             }
-            // By default a grade that has finished the exam is hidden as if absent. Pass flag true
-            // to reach it, for example for exam results.
-            if (!flag && _cur_grade_dict[grade].HTestData.State == HTestState.Over)
+            // By default a grade that has finished the exam is hidden as if absent. Pass
+            // include_over true to reach it, for example for exam results.
+            if (!include_over && _cur_grade_dict[grade].HTestData.State == HTestState.Over)
             {
                 return null;
             }
@@ -337,13 +336,13 @@ namespace HeadMaster.Data
         /// <summary>
         /// 获取水平为level的学生人数
         /// </summary>
-        public int LevelCount(int level, bool flag = true)
+        public int LevelCount(int level, bool include_over = true)
         {
             int count = 0;
 
             foreach (GradeInfo ginfo in _cur_grade_dict.Values)
             {
-                if (!flag && ginfo.HTestData.State == HTestState.Over)
+                if (!include_over && ginfo.HTestData.State == HTestState.Over)
                 {
                     continue;
                 }
@@ -355,9 +354,9 @@ namespace HeadMaster.Data
         /// <summary>
         /// 获取年级总人数
         /// </summary>
-        public int GradeCount(int grade, bool flag = true)
+        public int GradeCount(int grade, bool include_over = true)
         {
-            GradeInfo ginfo = GetGradeInfo(grade, flag);
+            GradeInfo ginfo = GetGradeInfo(grade, include_over);
             if (ginfo == null)
             {
                 return 0;
@@ -368,9 +367,9 @@ namespace HeadMaster.Data
         /// <summary>
         /// 获取年级等级人数
         /// </summary>
-        public int GradeLevelCount(int grade, int level, bool flag = true)
+        public int GradeLevelCount(int grade, int level, bool include_over = true)
         {
-            GradeInfo ginfo = GetGradeInfo(grade, flag);
+            GradeInfo ginfo = GetGradeInfo(grade, include_over);
             if (ginfo == null)
             {
                 return 0;
@@ -381,9 +380,9 @@ namespace HeadMaster.Data
         /// <summary>
         /// 获取年级专攻人数
         /// </summary>
-        public int GradeSkillCount(int grade, int skill, bool flag = true)
+        public int GradeSkillCount(int grade, int skill, bool include_over = true)
         {
-            GradeInfo ginfo = GetGradeInfo(grade, flag);
+            GradeInfo ginfo = GetGradeInfo(grade, include_over);
             if (ginfo == null)
             {
                 return 0;
@@ -438,8 +437,8 @@ namespace HeadMaster.Data
             }
             else
             {
-                // The Random call's upper-bound semantics are not shown; when low_count exceeds
-                // up_count the arguments arrive in reverse order.
+                // Random excludes up_count; when low_count exceeds up_count the arguments arrive
+                // in reverse order.
                 result = (count * ConfManager.Instance.Random(low_count, up_count)) / ccalc.total_weight;
             }
             result = ccalc.max_count < result ? ccalc.max_count : result;
@@ -459,7 +458,6 @@ namespace HeadMaster.Data
         public bool GenerateMedal(StudentMedal conf)
         {
             int skill_count = 0;
-            int year = _school_info.TimeManager.CurrentYear;
 
             foreach (var gpair in _his_grade_dict)
             {
@@ -593,7 +591,7 @@ namespace HeadMaster.Data
         {
             int result = 0;
             // pconf is unused in the score calculation; caps apply only in the prestige methods.
-            var pconf = ConfManager.Instance.PrestigeRadio2s[5];
+            var pconf = ConfManager.Instance.PrestigeRadio2s[(int)PrestigeType.Notable];
 
             foreach (var pair in ConfManager.Instance.StudentMedals)
             {
@@ -616,7 +614,7 @@ namespace HeadMaster.Data
         public int CalcHtestPrestige()
         {
             int result = 0;
-            var pconf = ConfManager.Instance.PrestigeRadio2s[2];
+            var pconf = ConfManager.Instance.PrestigeRadio2s[(int)PrestigeType.HighTest];
 
             foreach (var conf in ConfManager.Instance.StudentAdmits)
             {
@@ -641,7 +639,7 @@ namespace HeadMaster.Data
         public int CalcCtestPrestige()
         {
             int result = 0;
-            var pconf = ConfManager.Instance.PrestigeRadio2s[4];
+            var pconf = ConfManager.Instance.PrestigeRadio2s[(int)PrestigeType.Contest];
 
             foreach (var pair in ConfManager.Instance.StudentCtests)
             {
@@ -661,7 +659,7 @@ namespace HeadMaster.Data
         public int CalcNotablePrestige()
         {
             int result = 0;
-            var pconf = ConfManager.Instance.PrestigeRadio2s[5];
+            var pconf = ConfManager.Instance.PrestigeRadio2s[(int)PrestigeType.Notable];
 
             foreach (var pair in ConfManager.Instance.StudentMedals)
             {
@@ -728,7 +726,7 @@ namespace HeadMaster.Data
         public void CalcStudyGrow()
         {
             float add = 0f;
-            float skill_effect = 0f;
+            float study_grow = 0f;
 
             foreach (var pair in _cur_grade_dict)
             {
@@ -737,18 +735,18 @@ namespace HeadMaster.Data
                     continue;
                 }
                 add = 0f;
-                skill_effect = _school_info.GetEffect(pair.Key, 10200);
+                study_grow = _school_info.GetEffect(pair.Key, (int)EffectType.StudyGrow0R);
                 // Walks effect IDs from StudyTime0 up to 209. IDs above 200 add their own
                 // multiplier, found at the ID plus 10000, on top of the shared one at 10200.
-                for (EffectType etype = EffectType.StudyTime0; (int)etype <= 209; etype++)
+                for (EffectType etype = EffectType.StudyTime0; etype <= EffectType.StudyTime9; etype++)
                 {
-                    if ((int)etype > 200)
+                    if (etype > EffectType.StudyTime0)
                     {
-                        add += (skill_effect + _school_info.GetEffect(pair.Key, (int)etype + 10000)) * _school_info.GetEffect(pair.Key, (int)etype) / 700f;
+                        add += (study_grow + _school_info.GetEffect(pair.Key, (int)etype + 10000)) * _school_info.GetEffect(pair.Key, (int)etype) / 700f;
                     }
                     else
                     {
-                        add += skill_effect * _school_info.GetEffect(pair.Key, (int)etype) / 700f;
+                        add += study_grow * _school_info.GetEffect(pair.Key, (int)etype) / 700f;
                     }
                 }
                 pair.Value.UpdStudyPoint(add, true);
@@ -762,8 +760,8 @@ namespace HeadMaster.Data
         {
             int skill;
             float add = 0f;
-            float wskill = 0f;
-            float wstudy = 0f;
+            float skill_time = 0f;
+            float skill_grow = 0f;
 
             foreach (KeyValuePair<int, GradeInfo> pair in _cur_grade_dict)
             {
@@ -771,14 +769,14 @@ namespace HeadMaster.Data
                 {
                     continue;
                 }
-                wskill = _school_info.GetEffect(pair.Key, 300);
-                wstudy = _school_info.GetEffect(pair.Key, 10300);
+                skill_time = _school_info.GetEffect(pair.Key, (int)EffectType.SkillTime0);
+                skill_grow = _school_info.GetEffect(pair.Key, (int)EffectType.SkillGrow0R);
                 // Covers skill effects up to 315. The skill index is the last two digits of the
                 // effect ID, and the multiplier for each ID lives at the ID plus 10000.
-                for (EffectType etype = EffectType.SkillTime1; (int)etype <= 315; etype++)
+                for (EffectType etype = EffectType.SkillTime1; etype <= EffectType.SkillTime15; etype++)
                 {
                     skill = (int)etype % 100;
-                    add = (wstudy + _school_info.GetEffect(pair.Key, (int)etype + 10000)) * (_school_info.GetEffect(pair.Key, (int)etype) + wskill) / 700f;
+                    add = (skill_grow + _school_info.GetEffect(pair.Key, (int)etype + 10000)) * (_school_info.GetEffect(pair.Key, (int)etype) + skill_time) / 700f;
                     pair.Value.UpdSkillPoint(skill, add);
                 }
             }
@@ -793,7 +791,7 @@ namespace HeadMaster.Data
             {
                 // The effect is fetched before the skip check, so it is also queried for grade 0
                 // and for finished grades.
-                float add = _school_info.GetEffect(pair.Key, 2);
+                float add = _school_info.GetEffect(pair.Key, (int)EffectType.StudentQualt);
                 if (pair.Key == 0 || pair.Value.HTestData.State != HTestState.None)
                 {
                     continue;
@@ -818,12 +816,12 @@ namespace HeadMaster.Data
                     continue;
                 }
                 sgrade = ConfManager.Instance.StudentGrades[pair.Key];
-                point = _school_info.GetEffect(pair.Key, 1);
+                point = _school_info.GetEffect(pair.Key, (int)EffectType.StudentPress);
                 // Weekly emotion points, boosted by the percentage at effect 10001, become a daily
                 // value. The grade's press_point is subtracted and one tenth of the difference is
                 // applied. Example: 70 with a 10% bonus gives 11; 11 minus 6 is 5, so 0.5 is
                 // added.
-                point = (point * (1f + _school_info.GetEffect(pair.Key, 10001) / 100f)) / 7f;
+                point = (point * (1f + _school_info.GetEffect(pair.Key, (int)EffectType.StudentPressR) / 100f)) / 7f;
                 add = (point - sgrade.press_point) / 10f;
                 pair.Value.UpdEmotnPoint(add, true);
             }
@@ -1086,7 +1084,6 @@ namespace HeadMaster.Data
         {
             ArrayList alist = new ArrayList();
             Hashtable cdict = new Hashtable();
-            Hashtable hdict = new Hashtable();
             Hashtable result = new Hashtable();
 
             result["medal"] = _medal_data.Pack();

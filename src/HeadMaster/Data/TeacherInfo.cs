@@ -164,9 +164,9 @@ namespace HeadMaster.Data
         {
             int count = 0;
             TeachSubject conf = ConfManager.Instance.TeachSubjects[subject];
-            foreach (TeacherLevel conf1 in ConfManager.Instance.TeacherLevels.Values)
+            foreach (TeacherLevel level_conf in ConfManager.Instance.TeacherLevels.Values)
             {
-                count += conf1.stu_count * conf.stu_ratio * SubjectLevelCount(conf.id, conf1.level);
+                count += level_conf.stu_count * conf.stu_ratio * SubjectLevelCount(conf.id, level_conf.level);
             }
             int expect_count = _school_info.CourseInfo.CourseExpect(conf.id);
             if (expect_count >= 0 && count < expect_count)
@@ -202,7 +202,7 @@ namespace HeadMaster.Data
         public int CalcPrestige()
         {
             int prestige = 0;
-            PrestigeRadio conf = ConfManager.Instance.PrestigeRadio2s[1];
+            PrestigeRadio conf = ConfManager.Instance.PrestigeRadio2s[(int)PrestigeType.Teacher];
             foreach (KeyValuePair<int, TeacherLevel> pair in ConfManager.Instance.TeacherLevels)
             {
                 prestige += LevelCount(pair.Key) * pair.Value.prestige;
@@ -381,9 +381,9 @@ namespace HeadMaster.Data
             }
             int count = 0;
             TeachSubject conf = ConfManager.Instance.TeachSubjects[subject];
-            foreach (TeacherLevel conf1 in ConfManager.Instance.TeacherLevels.Values)
+            foreach (TeacherLevel level_conf in ConfManager.Instance.TeacherLevels.Values)
             {
-                count += conf1.stu_count * conf.stu_ratio * SubjectLevelCount(conf.id, conf1.level);
+                count += level_conf.stu_count * conf.stu_ratio * SubjectLevelCount(conf.id, level_conf.level);
             }
             return count;
         }
@@ -395,9 +395,9 @@ namespace HeadMaster.Data
             foreach (TeachSubject conf in ConfManager.Instance.TeachSubjects.Values)
             {
                 count = 0;
-                foreach (TeacherLevel conf1 in ConfManager.Instance.TeacherLevels.Values)
+                foreach (TeacherLevel level_conf in ConfManager.Instance.TeacherLevels.Values)
                 {
-                    count += conf1.stu_count * conf.stu_ratio * SubjectLevelCount(conf.id, conf1.level);
+                    count += level_conf.stu_count * conf.stu_ratio * SubjectLevelCount(conf.id, level_conf.level);
                 }
                 expect_count = _school_info.CourseInfo.CourseExpect(conf.id);
                 if (expect_count >= 0 && count < expect_count)
@@ -425,14 +425,14 @@ namespace HeadMaster.Data
             int index;
             TeacherLevel conf;
             TeacherData data;
-            foreach (TeacherInit conf1 in ConfManager.Instance.TeacherInits)
+            foreach (TeacherInit init_conf in ConfManager.Instance.TeacherInits)
             {
-                conf = ConfManager.Instance.TeacherLevels[conf1.level];
+                conf = ConfManager.Instance.TeacherLevels[init_conf.level];
                 data = new TeacherData(
                     _school_info, 
-                    conf1.level, 
-                    conf1.subject);
-                for (index = 0; index < conf1.count; index++)
+                    init_conf.level, 
+                    init_conf.subject);
+                for (index = 0; index < init_conf.count; index++)
                 {
                     data.Append(_school_info.TimeManager.CurrentYear - ConfManager.Instance.Random(conf.min_age, conf.max_age + 1));
                 }

@@ -156,7 +156,7 @@ namespace HeadMaster.Data
             return _thing_dict[id];
         }
 
-        protected override void Dayhandle()
+        protected override void DayHandle()
         {
 
         }
