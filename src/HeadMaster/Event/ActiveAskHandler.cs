@@ -84,9 +84,8 @@ namespace HeadMaster.Event
         //拒绝按钮点击
         protected void OnNHoldClick(int id)
         {
-            // -1 marks a refusal; ActiveHoldHandler and ActiveDealTrigger both test for this
-            // value.
-            _school_info.ActivityInfo.SetActive(id, -1);
+            // NHold marks a refusal, which ActiveHoldHandler tests for.
+            _school_info.ActivityInfo.SetActive(id, (int)ActivityHold.NHold);
             //完成处理
             Finish();
         }
@@ -113,7 +112,7 @@ namespace HeadMaster.Event
                 return;
             }
             //设置活动状态
-            _school_info.ActivityInfo.SetActive(id, -2);
+            _school_info.ActivityInfo.SetActive(id, (int)ActivityHold.Hold);
             //完成处理
             Finish();
         }

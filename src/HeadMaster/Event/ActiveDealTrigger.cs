@@ -52,7 +52,7 @@ namespace HeadMaster.Event
                 else if(month==conf.hold_month && day==conf.hold_day)
                 {
                     //参加状态或者对未参加有外显描述时
-                    if(_school_info.ActivityInfo.GetActive(conf.id) == -2 || conf.nhold_desc!=string.Empty)
+                    if(_school_info.ActivityInfo.GetActive(conf.id) == (int)ActivityHold.Hold || conf.nhold_desc!=string.Empty)
                     {
                         info = _event_manager.AllocEvent();
                         info._name = "ActiveHold";

@@ -24,7 +24,7 @@ namespace HeadMaster.Event
             int id = !info._args.ContainsKey("id") ? 0 : int.Parse(info._args["id"].ToString());
             SchoolActive conf = ConfManager.Instance.SchoolActives[id];
             //拒绝时处理
-            if(_school_info.ActivityInfo.GetActive(id) == -1)
+            if(_school_info.ActivityInfo.GetActive(id) == (int)ActivityHold.NHold)
             {
                 NHoldHandle(conf);
             }
@@ -97,7 +97,7 @@ namespace HeadMaster.Event
             //添加额外效果
             _school_info.AddValue(conf.effect_type, conf.nhold_effect);
             //设置活动状态
-            _school_info.ActivityInfo.SetActive(conf.id, -1);
+            _school_info.ActivityInfo.SetActive(conf.id, (int)ActivityHold.NHold);
             //完成处理
             Finish();
         }

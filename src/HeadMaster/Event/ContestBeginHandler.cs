@@ -26,11 +26,11 @@ namespace HeadMaster.Event
             int id = !info._args.ContainsKey("id") ? 0 : int.Parse(info._args["id"].ToString()); 
             StudentCtest conf = ConfManager.Instance.StudentCtests[id];          
             //生成额外显示的信息
-            foreach(int id2 in conf.grades)
+            foreach(int grade_id in conf.grades)
             {                
-                grade = ConfManager.Instance.StudentGrades[id2];
+                grade = ConfManager.Instance.StudentGrades[grade_id];
                 //检查指定年级下有资格参加的学生人数
-                count = _school_info.StudentInfo.GradeSkillCount(id2, conf.skill, true);
+                count = _school_info.StudentInfo.GradeSkillCount(grade_id, conf.skill, true);
                 if(count > 0)
                 {
                     if(append_sb.Length < 1)

@@ -46,7 +46,7 @@ namespace HeadMaster.Event
         protected override void OnClick()
         {
             GradeInfo info;
-            int test = !_event_info._args.ContainsKey("id") ? 0 : int.Parse(_event_info._args["id"].ToString());
+            int ctest_id = !_event_info._args.ContainsKey("id") ? 0 : int.Parse(_event_info._args["id"].ToString());
             Dictionary<int, int> dict = new Dictionary<int, int>();
             if(_event_info._args.ContainsKey("info"))
             {
@@ -58,7 +58,7 @@ namespace HeadMaster.Event
                     info = _school_info.StudentInfo.GetGradeInfo(kvp.Key, false);
                     if(null != info)
                     {
-                        info.CTestData.AddCount(test, kvp.Value);
+                        info.CTestData.AddCount(ctest_id, kvp.Value);
                     }
                 }
             }

@@ -50,7 +50,7 @@ namespace HeadMaster.Event
 				return;
 			
 			int fee_count = 0;
-			int orignal_count = 0;
+			int student_count = 0;
 			
 			Dictionary<int,int> random_info = new Dictionary<int, int>();
 			SchoolLevel school_level = ConfManager.Instance.SchoolLevels[enroll_info.SchoolLevel];
@@ -70,7 +70,7 @@ namespace HeadMaster.Event
 
 						// Each student adds the fee configured for its level at this school level.
 						fee_count += school_level.choose_fees[level];
-						orignal_count++;
+						student_count++;
 						break;
 					}
 					number -= enroll_random.weights[i];
@@ -81,7 +81,7 @@ namespace HeadMaster.Event
 			info._name = "EnrollWork";
 			info._args["fees"] = fee_count;
 			info._args["info"] = HashCodeTool.Encode( random_info );
-			info._args["count"] = orignal_count;
+			info._args["count"] = student_count;
 			_event_manager.AppendEvent( info );
 		}
 		
@@ -101,31 +101,31 @@ namespace HeadMaster.Event
 		/// </summary>
 		protected EnrollRandom GetRandom()
 		{
-			EnrollCharge tmp2 = null;
+			EnrollCharge charge_conf = null;
 			EnrollInfo enroll_info = _school_info.EnrollInfo;
 			foreach( EnrollCharge charge in ConfManager.Instance.EnrollCharges[enroll_info.SchoolLevel] )
 			{
-				if( tmp2 == null )
-					tmp2 = charge;
+				if( charge_conf == null )
+					charge_conf = charge;
 				if( charge.charge == enroll_info.EnrollCharge )
 				{
-					tmp2 = charge;
+					charge_conf = charge;
 					break;
 				}
 			}
-			EnrollRandom tmp1 = null;
-			foreach( EnrollRandom enroll_random in ConfManager.Instance.EnrollRandoms[tmp2.id] )
+			EnrollRandom random_conf = null;
+			foreach( EnrollRandom enroll_random in ConfManager.Instance.EnrollRandoms[charge_conf.id] )
 			{
-				if( tmp1 == null )
-					tmp1 = enroll_random;
+				if( random_conf == null )
+					random_conf = enroll_random;
 				if( enroll_random.down_ratio <= enroll_info.EnrollRatio &&
 				   enroll_random.up_ratio >= enroll_info.EnrollRatio )
 				{
-					tmp1 = enroll_random;
+					random_conf = enroll_random;
 					break;
 				}
 			}
-			return tmp1;
+			return random_conf;
 		}
 		
 		

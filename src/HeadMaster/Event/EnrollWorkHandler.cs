@@ -24,26 +24,26 @@ namespace HeadMaster.Event
 			// key counts as 0.
 			int fees = info._args.ContainsKey("fees") ? int.Parse(info._args["fees"].ToString()) : 0;
 			int count = info._args.ContainsKey("count") ? int.Parse(info._args["count"].ToString()) : 0;
-			int a_level = ConfManager.Instance.SchoolParams["StudentSLevel"];
-			int b_level = ConfManager.Instance.SchoolParams["StudentALevel"];
+			int s_level = ConfManager.Instance.SchoolParams["StudentSLevel"];
+			int a_level = ConfManager.Instance.SchoolParams["StudentALevel"];
 			Dictionary<int, int> level_info = null;
 			// Without an "info" entry the batch has no per-level students.
 			if( info._args.ContainsKey("info") )
 				level_info = HashCodeTool.Decode( info._args["info"] as Hashtable );
 			else
 				level_info = new Dictionary<int, int>();
+			int s_count = 0;
+			if( level_info.ContainsKey(s_level) )
+				s_count = level_info[s_level];
 			int a_count = 0;
 			if( level_info.ContainsKey(a_level) )
 				a_count = level_info[a_level];
-			int b_count = 0;
-			if( level_info.ContainsKey(b_level) )
-				b_count = level_info[b_level];
 
 			_popup_control.SetTitle( _popup_msg.title );
 			_popup_control.SetContent( string.Format(_popup_msg.content,
 			                                         count,
+			                                         ConfManager.Instance.StudentLevels[s_level].name, s_count,
 			                                         ConfManager.Instance.StudentLevels[a_level].name, a_count,
-			                                         ConfManager.Instance.StudentLevels[b_level].name, b_count,
 			                                         fees ) );
 			// The left button declines through the base OnClick; only the right one adds students
 			// and money.
@@ -87,21 +87,21 @@ namespace HeadMaster.Event
 		{
 			int fees = _school_info.EnrollInfo.EnrollFee;
 			int count = _school_info.EnrollInfo.EnrollCount;
-			int a_level = ConfManager.Instance.SchoolParams["StudentSLevel"];
-			int b_level = ConfManager.Instance.SchoolParams["StudentALevel"];
+			int s_level = ConfManager.Instance.SchoolParams["StudentSLevel"];
+			int a_level = ConfManager.Instance.SchoolParams["StudentALevel"];
 			Dictionary<int, int> level_info = _school_info.EnrollInfo.Students;
+			int s_count = 0;
+			if( level_info.ContainsKey(s_level) )
+				s_count = level_info[s_level];
 			int a_count = 0;
 			if( level_info.ContainsKey(a_level) )
 				a_count = level_info[a_level];
-			int b_count = 0;
-			if( level_info.ContainsKey(b_level) )
-				b_count = level_info[b_level];
 			
 			_popup_control.SetTitle( _popup_msg.title );
 			_popup_control.SetContent( string.Format(_popup_msg.content,
 			                                         count,
+			                                         ConfManager.Instance.StudentLevels[s_level].name, s_count,
 			                                         ConfManager.Instance.StudentLevels[a_level].name, a_count,
-			                                         ConfManager.Instance.StudentLevels[b_level].name, b_count,
 			                                         fees ) );
 			_popup_control.SetButton( PopupButton.Middle, _popup_msg.middle, OnClick );
 			

@@ -54,7 +54,7 @@ namespace HeadMaster.Event
 			{
 				if( _school_info.CanLoan() )
 				{
-					_popup_control.SetButton( PopupButton.Middle, _popup_msg.middle2, OnLoadClick );
+					_popup_control.SetButton( PopupButton.Middle, _popup_msg.middle2, OnLoanClick );
 				}
 				else
 				{
@@ -81,16 +81,16 @@ namespace HeadMaster.Event
 			Finish();
 		}
 		
-		private void OnLoadClick()
+		private void OnLoanClick()
 		{
-			_loan_control.Show(OnLoadCall);
+			_loan_control.Show(OnLoanCall);
 		}
 		
 		/// <summary>
 		/// After a loan, the buttons are cleared and the popup rebuilt so the new money picks pay
 		/// or bankruptcy again.
 		/// </summary>
-		private void OnLoadCall()
+		private void OnLoanCall()
 		{
 			_popup_control.ResetButton();
 			OnHandle( _event_info );

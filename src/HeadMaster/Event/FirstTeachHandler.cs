@@ -35,14 +35,14 @@ namespace HeadMaster.Event
             // Reset on each handling so a reused handler does not carry over last year's tuition.
             _total_charge = 0;
             int c, charge, sc, ac;
-            int fif = 0;
+            int new_count = 0;
             int msum = 0;
             int msc = 0;
             int mac = 0;
             foreach( int grade in ConfManager.Instance.StudentGrades.Keys )
             {
                 // Grade keys are one-based while GetGradeInfo is zero-based, hence grade - 1. Key
-                // 1 gives the incoming class count shown as fif.
+                // 1 gives the incoming class count shown as new_count.
                 c = CalcCharge( grade - 1, out charge, out sc, out ac );
                 msum += c;
                 msc += sc;
@@ -50,7 +50,7 @@ namespace HeadMaster.Event
                 _total_charge += charge;
                 if( grade - 1 == 0 )
                 {
-                    fif = c;
+                    new_count = c;
                 }
             }
             int ttc = _school_info.TeacherInfo.TotalCount;
@@ -60,7 +60,7 @@ namespace HeadMaster.Event
             int next = now + 1;
             _popup_control.SetTitle( _popup_msg.title );
             _popup_control.SetContent( string.Format( _popup_msg.content, now, next
-                , fif, msum, ttc
+                , new_count, msum, ttc
                 , ConfManager.Instance.StudentLevels[ConfManager.Instance.SchoolParams["StudentSLevel"]].name, msc
                 , ConfManager.Instance.StudentLevels[ConfManager.Instance.SchoolParams["StudentALevel"]].name, mac
                 , ConfManager.Instance.TeacherLevels[ConfManager.Instance.SchoolParams["TeacherSLevel"]].name, tsc
@@ -144,7 +144,7 @@ namespace HeadMaster.Event
             int year = now - 1;
             _popup_control.SetTitle( _popup_msg.title );
             _popup_control.SetContent( string.Format( _popup_msg.content, year, now ) );
-            _popup_control.SetButton( PopupButton.Middle, _popup_msg.middle, new UnityAction( OnClick ) );
+            _popup_control.SetButton( PopupButton.Middle, _popup_msg.middle, OnClick );
         }
 
         protected override void OnClick()
@@ -250,7 +250,7 @@ namespace HeadMaster.Event
             int year = now - 1;
             _popup_control.SetTitle( _popup_msg.title );
             _popup_control.SetContent( string.Format( _popup_msg.content, year, now ) );
-            _popup_control.SetButton( PopupButton.Middle, _popup_msg.middle, new UnityAction( OnClick ) );
+            _popup_control.SetButton( PopupButton.Middle, _popup_msg.middle, OnClick );
         }
 
         protected override void OnClick()

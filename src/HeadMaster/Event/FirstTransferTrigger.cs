@@ -87,7 +87,7 @@ namespace HeadMaster.Event
 
             // Sums choose_fees for the level of every admitted student.
             int fees = 0;
-            int tabs = 0;
+            int admit_num = 0;
             Dictionary<int, int> level_info = new Dictionary<int, int>();
 
             EnrollInfo enroll_info = _school_info.EnrollInfo;
@@ -96,8 +96,8 @@ namespace HeadMaster.Event
             while ((--count) >= 0) {
                 // Weighted pick: subtract each weight until the roll falls inside one. Example:
                 // weights 3,5,2 and roll 6 go 6→3, and 3 < 5 picks the second level. If the roll
-                // lands past all weights, nothing is counted for that student, so tabs can end
-                // below count.
+                // lands past all weights, nothing is counted for that student, so admit_num can
+                // end below count.
                 i = ConfManager.Instance.Random(0, random_conf.total_weight);
                 for (j=0; j<random_conf.weights.Count; j++){
                     if (i < random_conf.weights[j]) {
@@ -111,14 +111,14 @@ namespace HeadMaster.Event
                         // 收取学费
                         fees += school_level.choose_fees[level_collect];
                         // 记录数量
-                        tabs ++;
+                        admit_num ++;
                         break;
                     }
                     i -= random_conf.weights[j];
                 }
             }
             // No student was admitted, so no event is raised.
-            if (tabs == 0) {
+            if (admit_num == 0) {
                 return;
             }
 
@@ -148,7 +148,7 @@ namespace HeadMaster.Event
             curr_event._args["fees"] = fees;
             // Per-level admitted counts are packed into one argument.
             curr_event._args["info"] = HashCodeTool.Encode(level_info);
-            curr_event._args["count"] = tabs;
+            curr_event._args["count"] = admit_num;
             curr_event._args["reason"] = (int)reason;
             _event_manager.AppendEvent(curr_event);
         }

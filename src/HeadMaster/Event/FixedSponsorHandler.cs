@@ -25,7 +25,7 @@ namespace HeadMaster.Event
             int year = now - 1;
             _popup_control.SetTitle( _popup_msg.title );
             _popup_control.SetContent( string.Format( _popup_msg.content, year, now, money ) );
-            _popup_control.SetButton( PopupButton.Middle, _popup_msg.middle, new UnityAction( OnClick ) );
+            _popup_control.SetButton( PopupButton.Middle, _popup_msg.middle, OnClick );
         }
 
         protected override void OnClick()

@@ -21,16 +21,14 @@ namespace HeadMaster.Event
 			// Grade 3 is the graduating grade; without it all counts are 0.
 			int count = CalcCount( 3, out scount, out acount );
 			
-			int a_scount = scount;
-			int a_acount = acount;
 			int year = _school_info.TimeManager.CurrentYear;
 			int pre_year = year - 1;
 			
 			_popup_control.SetTitle( _popup_msg.title );
 			_popup_control.SetContent( string.Format(_popup_msg.content,
 			                                         pre_year, year, count,
-			                                         ConfManager.Instance.StudentLevels[ConfManager.Instance.SchoolParams["StudentSLevel"]].name, a_scount,
-			                                         ConfManager.Instance.StudentLevels[ConfManager.Instance.SchoolParams["StudentALevel"]].name, a_acount ) );
+			                                         ConfManager.Instance.StudentLevels[ConfManager.Instance.SchoolParams["StudentSLevel"]].name, scount,
+			                                         ConfManager.Instance.StudentLevels[ConfManager.Instance.SchoolParams["StudentALevel"]].name, acount ) );
 			_popup_control.SetButton( PopupButton.Middle, _popup_msg.middle, OnClick );
 		}
 		

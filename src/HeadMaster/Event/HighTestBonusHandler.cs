@@ -41,7 +41,7 @@ namespace HeadMaster.Event
             // Refusing uses the negated morale values, so declining costs exactly what granting
             // would have given.
             _popup_control.SetButton( PopupButton.Left, _popup_msg.left, () => { OnNGrantClick( -stuFeel, -conf.tea_feel ); } );
-            _popup_control.SetButton( PopupButton.Middle, _popup_msg.middle, new UnityAction( OnBudgetClick ) );
+            _popup_control.SetButton( PopupButton.Middle, _popup_msg.middle, OnBudgetClick );
             _popup_control.SetButton( PopupButton.Right, _popup_msg.right, () => { OnGrantClick( money, stuFeel, conf.tea_feel ); } );
         }
 

@@ -33,9 +33,9 @@ namespace HeadMaster.Event
             int firstScore = _school_info.StudentInfo.GetGradeInfo( 3, true ).HTestData.ScoreRank[0];
             _popup_control.SetTitle( _popup_msg.title );
             _popup_control.SetContent( string.Format( _popup_msg.content, year, now, firstScore, conf.first_money ) );
-            _popup_control.SetButton( PopupButton.Left, _popup_msg.left, new UnityAction( OnClick ) );
-            _popup_control.SetButton( PopupButton.Middle, _popup_msg.middle, new UnityAction( OnBudgetClick ) );
-            _popup_control.SetButton( PopupButton.Right, _popup_msg.right, new UnityAction( OnSpreadClick ) );
+            _popup_control.SetButton( PopupButton.Left, _popup_msg.left, OnClick );
+            _popup_control.SetButton( PopupButton.Middle, _popup_msg.middle, OnBudgetClick );
+            _popup_control.SetButton( PopupButton.Right, _popup_msg.right, OnSpreadClick );
         }
 
         protected virtual void OnBudgetClick()

@@ -31,14 +31,14 @@ namespace HeadMaster.Event
             int year = now - 1;
             _popup_control.SetTitle( _popup_msg.title );
             _popup_control.SetContent( string.Format( _popup_msg.content, year, now ) );
-            _popup_control.SetButton( PopupButton.Middle, _popup_msg.middle, new UnityAction( OnClick ) );
+            _popup_control.SetButton( PopupButton.Middle, _popup_msg.middle, OnClick );
         }
 
         protected override void OnClick()
         {
             // Finish is deferred to Callback so the event stays open while the admission panel is
             // showing.
-            _admit_control.Show( new UnityAction( Callback ) );
+            _admit_control.Show( Callback );
         }
 
         protected void Callback()

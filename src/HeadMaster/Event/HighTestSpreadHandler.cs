@@ -38,8 +38,8 @@ namespace HeadMaster.Event
             }
             _popup_control.SetTitle( _popup_msg.title );
             _popup_control.SetContent( string.Format( _popup_msg.content, CommonTool.ValueToCStr( conf.admit_money ) ) );
-            _popup_control.SetButton( PopupButton.Left, _popup_msg.left, new UnityAction( OnClick ) );
-            _popup_control.SetButton( PopupButton.Middle, _popup_msg.middle, new UnityAction( OnBudgetClick ) );
+            _popup_control.SetButton( PopupButton.Left, _popup_msg.left, OnClick );
+            _popup_control.SetButton( PopupButton.Middle, _popup_msg.middle, OnBudgetClick );
             // Reputation is calculated once when the popup opens and captured in the lambda, so
             // later changes do not affect it.
             _popup_control.SetButton( PopupButton.Right, _popup_msg.right, () => { OnSpreadClick( conf.admit_money, repute ); } );

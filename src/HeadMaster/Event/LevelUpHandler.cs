@@ -26,10 +26,10 @@ namespace HeadMaster.Event
             int oldLevel = !info._args.ContainsKey( "old_level" ) ? 0 : int.Parse( info._args["old_level"].ToString() );
             int newLevel = !info._args.ContainsKey( "new_level" ) ? 0 : int.Parse( info._args["new_level"].ToString() );
             SchoolLevel oldInfo = ConfManager.Instance.SchoolLevels[oldLevel];
-            SchoolLevel anInfo = ConfManager.Instance.SchoolLevels[newLevel];
+            SchoolLevel newInfo = ConfManager.Instance.SchoolLevels[newLevel];
             _popup_control.SetTitle( _popup_msg.title );
-            _popup_control.SetContent( string.Format( _popup_msg.content, anInfo.organ, _school_info.Name, anInfo.name ) );
-            _popup_control.SetButton( PopupButton.Middle, _popup_msg.middle, new UnityAction( OnClick ) );
+            _popup_control.SetContent( string.Format( _popup_msg.content, newInfo.organ, _school_info.Name, newInfo.name ) );
+            _popup_control.SetButton( PopupButton.Middle, _popup_msg.middle, OnClick );
         }
     }
 
@@ -51,11 +51,11 @@ namespace HeadMaster.Event
             int oldLevel = !info._args.ContainsKey( "old_level" ) ? 0 : int.Parse( info._args["old_level"].ToString() );
             int newLevel = !info._args.ContainsKey( "new_level" ) ? 0 : int.Parse( info._args["new_level"].ToString() );
             SchoolLevel oldInfo = ConfManager.Instance.SchoolLevels[oldLevel];
-            SchoolLevel anInfo = ConfManager.Instance.SchoolLevels[newLevel];
+            SchoolLevel newInfo = ConfManager.Instance.SchoolLevels[newLevel];
             _popup_control.SetTitle( _popup_msg.title );
             _popup_control.SetContent( string.Format( _popup_msg.content
-                , oldInfo.organ, _school_info.Name, oldInfo.name, anInfo.name ) );
-            _popup_control.SetButton( PopupButton.Middle, _popup_msg.middle, new UnityAction( OnClick ) );
+                , oldInfo.organ, _school_info.Name, oldInfo.name, newInfo.name ) );
+            _popup_control.SetButton( PopupButton.Middle, _popup_msg.middle, OnClick );
         }
     }
 }

@@ -24,7 +24,7 @@ namespace HeadMaster.Event
             StudentMedal conf = ConfManager.Instance.StudentMedals[id];
             _popup_control.SetTitle( _popup_msg.title );
             _popup_control.SetContent( string.Format( _popup_msg.content, conf.name ) );
-            _popup_control.SetButton( PopupButton.Middle, _popup_msg.middle, new UnityAction( OnClick ) );
+            _popup_control.SetButton( PopupButton.Middle, _popup_msg.middle, OnClick );
         }
 
         protected override void OnClick()

@@ -36,7 +36,7 @@ namespace HeadMaster.Event
             // bonus_add is a whole percent applied with integer division, e.g. 1000 + 1000×15/100
             // = 1150.
             money += ( money * status.bonus_add / 100 );
-            int limit = (int)ConfManager.Instance.SchoolParams["BonusLimit"];
+            int limit = ConfManager.Instance.SchoolParams["BonusLimit"];
             // BonusLimit caps the total after the percentage bonus is added.
             if( money > limit )
             {

@@ -86,7 +86,7 @@ namespace HeadMaster.Event
             // Per admitted student this adds EnrollCharge * charge_ratio / 200, using integer
             // division. Example: charge 1000 and ratio 50 add 250.
             int charge = 0;
-            int tabs = 0;
+            int admit_num = 0;
             Dictionary<int, int> level_info = new Dictionary<int, int>();
 
             EnrollInfo enroll_info = _school_info.EnrollInfo;
@@ -106,7 +106,7 @@ namespace HeadMaster.Event
                             level_info[level_collect] = 1;
                         }
                         // 记录数量
-                        tabs ++;
+                        admit_num ++;
                         // 收取学费
                         fees += school_level.choose_fees[level_collect];
                         // 收取捐赠
@@ -117,7 +117,7 @@ namespace HeadMaster.Event
                 }
             }
             // No student admitted, so no event.
-            if (tabs == 0) {
+            if (admit_num == 0) {
                 return;
             }
 
@@ -143,7 +143,7 @@ namespace HeadMaster.Event
             curr_event._args["fees"] = fees;
             curr_event._args["charge"] = charge;
             curr_event._args["info"] = HashCodeTool.Encode(level_info);
-            curr_event._args["count"] = tabs;
+            curr_event._args["count"] = admit_num;
             curr_event._args["reason"] = (int)reason;
             _event_manager.AppendEvent(curr_event);
         }

@@ -48,10 +48,10 @@ namespace HeadMaster.Event
         /// <returns>假为不触发</returns>
         protected virtual bool CalcStudyGrow()
         {
-            // cout and count are different variables: cout is how many students the points can
-            // still move, and count is how many students hold the current skill.
+            // move_count is how many students the points can still move, and count is how many
+            // students hold the current skill.
             float unuse = 0.0f;
-            int cout = 0;
+            int move_count = 0;
             int count = 0;
             Hashtable hash;
             GradeInfo g_info = null;
@@ -76,7 +76,7 @@ namespace HeadMaster.Event
                     {
                         // Number of students the unused points can promote. For example, 25 points
                         // with an up_limit of 10 gives 2.
-                        cout = (int) (unuse / level.up_limit);
+                        move_count = (int) (unuse / level.up_limit);
                         // Walks skills from None up to Act, filling the batch from lower skill ids
                         // first.
                         for (s_index = StudentSkill.None; (int) s_index <= (int) StudentSkill.Act; s_index++)
@@ -86,7 +86,7 @@ namespace HeadMaster.Event
                             {
                                 // The skill group is too small, so all of it is taken and the
                                 // remaining quota moves on to the next skill.
-                                if (cout > count)
+                                if (move_count > count)
                                 {
                                     hash = new Hashtable();
                                     hash["grade"] = grade.grade;
@@ -94,7 +94,7 @@ namespace HeadMaster.Event
                                     hash["skill"] = (int) s_index;
                                     hash["count"] = count;
                                     up_list.Add(hash);
-                                    cout -= count;
+                                    move_count -= count;
                                 }
                                 else
                                 {
@@ -104,7 +104,7 @@ namespace HeadMaster.Event
                                     hash["skill"] = (int) s_index;
                                     // The remaining quota fits in this group, so only that many
                                     // are taken and the skill walk stops.
-                                    hash["count"] = cout;
+                                    hash["count"] = move_count;
                                     up_list.Add(hash);
                                     break;
                                 }
@@ -114,15 +114,15 @@ namespace HeadMaster.Event
                     else if (level.down_next >= 0 && unuse <= level.down_limit)
                     {
                         // The quotient of unuse and down_limit is truncated toward zero. For
-                        // example, 0 points give a cout of 0, which still adds an entry with count
-                        // 0 at the first non-empty skill.
-                        cout = (int) (unuse / level.down_limit);
+                        // example, 0 points give a move_count of 0, which still adds an entry with
+                        // count 0 at the first non-empty skill.
+                        move_count = (int) (unuse / level.down_limit);
                         for (s_index = StudentSkill.None; (int) s_index <= (int) StudentSkill.Act; s_index++)
                         {
                             count = g_info.GetLevelSkill(level.level, s_index);
                             if (count > 0)
                             {
-                                if (cout > count)
+                                if (move_count > count)
                                 {
                                     hash = new Hashtable();
                                     hash["grade"] = grade.grade;
@@ -130,7 +130,7 @@ namespace HeadMaster.Event
                                     hash["skill"] = (int) s_index;
                                     hash["count"] = count;
                                     down_list.Add(hash);
-                                    cout -= count;
+                                    move_count -= count;
                                 }
                                 else
                                 {
@@ -138,7 +138,7 @@ namespace HeadMaster.Event
                                     hash["grade"] = grade.grade;
                                     hash["level"] = level.level;
                                     hash["skill"] = (int) s_index;
-                                    hash["count"] = cout;
+                                    hash["count"] = move_count;
                                     down_list.Add(hash);
                                     break;
                                 }

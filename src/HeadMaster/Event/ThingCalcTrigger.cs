@@ -159,35 +159,35 @@ namespace HeadMaster.Event
     {
       int weight, total;
       List<TeachSubject> list;
-      Dictionary<int, int> tmp;
+      Dictionary<int, int> subject_weights;
 
       total = 0;
       list = new List<TeachSubject>();
-      tmp = new Dictionary<int, int>();
-      foreach(TeachSubject _sub in ConfManager.Instance.TeachSubjects.Values)
+      subject_weights = new Dictionary<int, int>();
+      foreach(TeachSubject subject in ConfManager.Instance.TeachSubjects.Values)
       {
-        list.Add(_sub);
-        if (_school_info.TeacherInfo.CheckTeacher(_sub.id))
+        list.Add(subject);
+        if (_school_info.TeacherInfo.CheckTeacher(subject.id))
         { //已经有老师选修
-          weight = _sub.weight;
+          weight = subject.weight;
         }
         else
         {
-          weight = _sub.weight * 100;
+          weight = subject.weight * 100;
         }
         total += weight;
-        tmp[_sub.id] = weight;
+        subject_weights[subject.id] = weight;
       }
       // rnd falls in [0, total) and is reduced by each weight until it lands inside one. For
       // weights 5 and 200, rnd 150 skips the first (150 >= 5), then 145 < 200 picks the second.
       int rnd = ConfManager.Instance.Random(0, total);
-      foreach(TeachSubject _sub in list)
+      foreach(TeachSubject subject in list)
       {
-        if (rnd < tmp[_sub.id])
+        if (rnd < subject_weights[subject.id])
         {
-          return _sub.id;
+          return subject.id;
         }
-        rnd -= tmp[_sub.id];
+        rnd -= subject_weights[subject.id];
       }
 
       // Reached only when no subject matched, for example when total is zero; subject id 1 is then

@@ -275,15 +275,15 @@ namespace HeadMaster.Event
         /// <param name="info">事件参数</param>
         protected override void OnHandle(EventInfo info)
         {
-            int t_id = (info._args.ContainsKey("rid") ? Int32.Parse(info._args["rid"].ToString()) : 0);
+            int result_id = (info._args.ContainsKey("rid") ? Int32.Parse(info._args["rid"].ToString()) : 0);
             // A missing or non-positive result id closes the event at once, with no popup.
-            if (t_id <= 0)
+            if (result_id <= 0)
             {
                 Finish();
                 return;
             }
 
-            ThingResult conf = ConfManager.Instance.ThingResults[t_id];
+            ThingResult conf = ConfManager.Instance.ThingResults[result_id];
             // conf.id links the result back to its ThingItem, and the same id category rules as
             // for ThingAppearHandler apply.
             ThingItem item_conf = ConfManager.Instance.ThingItems[conf.id];

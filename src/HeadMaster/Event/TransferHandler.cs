@@ -110,13 +110,13 @@ namespace HeadMaster.Event
 
     protected override void OnHandle(EventInfo info)
     {
-      int grade, count, level;
+      int grade, count, reason;
       int sLevel, aLevel, sCount, aCount;
       Dictionary<int, int> dict;
 
       grade = info._args.ContainsKey("grade") ? int.Parse(info._args["grade"].ToString()) : 0;
       count = info._args.ContainsKey("count") ? int.Parse(info._args["count"].ToString()) : 0;
-      level = info._args.ContainsKey("reason") ? int.Parse(info._args["reason"].ToString()) : 0;
+      reason = info._args.ContainsKey("reason") ? int.Parse(info._args["reason"].ToString()) : 0;
 
       sLevel = ConfManager.Instance.SchoolParams["StudentSLevel"];
       aLevel = ConfManager.Instance.SchoolParams["StudentALevel"];
@@ -136,7 +136,7 @@ namespace HeadMaster.Event
       _popup_control.SetTitle(_popup_msg.title);
       _popup_control.SetContent(
         String.Format(_popup_msg.content,
-        count, grade + 1, ConfManager.Instance.EnrollTranss[level].name,
+        count, grade + 1, ConfManager.Instance.EnrollTranss[reason].name,
         ConfManager.Instance.StudentLevels[sLevel].name, sCount,
         ConfManager.Instance.StudentLevels[aLevel].name, aCount));
 

@@ -49,7 +49,6 @@ namespace HeadMaster.Event
     protected EnrollRandom GetRandom(EnrollCharge charge_conf, int ratio)
     {
       EnrollRandom ret = null;
-      EnrollInfo einfo = _school_info.EnrollInfo;
 
       foreach(EnrollRandom er in ConfManager.Instance.EnrollRandoms[charge_conf.id])
       {
