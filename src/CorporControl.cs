@@ -63,10 +63,10 @@ public class CorporControl : MonoBehaviour
     {
         //校长的各种效果
         StageManager manager = StageManager.Instance;
-        // Effect 300 is negated so its sum shows as a positive total. F1 formats it with one
+        // SkillTime0 is negated so its sum shows as a positive total. F1 formats it with one
         // decimal, so -2.5 displays as "2.5".
-        this.TotalText.text = String.Format("{0:F1}", -manager.SchoolInfo.CorporInfo.GetEffect(300));
-        this.ChangeText.text = String.Format("{0:F1}", manager.SchoolInfo.CorporInfo.GetEffect(2));
+        this.TotalText.text = String.Format("{0:F1}", -manager.SchoolInfo.CorporInfo.GetEffect((int)EffectType.SkillTime0));
+        this.ChangeText.text = String.Format("{0:F1}", manager.SchoolInfo.CorporInfo.GetEffect((int)EffectType.StudentQualt));
         //显示列表
         foreach (SchoolCorpor conf in ConfManager.Instance.SchoolCorpors.Values)
         {
@@ -152,7 +152,7 @@ public class CorporControl : MonoBehaviour
             this.PromptControl.SetTitle(prompt.title);
             // The prompt content is formatted with placeholders {0} name, {1} keep and {2} the
             // current effect-300 total truncated to an int.
-            this.PromptControl.SetContent(String.Format(prompt.content, conf.name, conf.keep, (int)(-StageManager.Instance.SchoolInfo.CorporInfo.GetEffect(300))));
+            this.PromptControl.SetContent(String.Format(prompt.content, conf.name, conf.keep, (int)(-StageManager.Instance.SchoolInfo.CorporInfo.GetEffect((int)EffectType.SkillTime0))));
             this.PromptControl.SetButton(PromptButton.Left, prompt.left, this.OnCancelHandle);
             this.PromptControl.SetButton(PromptButton.Right, prompt.right, () =>
             {

@@ -97,9 +97,9 @@ public class CourseControl : MonoBehaviour
             this.ShowTip("没有剩余课程了！");
             return;
         }
-        // Each added lesson adds the subject's effect 1 to the pressure. Removing a lesson
-        // subtracts the same amount, so the totals stay symmetric.
-        float pressure = ConfManager.Instance.TeachSubjects[subject].GetEffect(1);
+        // Each added lesson adds the subject's StudentPress effect to the pressure. Removing a
+        // lesson subtracts the same amount, so the totals stay symmetric.
+        float pressure = ConfManager.Instance.TeachSubjects[subject].GetEffect((int)EffectType.StudentPress);
         this.ChangeOverplus(-1);
         this.ChangePressure(pressure);
         this._course_dict[subject] += 1;
@@ -115,7 +115,7 @@ public class CourseControl : MonoBehaviour
             this.ShowTip("不能低于默认最少课程数！");
             return;
         }
-        float pressure = ConfManager.Instance.TeachSubjects[subject].GetEffect(1);
+        float pressure = ConfManager.Instance.TeachSubjects[subject].GetEffect((int)EffectType.StudentPress);
         this.ChangeOverplus(1);
         this.ChangePressure(-pressure);
         this._course_dict[subject] -= 1;
@@ -157,15 +157,15 @@ public class CourseControl : MonoBehaviour
     /// fresh total. A row is shown only for required subjects or subjects that have at least one
     /// teacher.
     /// </summary>
-    protected void ShowData(bool flag,ref int index, ref float height)
+    protected void ShowData(bool use_saved,ref int index, ref float height)
     {
         this.ResetData();
         //显示列表
-        foreach (TeachSubject obj in ConfManager.Instance.TeachSubjects.Values)
+        foreach (TeachSubject subject in ConfManager.Instance.TeachSubjects.Values)
         {
-            if (0 != obj.must || StageManager.Instance.SchoolInfo.TeacherInfo.SubjectCount(obj.id) > 0)
+            if (0 != subject.must || StageManager.Instance.SchoolInfo.TeacherInfo.SubjectCount(subject.id) > 0)
             {
-                this.SetItem(index, obj, flag, ref height);
+                this.SetItem(index, subject, use_saved, ref height);
                 index += 1;
             }
         }
@@ -176,7 +176,7 @@ public class CourseControl : MonoBehaviour
     /// <summary>
     /// 设置项
     /// </summary>
-    protected void SetItem(int index, TeachSubject conf, bool flag, ref float height)
+    protected void SetItem(int index, TeachSubject conf, bool use_saved, ref float height)
     {
         //显示物品名称
         Transform item = this.ListControl.GetChild(index, "Prefab/CourseItem");
@@ -189,7 +189,7 @@ public class CourseControl : MonoBehaviour
 
         //原来的课程数量
         int count = 0;
-        if (flag)
+        if (use_saved)
         {
             count = StageManager.Instance.SchoolInfo.CourseInfo.GetCourse(_grade, conf.id);
         }
@@ -202,7 +202,7 @@ public class CourseControl : MonoBehaviour
         // with rows of 4 and 3 leaves 23.
         this._overplus -= count;
         this._course_dict[conf.id] = count;
-        this._pressure += count * conf.GetEffect(1);
+        this._pressure += count * conf.GetEffect((int)EffectType.StudentPress);
 
         count_text.text = count.ToString();
         add_button.onClick.RemoveAllListeners();

@@ -40,7 +40,7 @@ public class EnrollControl : MonoBehaviour
     {
         // Only the first config list containing any row for the current level fills the dropdown;
         // later lists are skipped even if they also match.
-        bool flag = false;
+        bool found = false;
         ChargeDrop.options.Clear();
         Dropdown.OptionData od;
         int level = StageManager.Instance.SchoolInfo.Level;
@@ -54,9 +54,9 @@ public class EnrollControl : MonoBehaviour
                     od = new Dropdown.OptionData();
                     od.text = ec.charge.ToString();
 					ChargeDrop.options.Add(od);
-					if(!flag)
+					if(!found)
 					{
-						flag = true;
+						found = true;
 						// Caption is set by hand so OnValueChanged can parse it right away; if no
 						// row matches the level, the caption keeps its old text.
 						ChargeDrop.value = 0;
@@ -64,7 +64,7 @@ public class EnrollControl : MonoBehaviour
 					}
                 }
             }
-            if(flag)
+            if(found)
             {
                 break;
             }
@@ -73,7 +73,7 @@ public class EnrollControl : MonoBehaviour
     //初始化Cost下拉表
     private void InitCostDrop()
     {
-        bool flag = false;
+        bool found = false;
         CostDrop.options.Clear();
         Dropdown.OptionData od;
         int level = StageManager.Instance.SchoolInfo.Level;
@@ -87,15 +87,15 @@ public class EnrollControl : MonoBehaviour
                     od = new Dropdown.OptionData();
                     od.text = es.spend.ToString();
 					CostDrop.options.Add(od);
-					if(!flag)
+					if(!found)
 					{
-						flag = true;
+						found = true;
 						CostDrop.value = 0;
 						CostDrop.captionText.text = od.text;
 					}
                 }
             }
-            if(flag)
+            if(found)
             {
                 break;
             }
@@ -182,11 +182,11 @@ public class EnrollControl : MonoBehaviour
         int charge = int.Parse(ChargeDrop.captionText.text);
         // Expected and limit are read back from the labels, so they reflect the last
         // OnValueChanged and not fresh config.
-        int count = int.Parse(ExpectText.text);
+        int expect = int.Parse(ExpectText.text);
         int limit = int.Parse(ActualText.text);
         //读取本次招生计划
-        int actual;
-        if(!int.TryParse(PlanInput.text, out actual))
+        int plan;
+        if(!int.TryParse(PlanInput.text, out plan))
         {
             PromptText.text = "请先输入计划招收人数！";
             PromptText.gameObject.SetActive(true);
@@ -194,7 +194,7 @@ public class EnrollControl : MonoBehaviour
         }
         //计算招生人数限制
         int count_min = ConfManager.Instance.SchoolParams["EnrollMin"];
-        if(actual<count_min || actual>limit)
+        if(plan<count_min || plan>limit)
         {
             PromptText.text = "计划招收人数不能超出限制哦！";
             PromptText.gameObject.SetActive(true);
@@ -213,7 +213,7 @@ public class EnrollControl : MonoBehaviour
         Hide();
         // The last argument is the planned intake as a percent of the expected count, e.g.
         // 30 * 100 / 60 = 50; an expected count of 0 gives a float infinity or NaN, not an exception.
-        school_info.EnrollInfo.StartEnroll(spend, charge, actual, actual * 100f / count);
+        school_info.EnrollInfo.StartEnroll(spend, charge, plan, plan * 100f / expect);
         //显示结束界面
         if(null != _close_event)
         {

@@ -140,7 +140,7 @@ public class HandleControl : MonoBehaviour {
 
         // Read before the reset below, because closing all panels would otherwise always make the
         // toggle open the panel again.
-        bool flag = panel.activeSelf;
+        bool was_active = panel.activeSelf;
 
         SchoolPanel.SetActive(false);
         TeacherPanel.SetActive(false);
@@ -148,7 +148,7 @@ public class HandleControl : MonoBehaviour {
         HardwarePanel.SetActive(false);
         SystemPanel.SetActive(false);
 
-        if (flag) {
+        if (was_active) {
             panel.SetActive(false);
         } else {
             panel.SetActive(true);
@@ -387,9 +387,9 @@ public class HandleControl : MonoBehaviour {
                 if (code == 0) {
                     string name = StageManager.Instance.SchoolInfo.Name;
                     int rank = int.Parse(hash["rank"].ToString());
-                    int count = int.Parse(hash["win"].ToString());
+                    int win_count = int.Parse(hash["win"].ToString());
 
-                    StageManager.Instance.ShowControl.AppendPrompt(string.Format(HeadMaster.Conf.ConfManager.Instance.PromptKeys["RankPrompt"], name, rank, count), 1);
+                    StageManager.Instance.ShowControl.AppendPrompt(string.Format(HeadMaster.Conf.ConfManager.Instance.PromptKeys["RankPrompt"], name, rank, win_count), 1);
                 }
             } catch (System.Exception ex) {
                 Debug.LogError(ex.Message);

@@ -76,23 +76,23 @@ public class HbuildControl : MonoBehaviour {
         Transform child = ListControl.GetChild(index, "Prefab/HbuildItem");
         Text name = child.GetChild(0).GetComponent<Text>();
         Text count = child.GetChild(1).GetComponent<Text>();
-        Text capa = child.GetChild(2).GetComponent<Text>();
-        Button clk = child.GetChild(3).GetComponent<Button>();
+        Text capacity = child.GetChild(2).GetComponent<Text>();
+        Button button = child.GetChild(3).GetComponent<Button>();
 
         name.text = conf.name;
         count.text = cur_count.ToString();
         // A negative capacity marks a kind with unlimited capacity, shown as the "unlimited" text;
         // otherwise it is the capacity per unit times the count, for example 40 x 3 = 120.
         if (conf.capacity < 0) {
-            capa.text = "不限";
+            capacity.text = "不限";
         } else {
-            capa.text = (conf.capacity * cur_count).ToString();
+            capacity.text = (conf.capacity * cur_count).ToString();
         }
 
         // List rows are reused between loads, so old click handlers are removed first or a single
         // click would build several kinds.
-        clk.onClick.RemoveAllListeners();
-        clk.onClick.AddListener(() => { OnBuildClick(conf.kind); });
+        button.onClick.RemoveAllListeners();
+        button.onClick.AddListener(() => { OnBuildClick(conf.kind); });
 
         child.gameObject.SetActive(true);
 
@@ -227,8 +227,8 @@ public class HbuildControl : MonoBehaviour {
 
         // The area check uses the shown free-area text, not a new calculation, so that text must
         // be refreshed after every build or expansion, as done below.
-        int cur_area = int.Parse(RestAreaText.text);
-        if (cur_area < conf.area) {
+        int rest_area = int.Parse(RestAreaText.text);
+        if (rest_area < conf.area) {
             ShowPrompt("学校面积不够！");
             return;
         }

@@ -163,7 +163,7 @@ public class HdetailControl : MonoBehaviour
         Text text_name = item.GetChild(0).GetComponent<Text>();
         Text text_left = item.GetChild(1).GetComponent<Text>();
         Button button_delete = item.GetChild(2).GetComponent<Button>();
-        Button button_ba = item.GetChild(3).GetComponent<Button>();
+        Button button_upgrade_renew = item.GetChild(3).GetComponent<Button>();
 
         //名称
         text_name.text = conf.HardwareLevels[data.Level].name + conf.name;
@@ -178,20 +178,20 @@ public class HdetailControl : MonoBehaviour
                 // visibility is set explicitly in every branch.
                 text_left.gameObject.SetActive(false);
                 button_delete.gameObject.SetActive(true);
-                button_ba.gameObject.SetActive(true);
+                button_upgrade_renew.gameObject.SetActive(true);
 
                 //设置翻新/升级的按钮
                 if (data.CanUpgrade())
                 {
                     // Disabling the Button component and hiding its label leaves an inert slot
                     // when no further level exists.
-                    button_ba.enabled = true;
-                    button_ba.transform.GetChild(0).gameObject.SetActive(true);
-                    button_ba.transform.GetChild(0).GetComponent<Text>().text = "升级";
+                    button_upgrade_renew.enabled = true;
+                    button_upgrade_renew.transform.GetChild(0).gameObject.SetActive(true);
+                    button_upgrade_renew.transform.GetChild(0).GetComponent<Text>().text = "升级";
                     // Old listeners from a previous use of this pooled row are removed before
                     // binding, otherwise one click would act on several facilities.
-                    button_ba.onClick.RemoveAllListeners();
-                    button_ba.onClick.AddListener(() =>
+                    button_upgrade_renew.onClick.RemoveAllListeners();
+                    button_upgrade_renew.onClick.AddListener(() =>
                     {
                         // Passes Kind and Ident rather than the data object, so the handler reads
                         // the current record again when clicked.
@@ -200,8 +200,8 @@ public class HdetailControl : MonoBehaviour
                 }
                 else
                 {
-                    button_ba.enabled = false;
-                    button_ba.transform.GetChild(0).gameObject.SetActive(false);
+                    button_upgrade_renew.enabled = false;
+                    button_upgrade_renew.transform.GetChild(0).gameObject.SetActive(false);
                 }
 
                 //设置删除按钮
@@ -219,14 +219,14 @@ public class HdetailControl : MonoBehaviour
 
                 text_left.gameObject.SetActive(false);
                 button_delete.gameObject.SetActive(true);
-                button_ba.gameObject.SetActive(true);
+                button_upgrade_renew.gameObject.SetActive(true);
 
                 //设置翻新/升级的按钮
-                button_ba.enabled = true;
-                button_ba.transform.GetChild(0).gameObject.SetActive(true);
-                button_ba.transform.GetChild(0).GetComponent<Text>().text = "翻新";
-                button_ba.onClick.RemoveAllListeners();
-                button_ba.onClick.AddListener(() =>
+                button_upgrade_renew.enabled = true;
+                button_upgrade_renew.transform.GetChild(0).gameObject.SetActive(true);
+                button_upgrade_renew.transform.GetChild(0).GetComponent<Text>().text = "翻新";
+                button_upgrade_renew.onClick.RemoveAllListeners();
+                button_upgrade_renew.onClick.AddListener(() =>
                 {
                     OnRenewClick(data.Kind, data.Ident);
                 });
@@ -249,7 +249,7 @@ public class HdetailControl : MonoBehaviour
                 text_left.gameObject.SetActive(true);
                 text_left.text = string.Format("建造中，剩余{0}天", data.Days);
                 button_delete.gameObject.SetActive(false);
-                button_ba.gameObject.SetActive(false);
+                button_upgrade_renew.gameObject.SetActive(false);
                 break;
 
             //升级中的
@@ -258,7 +258,7 @@ public class HdetailControl : MonoBehaviour
                 text_left.gameObject.SetActive(true);
                 text_left.text = string.Format("升级中，剩余{0}天", data.Days);
                 button_delete.gameObject.SetActive(false);
-                button_ba.gameObject.SetActive(false);
+                button_upgrade_renew.gameObject.SetActive(false);
                 break;
 
             //翻新中的
@@ -267,7 +267,7 @@ public class HdetailControl : MonoBehaviour
                 text_left.gameObject.SetActive(true);
                 text_left.text = string.Format("翻新中，剩余{0}天", data.Days);
                 button_delete.gameObject.SetActive(false);
-                button_ba.gameObject.SetActive(false);
+                button_upgrade_renew.gameObject.SetActive(false);
                 break;
         }
 
@@ -276,7 +276,7 @@ public class HdetailControl : MonoBehaviour
     }
 
     //点击左边按钮的回调
-    private void OnKindClick(int kind, Transform form)
+    private void OnKindClick(int kind, Transform item)
     {
         //设置选中颜色
         foreach (Transform child in LeftList.transform)
@@ -287,7 +287,7 @@ public class HdetailControl : MonoBehaviour
             {
                 continue;
             }
-            if (child == form)
+            if (child == item)
             {
                 child.GetComponent<Image>().color = ChoseColor;
             }

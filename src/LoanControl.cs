@@ -36,15 +36,15 @@ public class LoanControl : MonoBehaviour
         int level = StageManager.Instance.SchoolInfo.Level;
         foreach (SchoolLoan loan in ConfManager.Instance.SchoolLoans)
         {
-            var conf = new Dropdown.OptionData();
-            conf.text = loan.year.ToString();
-            YearDrop.options.Add(conf);
+            var option = new Dropdown.OptionData();
+            option.text = loan.year.ToString();
+            YearDrop.options.Add(option);
 
             if (false == first)
             {
                 first = true;
                 YearDrop.value = 0;
-                YearDrop.captionText.text = conf.text;
+                YearDrop.captionText.text = option.text;
             }
         }
     }
@@ -77,14 +77,14 @@ public class LoanControl : MonoBehaviour
         SchoolLevel level = ConfManager.Instance.SchoolLevels[StageManager.Instance.SchoolInfo.Level];
 
         int money = level.loan_money;
-        // The rate is a percentage of the level's loan amount, truncated to an int.
-        int rate = (int)(money * loan.rate / 100f);
+        // The interest is loan.rate percent of the level's loan amount, truncated to an int.
+        int interest = (int)(money * loan.rate / 100f);
         int months = loan.year * 12;
 
         // Ceiling division, so the monthly repayments together cover principal plus interest. For
         // example, 1000 borrowed at rate 10 over 1 year gives (1000 + 100 - 1) / 12 + 1 = 92 a
         // month, and 92 × 12 = 1104 ≥ 1100.
-        int repay = (money + rate - 1) / months + 1;
+        int repay = (money + interest - 1) / months + 1;
 
         RepayText.text = repay.ToString();
         LoanText.text = money.ToString();
@@ -106,12 +106,12 @@ public class LoanControl : MonoBehaviour
         SchoolLevel level = ConfManager.Instance.SchoolLevels[info.Level];
 
         int money = level.loan_money;
-        int rate = (int)(money * loan.rate / 100f);
+        int interest = (int)(money * loan.rate / 100f);
         int months = loan.year * 12;
 
         // The recorded debt includes interest, while the school only receives level.loan_money
         // below.
-        money += rate;
+        money += interest;
         int repay = (money - 1) / months + 1;
 
         info.LoanStart(money, repay);

@@ -64,9 +64,9 @@ public class SaveControl : MonoBehaviour
     {
         // AutoPanel children are read by position: 0 the empty text, 1 the name, 2 the date, 3 the
         // continue button.
-        var text1 = AutoPanel.transform.GetChild(0).GetComponent<Text>();
-        var text2 = AutoPanel.transform.GetChild(1).GetComponent<Text>();
-        var text3 = AutoPanel.transform.GetChild(2).GetComponent<Text>();
+        var null_text = AutoPanel.transform.GetChild(0).GetComponent<Text>();
+        var name_text = AutoPanel.transform.GetChild(1).GetComponent<Text>();
+        var time_text = AutoPanel.transform.GetChild(2).GetComponent<Text>();
         var button = AutoPanel.transform.GetChild(3).GetComponent<Button>();
         // Listeners are cleared on every refresh; without this each Show would add another load
         // handler.
@@ -75,20 +75,20 @@ public class SaveControl : MonoBehaviour
         var save_item = GameControl.Instance.DataManager.GetAuto();
         if (save_item == null)
         {
-            text1.gameObject.SetActive(true);
-            text2.gameObject.SetActive(false);
-            text3.gameObject.SetActive(false);
+            null_text.gameObject.SetActive(true);
+            name_text.gameObject.SetActive(false);
+            time_text.gameObject.SetActive(false);
             button.gameObject.SetActive(false);
         }
         else
         {
-            text2.text = save_item.Name;
+            name_text.text = save_item.Name;
             // The date reads as Year年Month月Day日, e.g. 3年9月1日.
-            text3.text = save_item.Year + "年" + save_item.Month + "月" + save_item.Day + "日";
+            time_text.text = save_item.Year + "年" + save_item.Month + "月" + save_item.Day + "日";
 
-            text1.gameObject.SetActive(false);
-            text2.gameObject.SetActive(true);
-            text3.gameObject.SetActive(true);
+            null_text.gameObject.SetActive(false);
+            name_text.gameObject.SetActive(true);
+            time_text.gameObject.SetActive(true);
             button.gameObject.SetActive(true);
             button.onClick.AddListener(OnContinueAutoClick);
         }
@@ -205,12 +205,12 @@ public class SaveControl : MonoBehaviour
     }
 
     /// <summary>
-    /// flag true means restart: delete, then create a new game in the same slot. flag false means
-    /// delete only and redraw that row as empty.
+    /// reopen true means restart: delete, then create a new game in the same slot. reopen false
+    /// means delete only and redraw that row as empty.
     /// </summary>
-    private void OnNextConfirm(int ident, bool flag)
+    private void OnNextConfirm(int ident, bool reopen)
     {
-        if (flag)
+        if (reopen)
         {
             OnCloseClick();
             GameControl.Instance.DataManager.Del(ident);

@@ -205,7 +205,7 @@ public class ScoreControl : MonoBehaviour
     /// </summary>
     private void OnButtonClick(int grade, bool is_htest, Transform form)
     {
-        foreach (Transform trans in UpPanel.transform.GetChild(0).transform)
+        foreach (Transform trans in UpPanel.transform.GetChild(0))
         {
             if (!trans.gameObject.activeSelf)
             {
@@ -233,13 +233,13 @@ public class ScoreControl : MonoBehaviour
     private void ShowHTestData()
     {
         // Only grade 3 sits the entrance exam.
-        int g = 3;
-        var info = StageManager.Instance.SchoolInfo.StudentInfo.GetGradeInfo(g, true);
+        int grade = 3;
+        var info = StageManager.Instance.SchoolInfo.StudentInfo.GetGradeInfo(grade, true);
         MsgPanel.transform.GetChild(0).GetComponent<Text>().text = "参加高考人数为:" + info.TotalCount;
         TitleText.text = info.HTestData.GetName();
 
-        LeftList.LoadData((ref int index, ref float height) => ShowLeftData(g, true, ref index, ref height));
-        RightList.LoadData((ref int index, ref float height) => ShowRightData(g, true, ref index, ref height));
+        LeftList.LoadData((ref int index, ref float height) => ShowLeftData(grade, true, ref index, ref height));
+        RightList.LoadData((ref int index, ref float height) => ShowRightData(grade, true, ref index, ref height));
     }
 
 }

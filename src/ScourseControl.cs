@@ -159,15 +159,15 @@ public class ScourseControl : MonoBehaviour
         var form = ListControl.GetChild(index, "Prefab/ScourseItem");
         form.GetChild(0).GetComponent<Text>().text = conf.name;
         form.GetChild(1).GetComponent<Text>().text = count.ToString();
-        // Total effect is count × GetEffect(1), e.g. 4 lessons at effect 2 show 8.
-        form.GetChild(2).GetComponent<Text>().text = (count * conf.GetEffect(1)).ToString();
+        // Total pressure is count × the StudentPress effect, e.g. 4 lessons at effect 2 show 8.
+        form.GetChild(2).GetComponent<Text>().text = (count * conf.GetEffect((int)EffectType.StudentPress)).ToString();
         form.gameObject.SetActive(true);
         height += form.GetComponent<RectTransform>().sizeDelta.y;
     }
 
     private void OnButtonClick(int grade, Transform form)
     {
-        foreach (Transform trans in UpPanel.transform.GetChild(0).transform)
+        foreach (Transform trans in UpPanel.transform.GetChild(0))
         {
             if (!trans.gameObject.activeSelf)
             {

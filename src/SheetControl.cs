@@ -56,17 +56,17 @@ public class SheetControl : MonoBehaviour
         TitleText.text = month + "月支出";
 
         SchoolInfo school_info = StageManager.Instance.SchoolInfo;
-        int teachs_wages = school_info.TeacherInfo.TotalWage();
+        int wage_cost = school_info.TeacherInfo.TotalWage();
         int hardware_keep = school_info.HardwareInfo.GetKeepFee();
         int school_live = school_info.GetLiveFee(month);
-        int loan_income = school_info.GetLoanFee();
+        int loan_fee = school_info.GetLoanFee();
 
         // The total row is computed here from the same four values that are listed below, so
         // adding an expense means adding it in both places.
-        ShowItem(index, "总计", teachs_wages + hardware_keep + school_live + loan_income, ref height);
+        ShowItem(index, "总计", wage_cost + hardware_keep + school_live + loan_fee, ref height);
         index++;
 
-        ShowItem(index, "教师工资", teachs_wages, ref height);
+        ShowItem(index, "教师工资", wage_cost, ref height);
         index++;
 
         ShowItem(index, "维护费用", hardware_keep, ref height);
@@ -75,7 +75,7 @@ public class SheetControl : MonoBehaviour
         ShowItem(index, "生活费用", school_live, ref height);
         index++;
 
-        ShowItem(index, "归还贷款", loan_income, ref height);
+        ShowItem(index, "归还贷款", loan_fee, ref height);
         index++;
     }
 
@@ -85,7 +85,7 @@ public class SheetControl : MonoBehaviour
         // screen.
         Transform item = ListControl.GetChild(index, "Prefab/SheetItem");
         item.GetChild(0).GetComponent<Text>().text = name;
-        item.GetChild(1).GetComponent<Text>().text = CommonTool.ValueToCStr((long)fee);
+        item.GetChild(1).GetComponent<Text>().text = CommonTool.ValueToCStr(fee);
 
         item.gameObject.SetActive(true);
         // Each shown row adds its own sizeDelta height, which lets ListControl size the content to

@@ -27,9 +27,9 @@ public class ShowControl : MonoBehaviour
 	public float MoveTime = 0.03f;
 
 	/// <summary>
-	/// While _prompt_flag is true a message is still scrolling, so Update starts no new one.
+	/// While _prompt_showing is true a message is still scrolling, so Update starts no new one.
 	/// </summary>
-	private bool _prompt_flag;
+	private bool _prompt_showing;
 	private int _prompt_index;
 	private float _prompt_width;
 	private Queue<string> _prompt_queue;
@@ -39,7 +39,7 @@ public class ShowControl : MonoBehaviour
 	void Awake ()
 	{
 		_prompt_index = 0;
-		_prompt_flag = false;
+		_prompt_showing = false;
 		_prompt_coroutine = null;
 		_prompt_queue = new Queue<string>();
 		// Width of the ticker area, taken from SchoolText; it sets where a message enters and
@@ -61,7 +61,7 @@ public class ShowControl : MonoBehaviour
 		_prompt_index = 0;
 		// Clearing the flag with the coroutine stopped lets the next Update start a new message at
 		// once.
-		_prompt_flag = false;
+		_prompt_showing = false;
 		_prompt_queue.Clear ();
 		if (_prompt_coroutine != null)
 		{
@@ -123,7 +123,7 @@ public class ShowControl : MonoBehaviour
 	private void ShowPrompt()
 	{
 		// No ticker messages run while the name is being chosen.
-		if (_prompt_flag || StageManager.Instance.State == StageState.SelectName)
+		if (_prompt_showing || StageManager.Instance.State == StageState.SelectName)
 		{
 			return;
 		}
@@ -170,7 +170,7 @@ public class ShowControl : MonoBehaviour
 
 	private void ShowPrompt(string msg, bool important)
 	{
-		_prompt_flag = true;
+		_prompt_showing = true;
 		_prompt_coroutine = StartCoroutine (AysncPrompt (msg, important));
 	}
 
@@ -211,11 +211,11 @@ public class ShowControl : MonoBehaviour
 		// message.
 		PromptObj.transform.localPosition = new Vector3(_prompt_width * 10 + xpoint, PromptObj.transform.localPosition.y, PromptObj.transform.localPosition.z);
 		yield return new WaitForSeconds(1.0f);
-		_prompt_flag = false;
+		_prompt_showing = false;
 	}
 
 	private void FinishPrompt()
 	{
-        _prompt_flag = false;
+        _prompt_showing = false;
 	}
 }

@@ -62,10 +62,10 @@ public class SpreadControl : MonoBehaviour
 			long need_money = need_repute;
 			need_money *= repute_c.money_point;
 			UpText.text = need_repute.ToString ();
-			UseExtra.text = string.Format ("最大{0}", CommonTool.ValueToCStr((long)need_money));
+			UseExtra.text = string.Format ("最大{0}", CommonTool.ValueToCStr(need_money));
 		}
 		// 提升提示语
-		UpExtra.text = string.Format("每{0}增加1点", CommonTool.ValueToCStr((long)repute_c.money_point));
+		UpExtra.text = string.Format("每{0}增加1点", CommonTool.ValueToCStr(repute_c.money_point));
 	}
 
 	public void Hide() 
@@ -107,8 +107,8 @@ public class SpreadControl : MonoBehaviour
 		}
 		// Integer division drops any remainder: spending 2500 at 1000 per point gives 2 points and
 		// keeps none of the extra 500.
-		int need_repute = (int)(use_money / repute_c.money_point);
-		school_info.IncreaseRepute(need_repute);
+		int gained_repute = (int)(use_money / repute_c.money_point);
+		school_info.IncreaseRepute(gained_repute);
 
 		Hide ();
 

@@ -59,16 +59,16 @@ public class SstateControl : MonoBehaviour
     {
         // 显示到第一个非空年级
         Transform first = null;
-        Transform t_temp = null;
-        Transform t = UpPanel.transform.GetChild(0);
-        for (int i = 0; i < t.childCount; i++)
+        Transform tab = null;
+        Transform tabs = UpPanel.transform.GetChild(0);
+        for (int i = 0; i < tabs.childCount; i++)
         {
-            t_temp = t.GetChild(i);
+            tab = tabs.GetChild(i);
             // Every tab is set up, even after the first non-empty one has been found; first is the
             // topmost grade that has data.
-            if (SetUpItem(i, t_temp) && first == null)
+            if (SetUpItem(i, tab) && first == null)
             {
-				first = t_temp;
+				first = tab;
             }
         }
 
@@ -167,27 +167,27 @@ public class SstateControl : MonoBehaviour
 	
 	private void OnButtonClick(int grade, Transform form)
     {
-        Image im;
-        Transform t;
-        Transform t_fa = UpPanel.transform.GetChild(0);
-        for (int i = 0; i < t_fa.transform.childCount; i++)
+        Image image;
+        Transform tab;
+        Transform tabs = UpPanel.transform.GetChild(0);
+        for (int i = 0; i < tabs.childCount; i++)
         {
-            t = t_fa.transform.GetChild(i);
-            im = t.GetComponent<Image>();
+            tab = tabs.GetChild(i);
+            image = tab.GetComponent<Image>();
 
             // Hidden tabs are skipped and keep whatever colour they had.
-            if (!t.gameObject.activeSelf)
+            if (!tab.gameObject.activeSelf)
             {
                 continue;
             }
             
-            if (t == form)
+            if (tab == form)
             {
-                im.color = ChoseColor;
+                image.color = ChoseColor;
             }
             else
             {
-                im.color = Color.white;
+                image.color = Color.white;
             }
         }
 

@@ -81,8 +81,8 @@ public class StageManager : MonoBehaviour
 		_time_manager.OnDayChange += OnDayChange;
 		_time_manager.OnMonthChange += OnMonthChange;
 		_school_info.OnNameChange += OnNameChange;
-		_school_info.OnMoneyChange += OnShcoolMoneyChange;
-		_school_info.OnLevelChange += OnShcoolLevelChange;
+		_school_info.OnMoneyChange += OnSchoolMoneyChange;
+		_school_info.OnLevelChange += OnSchoolLevelChange;
 		_school_info.OnPrestigeChange += OnSchoolPrestigeChange;
 		_school_info.TeacherInfo.OnCountChange += OnTeacherCountChange;
 		_school_info.StudentInfo.OnCountChange += OnStudentCountChange;
@@ -116,7 +116,7 @@ public class StageManager : MonoBehaviour
 		// 事件处理器
 		_event_manager.RegisterHandler("LevelUp", new LevelUpHandler(PopupPanel, _school_info, _event_manager));
 		// Handler names must match the _name an event is given, such as "LevelUp" and "LevelDown"
-		// set in OnShcoolLevelChange.
+		// set in OnSchoolLevelChange.
 		_event_manager.RegisterHandler("LevelDown", new LevelDownHandler(PopupPanel, _school_info, _event_manager));
 		_event_manager.RegisterHandler("HeadEmployStart", new HeadEmployStartHandler(PopupPanel, _school_info, _event_manager));
 		_event_manager.RegisterHandler("HeadEmployWork", new HeadEmployWorkHandler(PopupPanel, _school_info, _event_manager, TstatePanel));
@@ -215,7 +215,7 @@ public class StageManager : MonoBehaviour
 	/// 学校资金改变
 	/// </summary>
 	/// <param name="value">Value.</param>
-	void OnShcoolMoneyChange(long value)
+	void OnSchoolMoneyChange(long value)
 	{
 		// 显示最新学校资金
 		ShowControl.RefreshMoney(value);
@@ -224,17 +224,17 @@ public class StageManager : MonoBehaviour
 	/// <summary>
 	/// 学校等级改变
 	/// </summary>
-	/// <param name="value">Value.</param>
-	void OnShcoolLevelChange(int value)
+	/// <param name="old_level">Old level.</param>
+	void OnSchoolLevelChange(int old_level)
 	{
 		// 生成升级降级事件
 		int new_level = _school_info.Level;
-		// The handler receives the old level as value and reads the new one from SchoolInfo; equal
+		// The handler receives the old level and reads the new one from SchoolInfo; equal
 		// levels fall through to "LevelDown".
 		EventInfo ev = _event_manager.AllocEvent();
-		ev._args["old_level"] = value;
+		ev._args["old_level"] = old_level;
 		ev._args["new_level"] = new_level;
-		if (new_level > value) {
+		if (new_level > old_level) {
 			ev._name = "LevelUp";
 		}else {
 			ev._name = "LevelDown";

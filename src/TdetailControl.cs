@@ -105,7 +105,7 @@ public class TdetailControl : MonoBehaviour {
         var schoolInfo = StageManager.Instance.SchoolInfo;
         //------上下的文本用于显示基本数据，后面的为总和
         Text textTop = transform.GetChild(0).GetComponent<Text>();
-        Text textBom = transform.GetChild(1).GetComponent<Text>();
+        Text textBottom = transform.GetChild(1).GetComponent<Text>();
         //------上下的按钮
         Button buttonUp = transform.GetChild(2).GetComponent<Button>();
         Button buttonDown = transform.GetChild(3).GetComponent<Button>();
@@ -116,10 +116,10 @@ public class TdetailControl : MonoBehaviour {
         if (subject < 0) {
             if(null == conf) {
                 textTop.text = "总和";
-                textBom.text = schoolInfo.TeacherInfo.TotalCount.ToString();
+                textBottom.text = schoolInfo.TeacherInfo.TotalCount.ToString();
             } else {
                 textTop.text = conf.name;
-                textBom.text = schoolInfo.TeacherInfo.LevelCount(conf.level).ToString();
+                textBottom.text = schoolInfo.TeacherInfo.LevelCount(conf.level).ToString();
             }
             buttonUp.enabled = false;
             buttonDown.enabled = false;
@@ -130,7 +130,7 @@ public class TdetailControl : MonoBehaviour {
             costText.gameObject.SetActive(false);
         } else if (null == conf) {
             textTop.text = "总和";
-            textBom.text = schoolInfo.TeacherInfo.SubjectCount(subject).ToString();
+            textBottom.text = schoolInfo.TeacherInfo.SubjectCount(subject).ToString();
             costText.text = string.Format("共{0}成长点", CommonTool.ValueToCStr((int)schoolInfo.TeacherInfo.GetTeachGrow(subject)));
             buttonUp.enabled = false;
             buttonDown.enabled = false;
@@ -142,7 +142,7 @@ public class TdetailControl : MonoBehaviour {
         } else {
             int count = schoolInfo.TeacherInfo.SubjectLevelCount(subject, conf.level);
             textTop.text = conf.name;
-            textBom.text = count.ToString();
+            textBottom.text = count.ToString();
             // With no teachers at this level, neither upgrade nor fire can act, so both buttons
             // stay visible but inert.
             if (count > 0) {

@@ -21,7 +21,7 @@ public class TwageControl : MonoBehaviour
         gameObject.SetActive(true);
         _close_event = close_event;
 
-        ListControl.LoadData(dm);
+        ListControl.LoadData(ShowData);
     }
 
     public void Hide()
@@ -64,10 +64,5 @@ public class TwageControl : MonoBehaviour
 
         child.gameObject.SetActive(true);
         height += child.GetComponent<RectTransform>().sizeDelta.y;
-    }
-
-    void dm(ref int index, ref float height)
-    {
-        ShowData(ref index, ref height);
     }
 }
