@@ -45,12 +45,12 @@ public class AdmitControl : MonoBehaviour {
         }
     }
     private void ShowItem(int index, StudentAdmit conf, ref float height) {
-        // The graduating grade is read with flag true, since it is hidden once its exam is over.
-        // Every admit level has an AdmitDict entry, set to 0 before the exam counts.
-        var gradeInfo = StageManager.Instance.SchoolInfo.StudentInfo.GetGradeInfo(3, true);
+        // The graduating grade is read with include_over true, since it is hidden once its exam is
+        // over. Every admit level has an AdmitDict entry, set to 0 before the exam counts.
+        var grade_info = StageManager.Instance.SchoolInfo.StudentInfo.GetGradeInfo(3, true);
         var transform = ListControl.GetChild(index, "Prefab/AdmitItem");
         transform.GetChild(0).GetComponent<Text>().text = conf.name;
-        transform.GetChild(1).GetComponent<Text>().text = gradeInfo.HTestData.AdmitDict[conf.level].ToString();
+        transform.GetChild(1).GetComponent<Text>().text = grade_info.HTestData.AdmitDict[conf.level].ToString();
         transform.gameObject.SetActive(true);
         height += transform.GetComponent<RectTransform>().sizeDelta.y;
     }

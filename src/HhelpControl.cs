@@ -48,11 +48,11 @@ public class HhelpControl : MonoBehaviour
     {
         // One reference row per level of each kind, in config order, all sharing one running
         // index.
-        foreach (HardwareKind kinds in ConfManager.Instance.HardwareKinds.Values)
+        foreach (HardwareKind kind_conf in ConfManager.Instance.HardwareKinds.Values)
         {
-            foreach (HardwareLevel info in kinds.HardwareLevels.Values)
+            foreach (HardwareLevel level_conf in kind_conf.HardwareLevels.Values)
             {
-                ShowItem(index, kinds, info, ref height);
+                ShowItem(index, kind_conf, level_conf, ref height);
                 index++;
             }
         }

@@ -121,11 +121,11 @@ public class PolicyControl : MonoBehaviour
 
     private void OnHandleClick(SchoolPolicy conf) 
     {
-        var promptInfo = ConfManager.Instance.PromptInfos[conf.prompt];
-        PromptControl.SetTitle(promptInfo.title);
-        PromptControl.SetContent(promptInfo.content);
-        PromptControl.SetButton(PromptButton.Left, promptInfo.left, OnHandleCancel);
-        PromptControl.SetButton(PromptButton.Right, promptInfo.right, () => { OnHandleConfirm(conf); });
+        var prompt = ConfManager.Instance.PromptInfos[conf.prompt];
+        PromptControl.SetTitle(prompt.title);
+        PromptControl.SetContent(prompt.content);
+        PromptControl.SetButton(PromptButton.Left, prompt.left, OnHandleCancel);
+        PromptControl.SetButton(PromptButton.Right, prompt.right, () => { OnHandleConfirm(conf); });
         PromptControl.Show();
     }
 

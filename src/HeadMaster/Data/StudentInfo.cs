@@ -409,8 +409,8 @@ namespace HeadMaster.Data
         /// </summary>
         public int GenerateCtest(int grade, StudentCtest conf)
         {
-            // Uses GradeSkillCount's default flag true, so a grade whose exam is Over still counts
-            // its students.
+            // Uses GradeSkillCount's default include_over true, so a grade whose exam is Over still
+            // counts its students.
             int count = GradeSkillCount(grade, conf.skill);
             if (count == 0)
             {
